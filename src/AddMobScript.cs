@@ -1,0 +1,127 @@
+using GoogleMobileAds.Api;
+using System;
+using System.Collections;
+using UnityEngine;
+
+public class AddMobScript : MonoBehaviour
+{
+    private bool isRewarded;
+    private bool isTimeComplet;
+    public static AddMobScript instance;
+    private RewardBasedVideoAd rewardBasedVideo;
+
+    public AddMobScript()
+    {
+    }
+
+
+
+    public IEnumerator Start()
+    {
+        yield return new WaitForSeconds(1f);
+        instance = this;
+        this.rewardBasedVideo = RewardBasedVideoAd.Instance;
+        this.rewardBasedVideo.OnAdLoaded += new EventHandler<EventArgs>(this.HandleRewardBasedVideoLoaded);
+        this.rewardBasedVideo.OnAdFailedToLoad += new EventHandler<AdFailedToLoadEventArgs>(this.HandleRewardBasedVideoFailedToLoad);
+        this.rewardBasedVideo.OnAdOpening += new EventHandler<EventArgs>(this.HandleRewardBasedVideoOpened);
+        this.rewardBasedVideo.OnAdStarted += new EventHandler<EventArgs>(this.HandleRewardBasedVideoStarted);
+        this.rewardBasedVideo.OnAdRewarded += new EventHandler<Reward>(this.HandleRewardBasedVideoRewarded);
+        this.rewardBasedVideo.OnAdClosed += new EventHandler<EventArgs>(this.HandleRewardBasedVideoClosed);
+        this.rewardBasedVideo.OnAdLeavingApplication += new EventHandler<EventArgs>(this.HandleRewardBasedVideoLeftApplication);
+        this.RequestRewardedVideo();
+    }
+
+    private void RequestRewardedVideo()
+    {
+        string adUnitId = "YOUR_REWARDED_AD_UNIT_ID";
+        this.rewardBasedVideo.LoadAd(new AdRequest.Builder().Build(), adUnitId);
+    }
+
+    public void StartVideoAdd()
+    {
+        if (InternetChecker.CheckInternet())
+        {
+            base.StartCoroutine(new InternetChecker().CheckConnectionSpeed(delegate (string Responce) {
+                if (this.rewardBasedVideo.IsLoaded())
+                {
+                    this.isRewarded = false;
+                    Debug.Log("rewardBasedVideo.Show();");
+                    Menu.Instance.LoaderPanel.SetActive(false);
+                    this.rewardBasedVideo.Show();
+                    Debug.Log("Video Loaded");
+                }
+                else
+                {
+                    this.isRewarded = false;
+                    Menu.Instance.ShowMessagePopup("Video not loaded, Please wait and Try Again!");
+                    this.RequestRewardedVideo();
+                }
+            }, delegate (string Responce) {
+                Menu.Instance.ShowMessagePopup("Internet speed is too slow");
+            }));
+        }
+        else
+        {
+            Menu.Instance.ShowMessagePopup("No internet connection");
+        }
+    }
+
+
+    public IEnumerator ThisWillBeExecutedOnTheMainThread()
+    {
+        yield return null;
+    }
+
+    public void HandleRewardBasedVideoLeftApplication(object sender, EventArgs args)
+    {
+    }
+
+    public void HandleRewardBasedVideoClosed(object sender, EventArgs args)
+    {
+        this.RequestRewardedVideo();
+    }
+
+    public void HandleRewardBasedVideoStarted(object sender, EventArgs args)
+    {
+    }
+
+    public void HandleRewardBasedVideoOpened(object sender, EventArgs args)
+    {
+    }
+
+    public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
+    {
+        this.RequestRewardedVideo();
+    }
+
+    public void HandleRewardBasedVideoLoaded(object sender, EventArgs args)
+    {
+    }
+
+    public void HandleRewardBasedVideoRewarded(object sender, Reward args)
+    {
+        this.ReedemVideoBonusCall();
+    }
+
+    public void ReedemVideoBonusCall()
+    {
+        PopupProfile.Instance.RClient.ReedemVideoBonus(delegate (string JsonResponce) {
+            ModelJson.ReedemVideoBonus json = JsonUtility.FromJson<ModelJson.ReedemVideoBonus>(JsonResponce);
+            if (json.success == "true")
+            {
+                ModelJson.ReedemVideoBonusData data = json.data;
+                PlayerPrefs.SetString(Constants.CURRENT_GOLD, data.totalGold);
+                PopupProfile.Instance.ButtonPurchaseGold.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = PlayerPrefs.GetString(Constants.CURRENT_GOLD);
+                PopupProfile.Instance.CurrentGold.text = PlayerPrefs.GetString(Constants.CURRENT_GOLD);
+                Menu.Instance.ShowMessagePopup("Congratulations! You have been Rewarded by " + data.bonusGold + " Gold");
+            }
+            else
+            {
+                Menu.Instance.ShowMessagePopup(json.message);
+            }
+        }, delegate (string JsonResponce) {
+            ModelJson.ReedemVideoBonus json = JsonUtility.FromJson<ModelJson.ReedemVideoBonus>(JsonResponce);
+            Menu.Instance.ShowMessagePopup(json.message);
+        });
+    }
+}
