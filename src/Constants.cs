@@ -196,7 +196,7 @@ public class Constants
 
     public const string IS_REFERED = "IS_REFERED";
 
-    public static readonly string BASE_URL = "http://203.0.113.10/api/";
+    public static readonly string BASE_URL = System.Environment.GetEnvironmentVariable("GAME_BASE_URL") ?? "http://203.0.113.10/api/";
 
     public static readonly string COUNTRY_URL = Constants.BASE_URL + "countries";
 

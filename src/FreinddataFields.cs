@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using ModelJson;
+using static ModelJson;
 using AssemblyCSharp;
 
 /// <summary>

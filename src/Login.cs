@@ -1,6 +1,6 @@
 using AssemblyCSharp;
-using ModelJson;
-using ModelSocialProfile;
+using static ModelJson;
+using static ModelSocialProfile;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ModelJson;
+using static ModelJson;
 
 /// <summary>
 /// View holder for the profile popup. FreinddataFields fills these fields and rewires BuddyIcon

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Facebook.Unity;
-using ModelJson;
+using static ModelJson;
 using System;
 using AssemblyCSharp;
 

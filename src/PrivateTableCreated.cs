@@ -8,7 +8,7 @@ using MiniJSON;
 using ExitGames.Client.Photon;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
-using ModelJson;
+using static ModelJson;
 
 public class PrivateTableCreated : MonoBehaviour
 {

@@ -4,7 +4,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using ModelJson;
+using static ModelJson;
 
 public class PrivateTableCreated_TeamUp : MonoBehaviour
 {
