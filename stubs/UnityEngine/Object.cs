@@ -11,7 +11,7 @@ namespace UnityEngine
     public class Object
     {
         static int nextId;
-        readonly int instanceId = ++nextId;
+        int instanceId = ++nextId;
         string objectName = "";
         internal bool destroyed;
 
@@ -96,6 +96,7 @@ namespace UnityEngine
             if (sourceRoot == null)
             {
                 Object copy = (Object)original.MemberwiseClone();
+                copy.instanceId = ++nextId;
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -121,6 +122,7 @@ namespace UnityEngine
             {
                 if (c is Transform) continue;
                 Component copy = (Component)c.MemberwiseClone();
+                copy.instanceId = ++nextId;
                 copy.ResetForClone(clone);
                 clone.components.Add(copy);
                 map[c] = copy;
