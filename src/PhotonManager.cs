@@ -13,6 +13,11 @@ public class PhotonManager : MonoBehaviour
     public string creator;
     IPhotonCallbacks callbacks;
 
+    void Awake()
+    {
+        Instance = this;
+    }
+
     public void Attach(IPhotonCallbacks photonCallbacks)
     {
         callbacks = photonCallbacks;

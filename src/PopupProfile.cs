@@ -30,6 +30,25 @@ public class PopupProfile : MonoBehaviour
     public string StoreKey;
     public GameObject SelectOptionPopup;
 
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    /// <summary>Shows the saved profile and gold when the Menu opens, as Menu.JoinedRoom does after a bet.</summary>
+    void Start()
+    {
+        Level.text = PlayerPrefs.GetString("LEVEL");
+        TotalEarning.text = PlayerPrefs.GetString("TOTAL_EARNINGS");
+        CurrentGold.text = PlayerPrefs.GetString("CURRENT_GOLD");
+        ButtonPurchaseGold.transform.GetChild(0).GetComponent<Text>().text = PlayerPrefs.GetString("CURRENT_GOLD");
+        League.text = PlayerPrefs.GetString("LEAGUE");
+        GamesWon.text = PlayerPrefs.GetString("GAME_SWON") + " of " + PlayerPrefs.GetString("GAME_PLAYED");
+        WinRate.text = PlayerPrefs.GetString("WIN_RATE");
+        Player2Win.text = PlayerPrefs.GetString("PLAYER_2WIN");
+        Player4Win.text = PlayerPrefs.GetString("PLAYER_4WIN");
+    }
+
     public void GetBetData(Dropdown BetDropDownList)
     {
         throw new NotImplementedException("shared/GUIDE.md job 6 (bet dropdown from the back end)");
