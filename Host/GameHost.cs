@@ -23,6 +23,7 @@ namespace GameHost
         {
             { "Splash", SplashScene.Build },
             { "Login", LoginScene.Build },
+            { "Menu", MenuScene.Build },
         };
 
         /// <summary>
@@ -268,7 +269,7 @@ namespace GameHost
                 if (go.transform.parent != null && go.transform.parent.GetComponent<InputField>() != null) return null;
                 return string.IsNullOrEmpty(t.text) ? null : go.name + ": \"" + t.text + "\"";
             }
-            if (go.name.EndsWith("Popup") || go.name.EndsWith("Panel") || go.name.StartsWith("Popup")) return "<" + go.name + ">";
+            if (go.name.Contains("Popup") || go.name.EndsWith("Panel")) return "<" + go.name + ">";
             return null;
         }
 
@@ -326,6 +327,16 @@ namespace GameHost
                 int sleep = (int)(FrameTime * 1000 - (DateTime.UtcNow - frameStart).TotalMilliseconds);
                 if (sleep > 0) Thread.Sleep(sleep);
             }
+        }
+
+        /// <summary>Stops the stand-in back end, or starts it afresh on the same port (a test's unreachable server).</summary>
+        public static void SetBackendRunning(bool running)
+        {
+            int port = backend.Port;
+            backend.Dispose();
+            if (!running) return;
+            backend = new StandIn.Backend.BackendServer(port);
+            backend.Start();
         }
 
         public static void Shutdown()
