@@ -26,6 +26,7 @@ namespace Tests
             foreach (string setting in new[] { "GAME_LOCATION", "GAME_FB_USER", "GAME_FB_FRIENDS", "GAME_OFFLINE" })
                 Environment.SetEnvironmentVariable(setting, null);
             Environment.SetEnvironmentVariable("GAME_DEVICE_ID", "device-" + Guid.NewGuid().ToString("N"));
+            Constants.Offline = false;
         }
 
         protected static GameObject Find(string name) { return GameHost.GameHost.Find(name); }
