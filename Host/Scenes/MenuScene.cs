@@ -198,7 +198,6 @@ namespace GameHost
             off.TextPlayerNames = new Text[4];
             off.ButtonPinPlayers = new Button[4];
             off.PanelColorsToSelect = new GameObject[4];
-            string[] colours = { "Red", "Yellow", "Green", "Blue" };
             for (int i = 0; i < 4; i++)
             {
                 InputField name = off.InputFieldPlayerNames[i] = Ui.Input(p, "InputFieldPlayerNames" + i);
@@ -206,7 +205,7 @@ namespace GameHost
                 off.PlaceHolderPlayerNames[i] = name.transform.Find("Placeholder").gameObject;
                 off.PlaceHolderPlayerNames[i].GetComponent<Text>().text = "Player " + (i + 1);
                 off.TextPlayerNames[i] = name.transform.Find("Text").GetComponent<Text>();
-                off.ButtonPinPlayers[i] = Ui.Button(p, "ButtonPinPlayers" + i, colours[i]);
+                off.ButtonPinPlayers[i] = Ui.Button(p, "ButtonPinPlayers" + i, "Pin " + (i + 1));
                 off.ButtonPinPlayers[i].gameObject.SetActive(i < 2);
                 GameObject panel = off.PanelColorsToSelect[i] = Ui.Obj("PanelColorsToSelect" + i, p, false);
                 MenuColorSetup setup = panel.AddComponent<MenuColorSetup>();
