@@ -65,7 +65,7 @@ namespace GameHost
             float end = Engine.Time + seconds;
             while (Engine.Time < end)
             {
-                if (Engine.Busy) Thread.Sleep(2);
+                if (Engine.Busy) Thread.Sleep((int)(FrameTime * 1000));
                 Frame();
             }
         }
@@ -77,7 +77,7 @@ namespace GameHost
             while (!condition())
             {
                 if (Engine.Time >= end) return false;
-                if (Engine.Busy) Thread.Sleep(2);
+                if (Engine.Busy) Thread.Sleep((int)(FrameTime * 1000));
                 Frame();
             }
             return true;

@@ -326,7 +326,7 @@ public class Menu : MonoBehaviour, IPhotonCallbacks
 				}
 				else
 				{
-					Login.Instance.ShowMessagePopup("Please Turn On Your Gps Location For Getting Your Country Name");
+					Instance.ShowMessagePopup("Please Turn On Your Gps Location For Getting Your Country Name");
 				}
 			}, (string Responce) =>
 			{

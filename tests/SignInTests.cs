@@ -169,5 +169,19 @@ namespace Tests
             Assert.DoesNotContain("GoOnlinePopup", screen);
             Assert.Empty(Engine.Errors);
         }
+
+        [Fact]
+        public void GoOnlineWithoutLocationTellsThePlayerOnTheMenu()
+        {
+            Set("GAME_OFFLINE", "1");
+            Open("Login");
+            Click("ButtonGuest", "Menu");
+            Set("GAME_OFFLINE", null);
+            Do("click Button1On1");
+            Do("click GoOnlineButton");
+            Assert.True(Host.RunUntil(() => Message() != null, Wait), Host.Show());
+            Assert.Equal("Please Turn On Your Gps Location For Getting Your Country Name", Message());
+            Assert.Equal("Menu", Engine.ActiveScene);
+        }
     }
 }
