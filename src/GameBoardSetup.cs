@@ -4,14 +4,13 @@ using System.Collections.Generic;
 using AssemblyCSharp;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Sets the GamePlay board up for local or online play and keeps whose turn it is.
 /// </summary>
 public class GameBoardSetup : MonoBehaviour
 {
-    const string Job = "shared/GUIDE.md job 5 (the offline game)";
-
     public static GameBoardSetup instance;
     public static int PlayerTurnIndex;
     public static bool IsFirstTurn;
@@ -49,44 +48,262 @@ public class GameBoardSetup : MonoBehaviour
     public bool ValidToBlinkContainer;
     public Coroutine _CoroutineBlinkContainer;
 
+    /// <summary>Switched on only for online play.</summary>
+    public GameObject GameObject_MultiplayerGameController;
+
+    /// <summary>Seats with a player; pins and panels of the other seats are switched off.</summary>
+    List<int> PlayingIndexes = new List<int>();
+    /// <summary>The seat whose turn it is (in team play PlayerTurnIndex may point at the partner's pins).</summary>
+    int TurnPlayerIndex;
+    /// <summary>Set by PinMovement when the move captured a pin: the player rolls again.</summary>
+    internal bool PinBiteBonusTurn;
+
+    void Awake()
+    {
+        instance = this;
+        PlayerTurnIndex = 0;
+        IsFirstTurn = true;
+        NumberOfMovablePins = 0;
+        PinHandeller.SinglePinMove = false;
+        PinMovement.PinMove = false;
+        if (Constants.GamePlay == Constants.GamePlay_MultiPlayer)
+        {
+            GameObject_MultiplayerGameController.SetActive(true);
+        }
+    }
+
+    void Start()
+    {
+        SetPlayersOnBoard();
+        if (Constants.GamePlay == Constants.GamePlay_Local)
+        {
+            TurnIndicator();
+        }
+        else if (PhotonNetwork.isMasterClient)
+        {
+            Invoke("TurnIndicator", 3f);
+        }
+    }
+
+    /// <summary>Colour of a seat: the one picked in the offline popup, or else the seat's own (Red, Yellow, Green, Blue).</summary>
+    public static int GetPlayerColorIndex(int PlayerIndex)
+    {
+        if (Constants.GamePlay == Constants.GamePlay_Local)
+        {
+            foreach (KeyValuePair<int, int> pair in Utility.GetPlayerSeletedColorList())
+            {
+                if (pair.Key == PlayerIndex) { return pair.Value; }
+            }
+        }
+        return PlayerIndex;
+    }
+
+    /// <summary>Seats in play, colours on the board, the players' names; the inspector's colour materials are in colour order and become seat order here.</summary>
+    void SetPlayersOnBoard()
+    {
+        PlayingIndexes.Clear();
+        if (Constants.GamePlay == Constants.GamePlay_MultiPlayer)
+        {
+            PlayingIndexes.AddRange(MultiplayerGameController.Instance.PlayerList.Keys);
+            PlayingIndexes.Sort();
+        }
+        else
+        {
+            for (int i = 0; i < Utility.NumberOfPlayersPlaying; i++) { PlayingIndexes.Add(i); }
+        }
+
+        Material[] ColorMaterials = (Material[])Material_BoardContainerCellColors.Clone();
+        GameBoardPins.Clear();
+        for (int i = 0; i < GameObject_PinContainer.Length; i++)
+        {
+            Material CellColor = ColorMaterials[GetPlayerColorIndex(i)];
+            Material_BoardContainerCellColors[i] = CellColor;
+            PinContainerHandller Container = GameObject_PinContainer[i].GetComponent<PinContainerHandller>();
+            GameObject_PinContainer[i].GetComponent<MeshRenderer>().material = CellColor;
+            Container.PinPath[0].GetComponent<MeshRenderer>().material = CellColor;
+            for (int j = 51; j < Container.PinPath.Length; j++)
+            {
+                Container.PinPath[j].GetComponent<MeshRenderer>().material = CellColor;
+            }
+
+            bool IsPlaying = PlayingIndexes.Contains(i);
+            foreach (GameObject Pin in Container.Pins)
+            {
+                Pin.GetComponent<MeshRenderer>().material = CellColor;
+                Pin.GetComponent<PinHandeller>().CorrespondingPinContainerIndex = i;
+                Pin.SetActive(IsPlaying);
+                if (IsPlaying) { GameBoardPins.Add(Pin); }
+            }
+            Text_PlayerName[i].transform.parent.gameObject.SetActive(IsPlaying);
+            if (Constants.GamePlay == Constants.GamePlay_Local)
+            {
+                Text_PlayerName[i].text = "Player " + (i + 1);
+                foreach (KeyValuePair<int, string> pair in Utility.GetPlayerNameList())
+                {
+                    if (pair.Key == i) { Text_PlayerName[i].text = pair.Value; }
+                }
+            }
+        }
+    }
+
     public void ShowMessagePopup(string message)
     {
-        throw new NotImplementedException(Job);
+        ResponsePopup.GetComponent<ResponsePopupHandeller>().TextMsg.text = message;
+        ResponsePopup.SetActive(true);
     }
 
+    /// <summary>The board's dice (GameObject_Dice[0], the dice object as its child 0).</summary>
+    DiceController BoardDice()
+    {
+        return GameObject_Dice[0].transform.GetChild(0).GetComponent<DiceController>();
+    }
+
+    /// <summary>A seat is out of turns once its pins are all in the win box (in team play, once its partner's are too).</summary>
+    bool IsPlayerDone(int PlayerIndex)
+    {
+        return GameObject_PinContainer[PlayerIndex].GetComponent<PinContainerHandller>().IsContaineralreadyWins
+            && (!Constants.IsTeamUpEnabled || GameObject_PinContainer[(PlayerIndex + 2) % 4].GetComponent<PinContainerHandller>().IsContaineralreadyWins);
+    }
+
+    /// <summary>
+    /// Gives the next turn: the first seat at the start; the same player again after a six (unless it
+    /// was the third, Allow false) or a capture; else the next seat still playing.
+    /// </summary>
     public void TurnIndicator()
     {
-        throw new NotImplementedException(Job);
+        if (GameFinished || PlayingIndexes.Count == 0) { return; }
+        int NextPlayerIndex = TurnPlayerIndex;
+        if (IsFirstTurn)
+        {
+            NextPlayerIndex = PlayingIndexes[0];
+        }
+        else if (!(Allow && (BoardDice().DiceNumber == 6 || PinBiteBonusTurn) && !IsPlayerDone(TurnPlayerIndex)))
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                NextPlayerIndex = (NextPlayerIndex + 1) % 4;
+                if (PlayingIndexes.Contains(NextPlayerIndex) && !IsPlayerDone(NextPlayerIndex)) { break; }
+            }
+        }
+
+        if (Constants.GamePlay == Constants.GamePlay_MultiPlayer)
+        {
+            MultiplayerGameController.Instance.RaiseEventAssignNextTurn(PhotonPlayerID[NextPlayerIndex]);
+        }
+        else
+        {
+            AssignPlayerTurn(NextPlayerIndex);
+        }
     }
 
+    /// <summary>Hands the dice to a seat: the dice takes its colour, its home blinks.</summary>
     public void AssignPlayerTurn(int PlayerIndex)
     {
-        throw new NotImplementedException(Job);
+        PlayerTurnIndex = PlayerIndex;
+        TurnPlayerIndex = PlayerIndex;
+        PinBiteBonusTurn = false;
+        NumberOfMovablePins = 0;
+        PinMovement.PinMove = false;
+        DiceController.ValidToRoll = true;
+        DiceColorSetup(PlayerIndex, Material_BoardContainerCellColors[PlayerIndex]);
+        BoardDice().GetComponent<BoxCollider>().enabled = Constants.GamePlay == Constants.GamePlay_Local
+            || (PlayerIndex == 0 && !MultiplayerGameController.Instance.AutoPlay);
+
+        ValidToBlinkContainer = true;
+        if (_CoroutineBlinkContainer != null)
+        {
+            StopCoroutine(_CoroutineBlinkContainer);
+        }
+        _CoroutineBlinkContainer = StartCoroutine(BoardCellBlinkAnimation(PlayerIndex));
     }
 
     public void ResetPreviousTurnBoardColor(int PlayerIndex)
     {
-        throw new NotImplementedException(Job);
+        if (_CoroutineBlinkContainer != null)
+        {
+            StopCoroutine(_CoroutineBlinkContainer);
+        }
+        foreach (int Index in new int[] { PlayerIndex, TurnPlayerIndex })
+        {
+            MeshRenderer Home = GameObject_PinContainer[Index].GetComponent<MeshRenderer>();
+            Home.enabled = true;
+            Home.material = Material_BoardContainerCellColors[Index];
+        }
     }
 
+    /// <summary>
+    /// 0 when a pin of the player on turn is out on the board; otherwise the number of its pins at
+    /// home (DiceController then counts non-sixes toward the forced six).
+    /// </summary>
     public int GetStatusOfPinsUnderContainer()
     {
-        throw new NotImplementedException(Job);
+        int PinsAtHome = 0;
+        foreach (GameObject Pin in GameObject_PinContainer[PlayerTurnIndex].GetComponent<PinContainerHandller>().Pins)
+        {
+            int Index = Pin.GetComponent<PinHandeller>().CurrentBoardIndex;
+            if (Index == -1) { PinsAtHome++; }
+            else if (Index < 57) { return 0; }
+        }
+        return PinsAtHome;
     }
 
+    /// <summary>
+    /// Called once the dice shows its number: in team play a player whose pins have all won moves
+    /// the partner's pins (partners 0-2 and 1-3); then the pins that can move are marked.
+    /// </summary>
     public void checkTeamUpPlayerWinOrNot(int PlayerIndex)
     {
-        throw new NotImplementedException(Job);
+        if (Constants.IsTeamUpEnabled && GameObject_PinContainer[PlayerIndex].GetComponent<PinContainerHandller>().IsContaineralreadyWins)
+        {
+            PlayerTurnIndex = (PlayerIndex + 2) % 4;
+        }
+
+        PinContainerHandller Container = GameObject_PinContainer[PlayerTurnIndex].GetComponent<PinContainerHandller>();
+        int Dice = BoardDice().DiceNumber;
+        NumberOfMovablePins = 0;
+        foreach (GameObject Pin in Container.Pins)
+        {
+            if (!Pin.activeInHierarchy || !IsPinMovable(Container, Pin.GetComponent<PinHandeller>().CurrentBoardIndex, Dice)) { continue; }
+            GameObject Circle = Instantiate(PrefabCircleRoundPin);
+            Circle.transform.SetParent(Pin.transform, false);
+            Pin.GetComponent<PinHandeller>().IsPinValidToClick = true;
+            NumberOfMovablePins++;
+        }
+    }
+
+    /// <summary>
+    /// A six brings a pin out; a pin on the path moves if it stays within its win box (57). Outside
+    /// Classic, a player who has not captured cannot enter the home column (51-56).
+    /// </summary>
+    bool IsPinMovable(PinContainerHandller Container, int CurrentIndex, int Dice)
+    {
+        if (CurrentIndex == -1) { return Dice == 6; }
+        int Destination = CurrentIndex + Dice;
+        if (Destination > 57) { return false; }
+        return Constants.GameMode == Constants.GameMode_Classic || Container.OpponentPinBite || Destination <= 50;
     }
 
     public void DiceColorSetup(int PlayerIndex, Material DiceMaterial)
     {
-        throw new NotImplementedException(Job);
+        BoardDice().GetComponent<MeshRenderer>().material = DiceMaterial;
     }
 
+    /// <summary>The home of the player on turn blinks until the turn is passed on.</summary>
     public IEnumerator BoardCellBlinkAnimation(int PlayerIndex)
     {
-        throw new NotImplementedException(Job);
+        MeshRenderer Home = GameObject_PinContainer[PlayerIndex].GetComponent<MeshRenderer>();
+        while (ValidToBlinkContainer && !GameFinished)
+        {
+            Home.enabled = !Home.enabled;
+            yield return new WaitForSeconds(0.3f);
+        }
+        Home.enabled = true;
+    }
+
+    /// <summary>The win popups' Lobby button (wired in the inspector).</summary>
+    public void GoToLobby()
+    {
+        SceneManager.LoadScene(Constants.Scene_MenuScene);
     }
 
     public IEnumerator LoadImageFromUrl(string Url, Image TargetImage)

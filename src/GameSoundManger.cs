@@ -12,6 +12,11 @@ public class GameSoundManger : MonoBehaviour
     public AudioSource Got6OnDice;
     public AudioSource WinnerScreen;
 
+    void Awake()
+    {
+        instance = this;
+    }
+
     public void PushNotification_PopupShow(ModelJson.ChallengeFreindNotificationResponseData Recorde)
     {
         throw new NotImplementedException("shared/GUIDE.md job 17 (push notifications)");
