@@ -161,7 +161,7 @@ public class DiceController : MonoBehaviour
 
                 // Forced six: the counter goes up on each non-six, so after four non-sixes in a
                 // row (counts 1, 2, 3, 4) the fifth roll becomes a 6 whatever was rolled.
-                if (GameBoardSetup.instance.GameObject_PinContainer[GameBoardSetup.PlayerTurnIndex].GetComponent<PinContainerHandller>().GetPlayerTurnCount < 4)
+                if (GameBoardSetup.instance.GameObject_PinContainer[GameBoardSetup.PlayerTurnIndex].GetComponent<PinContainerHandller>().GetPlayerTurnCount <= 4)
                 {
                     DiceNumber = Num;
                 }
