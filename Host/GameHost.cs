@@ -16,6 +16,9 @@ namespace GameHost
     public class GameHost
     {
         public const float FrameTime = 1f / 30f;
+
+        /// <summary>Adds the board to `show` in the GamePlay scene (its builder sets it).</summary>
+        public static Func<string> ShowBoard;
         static StandIn.Backend.BackendServer backend;
 
         /// <summary>Scenes in build order, for Application.LoadLevel(int).</summary>
@@ -23,6 +26,7 @@ namespace GameHost
         {
             { "Splash", SplashScene.Build },
             { "Login", LoginScene.Build },
+            { "GamePlay", GamePlayScene.Build },
         };
 
         /// <summary>
@@ -235,6 +239,7 @@ namespace GameHost
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("Scene: " + Engine.ActiveScene);
             foreach (GameObject root in Engine.RootObjects) Describe(root, 1, sb);
+            if (ShowBoard != null && Engine.ActiveScene == "GamePlay") sb.AppendLine(ShowBoard());
             return sb.ToString().TrimEnd();
         }
 
