@@ -232,7 +232,7 @@ namespace Tests
             Assert.Equal("3", Find("PlayerPanel_Red/Rank/TextRank").GetComponent<Text>().text);
             Assert.True(GameBoardSetup.instance.GameFinished);
             for (int rank = 1; rank <= 3; rank++)
-                Assert.Equal(new[] { "Ann", "Bob", "Cid" }[rank - 1], Find("WinPopup/Rank_" + rank + "/TextName").GetComponent<Text>().text);
+                Assert.Equal(new[] { "Ann", "Bob", "Cid" }[rank - 1], Find("WinPopup/Rank_" + rank + "/TextPlace_" + rank).GetComponent<Text>().text);
             Assert.Null(Find("WinPopup/Rank_4"));
             Assert.Equal(1, Find("GameSoundManger").GetComponent<GameSoundManger>().WinnerScreen.PlayCount);
             Assert.Empty(Engine.Errors);
@@ -273,9 +273,9 @@ namespace Tests
             Assert.Equal(2, GameBoardSetup.PlayerTurnIndex);
             Assert.True(Marked("Green_Pin_4"));
             Move("Green_Pin_4");
-            Assert.Equal("TEAM A", Find("WinPopup_TeamUp/TextWinnerTeam").GetComponent<Text>().text);
-            Assert.Equal("Player 3", Find("WinPopup_TeamUp/Winner_2/TextName").GetComponent<Text>().text);
-            Assert.Equal("Player 4", Find("WinPopup_TeamUp/Looser_2/TextName").GetComponent<Text>().text);
+            Assert.Equal("TEAM A", Find("TeamUpWinPopup/TextWinnerTeam").GetComponent<Text>().text);
+            Assert.Equal("Player 3", Find("TextWinner_2").GetComponent<Text>().text);
+            Assert.Equal("Player 4", Find("TextLooser_2").GetComponent<Text>().text);
             Assert.Empty(Engine.Errors);
         }
     }

@@ -185,14 +185,14 @@ namespace GameHost
             {
                 Transform row = Ui.Obj("Rank_" + (i + 1), win.transform, false).transform;
                 offline.WinnerPlayersPhoto[i] = Ui.Image(row, "Photo");
-                offline.WinnerPlayersName[i] = Ui.Text(row, "TextName");
+                offline.WinnerPlayersName[i] = Ui.Text(row, "TextPlace_" + (i + 1));
             }
             offline.Button_Lobby = Ui.Button(win.transform, "ButtonLobby", "Lobby");
             offline.Button_Lobby.onClick.AddPersistentListener(setup, "GoToLobby");
             offline.Button_Share = Ui.Button(win.transform, "ButtonShare", "Share");
             setup.WinPopup = win;
 
-            GameObject team = Ui.Obj("WinPopup_TeamUp", canvas, false);
+            GameObject team = Ui.Obj("TeamUpWinPopup", canvas, false);
             WinHandeler_TeamUpOffline teamUp = team.AddComponent<WinHandeler_TeamUpOffline>();
             teamUp.Partical = Ui.Obj("Partical", team.transform);
             teamUp.WinnerTeamName = Ui.Text(team.transform, "TextWinnerTeam");
@@ -204,10 +204,10 @@ namespace GameHost
             {
                 Transform row = Ui.Obj("Winner_" + (i + 1), team.transform).transform;
                 teamUp.WinnerPlayersPhoto[i] = Ui.Image(row, "Photo");
-                teamUp.WinnerPlayersName[i] = Ui.Text(row, "TextName");
+                teamUp.WinnerPlayersName[i] = Ui.Text(row, "TextWinner_" + (i + 1));
                 row = Ui.Obj("Looser_" + (i + 1), team.transform).transform;
                 teamUp.LooserPlayersPhoto[i] = Ui.Image(row, "Photo");
-                teamUp.LooserPlayersName[i] = Ui.Text(row, "TextName");
+                teamUp.LooserPlayersName[i] = Ui.Text(row, "TextLooser_" + (i + 1));
             }
             teamUp.Button_Lobby = Ui.Button(team.transform, "ButtonLobby", "Lobby");
             teamUp.Button_Lobby.onClick.AddPersistentListener(setup, "GoToLobby");
