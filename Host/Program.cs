@@ -4,12 +4,10 @@ namespace GameHost
 {
     public static class Program
     {
-        /// <summary>Starts the game at the Splash scene (or the scene named as the argument; GamePlay takes
-        /// GamePlayScene.Preset's arguments after it) and reads commands.</summary>
+        /// <summary>Starts the game at the Splash scene (or the scene named as the argument) and reads commands.</summary>
         public static int Main(string[] args)
         {
             GameHost.Configure();
-            if (args.Length > 1 && args[0] == "GamePlay") GamePlayScene.Preset(args[1..]);
             GameHost host = new GameHost();
             host.Boot(args.Length > 0 ? args[0] : "Splash");
             Console.WriteLine("Type commands (help lists them).");

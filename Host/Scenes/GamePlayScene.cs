@@ -18,20 +18,6 @@ namespace GameHost
         /// <summary>Track squares (counted from the Red seat's start square) that are safe.</summary>
         static readonly int[] SafeSquares = { 0, 8, 13, 21, 26, 34, 39, 47 };
 
-        /// <summary>
-        /// Start arguments after the scene name stand in for the Menu's offline popup: a number of
-        /// players (2-4), a mode (Classic, Quick, Master), "team" for team play (four players).
-        /// </summary>
-        public static void Preset(string[] args)
-        {
-            foreach (string arg in args)
-            {
-                if (int.TryParse(arg, out int players)) Utility.NumberOfPlayersPlaying = players;
-                else if (arg == Constants.GameMode_Classic || arg == Constants.GameMode_Quick || arg == Constants.GameMode_Master) Constants.GameMode = arg;
-                else if (arg == "team") { Constants.IsTeamUpEnabled = true; Utility.NumberOfPlayersPlaying = 4; }
-            }
-        }
-
         public static void Build()
         {
             GameHost.ShowBoard = Board;
