@@ -21,7 +21,6 @@ namespace Facebook.Unity
         string Error { get; }
         string RawResult { get; }
         IDictionary<string, object> ResultDictionary { get; }
-        bool Cancelled { get; }
     }
 
     public interface ILoginResult : IResult
@@ -38,7 +37,6 @@ namespace Facebook.Unity
         public string Error { get; set; }
         public string RawResult { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; }
-        public bool Cancelled { get; set; }
         public AccessToken AccessToken { get; set; }
     }
 
@@ -77,7 +75,7 @@ namespace Facebook.Unity
             if (user == null)
             {
                 AccessToken.CurrentAccessToken = null;
-                callback?.Invoke(new Result { Cancelled = true, RawResult = "{\"cancelled\":true}" });
+                callback?.Invoke(new Result { RawResult = "{\"cancelled\":true}" });
                 return;
             }
             AccessToken.CurrentAccessToken = new AccessToken { UserId = user[0], Permissions = permissions.ToList() };

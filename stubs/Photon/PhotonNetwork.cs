@@ -41,21 +41,10 @@ public class TypedLobby
     public TypedLobby(string name, LobbyType type) { Name = name; Type = type; }
 }
 
-public class RoomOptions
-{
-    public bool IsVisible = true;
-    public bool IsOpen = true;
-    public byte MaxPlayers;
-    public int PlayerTtl;
-    public Hashtable CustomRoomProperties;
-    public string[] CustomRoomPropertiesForLobby;
-}
-
 public class RaiseEventOptions
 {
     public ReceiverGroup Receivers;
     public EventCaching CachingOption;
-    public int[] TargetActors;
 }
 
 public class PhotonPlayer
@@ -94,7 +83,6 @@ public class RoomInfo
     public Hashtable customProperties = new Hashtable();
     public byte maxPlayers;
     public bool isOpen = true;
-    public bool isVisible = true;
     public int playerCount;
 
     public string Name { get { return name; } }
@@ -167,8 +155,6 @@ public static class PhotonNetwork
 
     static Exception NeedsRelay() { return new NotImplementedException("Photon relay: shared/GUIDE.md job 6 (online play)"); }
 
-    public static bool ConnectUsingSettings(string gameVersion) { throw NeedsRelay(); }
-
     public static bool JoinLobby() { return JoinLobby(new TypedLobby()); }
 
     public static bool JoinLobby(TypedLobby typedLobby) { throw NeedsRelay(); }
@@ -180,16 +166,6 @@ public static class PhotonNetwork
     }
 
     public static RoomInfo[] GetRoomList() { return new RoomInfo[0]; }
-
-    public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers) { throw NeedsRelay(); }
-
-    public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers, MatchmakingMode matchingType, TypedLobby typedLobby, string sqlLobbyFilter) { throw NeedsRelay(); }
-
-    public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby) { throw NeedsRelay(); }
-
-    public static bool JoinRoom(string roomName) { throw NeedsRelay(); }
-
-    public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby) { throw NeedsRelay(); }
 
     public static bool LeaveRoom() { return LeaveRoom(true); }
 
@@ -204,8 +180,4 @@ public static class PhotonNetwork
     public static bool SetMasterClient(PhotonPlayer masterClientPlayer) { throw NeedsRelay(); }
 
     public static bool RaiseEvent(byte eventCode, object eventContent, bool sendReliable, RaiseEventOptions options) { throw NeedsRelay(); }
-
-    public static void Disconnect() { connected = connectedAndReady = insideLobby = false; room = null; }
 }
-
-public enum MatchmakingMode : byte { FillRoom = 0, SerialMatching = 1, RandomMatching = 2 }

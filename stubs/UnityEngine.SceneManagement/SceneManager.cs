@@ -2,18 +2,11 @@
 // builders that the host program registers with Engine.SceneBuilders.
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name;
-    }
-
     public static class SceneManager
     {
         /// <summary>As in Unity, the scene changes at the start of the next frame.</summary>
         public static void LoadScene(string sceneName) { Engine.LoadScene(sceneName); }
 
         public static void LoadScene(int sceneBuildIndex) { Engine.LoadScene(Engine.BuildScenes[sceneBuildIndex]); }
-
-        public static Scene GetActiveScene() { return new Scene { name = Engine.ActiveScene }; }
     }
 }

@@ -7,25 +7,18 @@ namespace UnityEngine.UI
 {
     public class Graphic : Behaviour
     {
-        public Color color = Color.white;
-        public bool raycastTarget = true;
+        public Color color = new Color(1, 1, 1);
     }
 
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
         public float fillAmount = 1f;
-    }
-
-    public class RawImage : Graphic
-    {
-        public Texture texture;
     }
 
     public class Selectable : Behaviour
@@ -55,7 +48,6 @@ namespace UnityEngine.UI
         }
 
         string value = "";
-        public int characterLimit;
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
 
@@ -66,8 +58,6 @@ namespace UnityEngine.UI
         }
 
         public void Select() { }
-
-        public void ActivateInputField() { }
     }
 
     public class Toggle : Selectable
@@ -124,16 +114,9 @@ namespace UnityEngine.UI
 
         public void AddOptions(List<OptionData> data) { options.AddRange(data); RefreshShownValue(); }
 
-        public void ClearOptions() { options.Clear(); selected = 0; RefreshShownValue(); }
-
         public void RefreshShownValue()
         {
             if (captionText != null) captionText.text = options.Count > selected ? options[selected].text : "";
         }
-    }
-
-    public class ScrollRect : Behaviour
-    {
-        public RectTransform content;
     }
 }

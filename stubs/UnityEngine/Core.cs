@@ -12,7 +12,6 @@ namespace UnityEngine
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static Vector2 zero { get { return new Vector2(0, 0); } }
-        public static Vector2 one { get { return new Vector2(1, 1); } }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public override string ToString() { return "(" + x.ToString("0.0") + ", " + y.ToString("0.0") + ")"; }
     }
@@ -33,14 +32,6 @@ namespace UnityEngine
         public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
-        public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
-        {
-            Vector3 d = target - current;
-            float m = d.magnitude;
-            return m <= maxDelta || m == 0 ? target : current + d * (maxDelta / m);
-        }
         public override bool Equals(object o) { return o is Vector3 v && this == v; }
         public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode(); }
         public override string ToString() { return "(" + x.ToString("0.0") + ", " + y.ToString("0.0") + ", " + z.ToString("0.0") + ")"; }
@@ -61,15 +52,8 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public Color(float r, float g, float b) : this(r, g, b, 1) { }
-        public static Color white { get { return new Color(1, 1, 1); } }
         public static Color black { get { return new Color(0, 0, 0); } }
         public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f); } }
-        public static Color gray { get { return grey; } }
-        public static Color red { get { return new Color(1, 0, 0); } }
-        public static Color green { get { return new Color(0, 1, 0); } }
-        public static Color blue { get { return new Color(0, 0, 1); } }
-        public static Color yellow { get { return new Color(1, 0.92f, 0.016f); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public override string ToString() { return "RGBA(" + r.ToString("0.000") + ", " + g.ToString("0.000") + ", " + b.ToString("0.000") + ", " + a.ToString("0.000") + ")"; }
     }
 
@@ -89,11 +73,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
-        public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
-        public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
-        public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float Abs(float f) { return Math.Abs(f); }
     }
 
     public static class Random
@@ -105,10 +84,6 @@ namespace UnityEngine
 
         /// <summary>min inclusive, max exclusive.</summary>
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-
-        public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-
-        public static float value { get { return (float)rng.NextDouble(); } }
     }
 
     public static class Time
@@ -127,14 +102,6 @@ namespace UnityEngine
         public static Action<string> Sink;
 
         public static void Log(object message) { Sink?.Invoke(message?.ToString()); }
-
-        public static void LogWarning(object message) { Sink?.Invoke("Warning: " + message); }
-
-        public static void LogError(object message)
-        {
-            Engine.Errors.Add(message?.ToString());
-            Sink?.Invoke("Error: " + message);
-        }
 
         public static void LogException(Exception e)
         {
@@ -163,11 +130,7 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 
-        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-
         public static bool GetMouseButton(int button) { return button == 0 && mouse; }
-
-        public static bool GetMouseButtonDown(int button) { return button == 0 && mouse; }
 
         internal static void EndFrame() { keys.Clear(); mouse = false; pointed = null; }
     }
@@ -298,8 +261,6 @@ namespace UnityEngine
         Material instance;
         public bool enabled = true;
 
-        public Material sharedMaterial { get { return shared; } set { shared = value; instance = null; } }
-
         /// <summary>As in Unity, reading it makes this renderer's own copy, named "X (Instance)".</summary>
         public Material material
         {
@@ -323,7 +284,6 @@ namespace UnityEngine
 
         public void Play(string stateName) { }
 
-        public void SetTrigger(string name) { }
     }
 
     public class AudioClip : Object
@@ -332,8 +292,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public bool mute;
 
         /// <summary>Counts plays, since there is no sound device: what was heard can be checked.</summary>
         public int PlayCount;
@@ -390,12 +348,6 @@ namespace UnityEngine
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 
         public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
-
-        public static string persistentDataPath { get { return Path.GetDirectoryName(Path.GetFullPath(PlayerPrefs.FilePath)); } }
-
-        public static void Quit() { Engine.QuitRequested = true; }
-
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public static class SystemInfo
@@ -437,10 +389,6 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
-        public static void SetInt(string key, int value) { Set(key, value); }
-
-        public static void SetFloat(string key, float value) { Set(key, value); }
-
         public static string GetString(string key) { return GetString(key, ""); }
 
         public static string GetString(string key, string defaultValue)
@@ -455,14 +403,7 @@ namespace UnityEngine
             return Values().TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int i) ? i : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0)
-        {
-            return Values().TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
-        }
-
         public static bool HasKey(string key) { return Values().ContainsKey(key); }
-
-        public static void DeleteKey(string key) { Values().Remove(key); Save(); }
 
         public static void DeleteAll() { Values().Clear(); Save(); }
     }
@@ -472,7 +413,5 @@ namespace UnityEngine
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
-
-        public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
     }
 }

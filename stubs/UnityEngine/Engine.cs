@@ -13,7 +13,7 @@ namespace UnityEngine
         static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour owner, string method, float due, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour owner, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object obj, float due)> destroyQueue = new List<(Object, float)>();
         static int loading;
         static string pendingScene;
@@ -129,7 +129,7 @@ namespace UnityEngine
             if (mb.awoken && wasActive && mb.enabled) mb.CallByName("OnDisable");
             if (mb.awoken) mb.CallByName("OnDestroy");
             StopCoroutines(mb, null);
-            CancelInvoke(mb, null);
+            CancelInvoke(mb);
             behaviours.Remove(mb);
         }
 
@@ -144,24 +144,19 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines)
             {
                 if (c.owner != owner) continue;
-                if (which == null || ReferenceEquals(which, c.routine) || (which is string s && c.routine.GetType().Name.Contains("<" + s + ">")))
+                if (which == null || ReferenceEquals(which, c.routine))
                     c.Stop();
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            invokes.Add((owner, method, Time + delay, repeat));
+            invokes.Add((owner, method, Time + delay));
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        internal static void CancelInvoke(MonoBehaviour owner)
         {
-            invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => i.owner == (object)owner && i.method == method);
+            invokes.RemoveAll(i => i.owner == (object)owner);
         }
 
         internal static void ScheduleDestroy(Object obj, float delay)
@@ -180,7 +175,7 @@ namespace UnityEngine
         {
             pendingScene = null;
             foreach (GameObject root in roots.ToArray())
-                if (!root.dontDestroy) root.DestroyNow();
+                root.DestroyNow();
             coroutines.RemoveAll(c => c.done || c.owner.destroyed);
             ActiveScene = name;
             int firstNew = all.Count;
@@ -211,7 +206,6 @@ namespace UnityEngine
                 if (i.due > Time || !invokes.Contains(i)) continue;
                 invokes.Remove(i);
                 if (i.owner.destroyed) continue;
-                if (i.repeat >= 0) invokes.Add((i.owner, i.method, Time + i.repeat, i.repeat));
                 i.owner.CallByName(i.method);
             }
             foreach (Coroutine c in coroutines.ToArray())
@@ -237,13 +231,6 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (!mb.destroyed && mb.gameObject.activeInHierarchy) mb.CallByName("OnApplicationPause", paused);
-        }
-
-        /// <summary>Calls a method by name on every active script that has it (as Photon's callbacks are called).</summary>
-        public static void Broadcast(string method, params object[] args)
-        {
-            foreach (MonoBehaviour mb in behaviours.ToArray())
-                if (!mb.destroyed && mb.gameObject.activeInHierarchy && mb.HasMethod(method)) mb.CallByName(method, args);
         }
 
         /// <summary>Destroys everything, for a fresh start.</summary>

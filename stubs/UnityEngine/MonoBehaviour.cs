@@ -28,8 +28,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal bool HasMethod(string methodName) { return FindMethod(methodName) != null; }
-
         /// <summary>Calls a message method by name, as the engine and SendMessage do; returns what it returns.</summary>
         internal object CallByName(string methodName, params object[] args)
         {
@@ -58,28 +56,11 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)FindMethod(methodName).Invoke(this, null));
-        }
-
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
 
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
 
-        public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-
-        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
+        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -93,35 +74,6 @@ namespace UnityEngine
         internal readonly float seconds;
 
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current { get { return null; } }
-
-        public bool MoveNext() { return keepWaiting; }
-
-        public void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public virtual bool isDone { get; internal set; }
     }
 
     /// <summary>A running coroutine: a stack of iterators, the nested ones on top.</summary>
@@ -147,10 +99,9 @@ namespace UnityEngine
         internal bool Ready()
         {
             object w = waitingOn;
-            if (w == null || w is WaitForEndOfFrame) return Time.frameCount > yieldedFrame;
+            if (w == null) return Time.frameCount > yieldedFrame;
             if (w is WaitForSeconds) return Time.time >= resumeAt;
             if (w is Coroutine c) return c.done;
-            if (w is AsyncOperation op) return op.isDone;
             if (w is WWW www) return www.isDone;
             return Time.frameCount > yieldedFrame;
         }
@@ -167,8 +118,7 @@ namespace UnityEngine
                 if (done) return;
                 if (!more) { stack.Pop(); continue; }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { stack.Push(nested); continue; }
-                if (y is CustomYieldInstruction custom) { if (custom.keepWaiting) { stack.Push(custom); } else { continue; } y = null; }
+                if (y is IEnumerator nested) { stack.Push(nested); continue; }
                 waitingOn = y;
                 yieldedFrame = Time.frameCount;
                 if (y is WaitForSeconds s) resumeAt = Time.time + s.seconds;
