@@ -6,7 +6,6 @@ namespace StandIn.Backend
     using System.Collections.Generic;
     using System.Globalization;
     using System.IO;
-    using System.IO.Compression;
     using System.Linq;
     using System.Net;
     using System.Net.Sockets;
@@ -20,8 +19,8 @@ namespace StandIn.Backend
     /// JSON shapes of ModelJson / ModelSocialProfile. Requests are WWWForm bodies (urlencoded); a body of
     /// NUL bytes means no fields. Refusals are HTTP 200 with success false and a message, as the callers
     /// read them. Data (countries, avatars, bets, gold plans, leagues, pages, rules) is read at Start from
-    /// DataDirectory. Extra stand-in routes: GET img/NAME.png (a small generated picture, so avatar and
-    /// flag URLs load from here) and push-outbox (pushes queued for a user; see TakePushes).
+    /// DataDirectory. Extra stand-in routes: GET img/NAME.png (a blank picture, so avatar and
+    /// flag URLs load from here) and push-outbox (pushes queued for a user).
     /// </summary>
     public class BackendServer : IDisposable
     {
@@ -117,19 +116,6 @@ namespace StandIn.Backend
             }
         }
 
-        /// <summary>Takes the pushes queued for a user (each the JSON of a push's additionalData, e.g. {"challengefriend":{...}}).</summary>
-        public List<string> TakePushes(string userId)
-        {
-            lock (gate)
-            {
-                int id;
-                List<string> list;
-                if (!int.TryParse(userId, out id) || !pushes.TryGetValue(id, out list)) return new List<string>();
-                pushes.Remove(id);
-                return list;
-            }
-        }
-
         // ---------- HTTP ----------
 
         private static int FreePort()
@@ -154,7 +140,7 @@ namespace StandIn.Backend
                 Func<Form, string> route;
                 if (name != null && name.StartsWith("img/", StringComparison.Ordinal))
                 {
-                    body = Png(name.Substring(4));
+                    body = new byte[0];
                     type = "image/png";
                 }
                 else if (name != null && routes.TryGetValue(name, out route))
@@ -778,51 +764,6 @@ namespace StandIn.Backend
             List<string> list;
             if (pushes.TryGetValue(u.Id, out list)) pushes.Remove(u.Id); else list = new List<string>();
             return Ok(list.Count + " pushes", list.Select(s => JsonDocument.Parse(s).RootElement.Clone()).ToArray());
-        }
-
-        // ---------- pictures ----------
-
-        /// <summary>A 16x16 PNG in one colour picked from the name, for avatar and flag URLs.</summary>
-        private static byte[] Png(string name)
-        {
-            uint h = 2166136261;
-            foreach (char c in name) h = (h ^ c) * 16777619;
-            const int size = 16;
-            byte[] raw = new byte[size * (1 + size * 3)];
-            for (int y = 0; y < size; y++)
-                for (int x = 0; x < size; x++)
-                {
-                    int o = y * (1 + size * 3) + 1 + x * 3;
-                    raw[o] = (byte)h; raw[o + 1] = (byte)(h >> 8); raw[o + 2] = (byte)(h >> 16);
-                }
-            MemoryStream z = new MemoryStream();
-            using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(raw, 0, raw.Length);
-            MemoryStream png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            Chunk(png, "IHDR", new byte[] { 0, 0, 0, size, 0, 0, 0, size, 8, 2, 0, 0, 0 });
-            Chunk(png, "IDAT", z.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        private static void Chunk(Stream s, string type, byte[] data)
-        {
-            byte[] td = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in td)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-            }
-            crc ^= 0xFFFFFFFF;
-            WriteBE(s, (uint)data.Length);
-            s.Write(td, 0, td.Length);
-            WriteBE(s, crc);
-        }
-
-        private static void WriteBE(Stream s, uint v)
-        {
-            s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v);
         }
     }
 }
