@@ -20,6 +20,7 @@ namespace GameHost
         /// <summary>Adds the board to `show` in the GamePlay scene (its builder sets it).</summary>
         public static Func<string> ShowBoard;
         static StandIn.Backend.BackendServer backend;
+        static StandIn.Photon.PhotonRelay relay;
 
         /// <summary>Scenes in build order, for Application.LoadLevel(int).</summary>
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>
@@ -33,7 +34,7 @@ namespace GameHost
         /// <summary>
         /// Points the game at the back end: GAME_BASE_URL when set, or else the stand-in back end,
         /// started here on 127.0.0.1 at GAME_BACKEND_PORT (0 = any free port), unless another game
-        /// instance already serves it there.
+        /// instance already serves it there. Starts the Photon relay the same way at GAME_PHOTON_PORT.
         /// </summary>
         public static void Configure()
         {
@@ -44,6 +45,13 @@ namespace GameHost
                 try { backend.Start(); }
                 catch (System.Net.HttpListenerException) { backend = null; }
                 Environment.SetEnvironmentVariable("GAME_BASE_URL", backend != null ? backend.BaseUrl : "http://127.0.0.1:" + port + "/api/");
+            }
+            if (relay == null)
+            {
+                // The Photon relay, likewise at GAME_PHOTON_PORT; the port found is written back for child processes.
+                relay = new StandIn.Photon.PhotonRelay(int.Parse(Environment.GetEnvironmentVariable("GAME_PHOTON_PORT") ?? "8771"));
+                try { relay.Start(); Environment.SetEnvironmentVariable("GAME_PHOTON_PORT", relay.Port.ToString()); }
+                catch (System.Net.Sockets.SocketException) { relay = null; }
             }
             Engine.SceneBuilders.Clear();
             Engine.BuildScenes.Clear();
@@ -348,6 +356,8 @@ namespace GameHost
         {
             backend?.Dispose();
             backend = null;
+            relay?.Dispose();
+            relay = null;
         }
     }
 }

@@ -17,6 +17,7 @@ namespace Tests
         static GameTest()
         {
             Environment.SetEnvironmentVariable("GAME_BACKEND_PORT", "0");
+            Environment.SetEnvironmentVariable("GAME_PHOTON_PORT", "0");
             GameHost.GameHost.Configure();
         }
 

@@ -190,6 +190,7 @@ namespace UnityEngine
         public static void Frame(float dt)
         {
             if (pendingScene != null) LoadSceneNow(pendingScene);
+            global::PhotonNetwork.Poll();
             FrameCount++;
             DeltaTime = dt * UnityEngine.Time.timeScale;
             Time += DeltaTime;
@@ -233,9 +234,17 @@ namespace UnityEngine
                 if (!mb.destroyed && mb.gameObject.activeInHierarchy) mb.CallByName("OnApplicationPause", paused);
         }
 
+        /// <summary>Sends a message by name to every script on an active object that has the method (Photon's callbacks).</summary>
+        internal static void SendMessageToAll(string method, object arg)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (!mb.destroyed && mb.gameObject.activeInHierarchy) mb.CallByName(method, arg);
+        }
+
         /// <summary>Destroys everything, for a fresh start.</summary>
         public static void Reset()
         {
+            global::PhotonNetwork.Reset();
             foreach (GameObject root in roots.ToArray()) root.DestroyNow();
             all.Clear(); roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
             pendingScene = null;
