@@ -59,6 +59,7 @@ public class RaiseEventOptions
 }
 
 
+/// <summary>A new room's options. PlayerTtl: milliseconds a player who left inactive or dropped out is kept (-1: for good). EmptyRoomTtl is not used: a room goes when its last player, active or inactive, has gone.</summary>
 public class RoomOptions
 {
     public byte MaxPlayers;
@@ -429,7 +430,7 @@ public static class PhotonNetwork
         return new JsonObject
         {
             ["name"] = roomName, ["max"] = (int)o.MaxPlayers, ["open"] = o.IsOpen, ["visible"] = o.IsVisible,
-            ["props"] = PhotonWire.Encode(o.CustomRoomProperties ?? new Hashtable()), ["playerTtl"] = o.PlayerTtl, ["emptyRoomTtl"] = o.EmptyRoomTtl,
+            ["props"] = PhotonWire.Encode(o.CustomRoomProperties ?? new Hashtable()), ["playerTtl"] = o.PlayerTtl,
             ["lobbyProps"] = new JsonArray((o.CustomRoomPropertiesForLobby ?? new string[0]).Select(n => (JsonNode)n).ToArray()),
         };
     }

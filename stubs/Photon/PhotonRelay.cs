@@ -13,7 +13,6 @@ namespace StandIn.Photon
     using System.Net;
     using System.Net.Sockets;
     using System.Text;
-    using System.Text.Json;
     using System.Text.Json.Nodes;
     using System.Threading;
 
@@ -56,7 +55,7 @@ namespace StandIn.Photon
         class Room
         {
             public string Name, Lobby;
-            public int MaxPlayers, PlayerTtl, EmptyRoomTtl, Master, NextActor = 1;
+            public int MaxPlayers, PlayerTtl, Master, NextActor = 1;
             public bool IsOpen = true, IsVisible = true;
             public string[] LobbyProps = new string[0];
             public Dictionary<string, (JsonNode key, JsonNode value)> Props = new Dictionary<string, (JsonNode, JsonNode)>();
@@ -105,7 +104,7 @@ namespace StandIn.Photon
                     if (message != null) lock (gate) Handle(peer, message);
                 }
             }
-            catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is JsonException || e is InvalidOperationException) { }
+            catch (Exception) { } // a closed socket, or a message the relay can't read: the peer is dropped
             lock (gate)
             {
                 peers.Remove(peer);
@@ -252,7 +251,6 @@ namespace StandIn.Photon
                 IsOpen = (bool)o["open"],
                 IsVisible = (bool)o["visible"],
                 PlayerTtl = (int)o["playerTtl"],
-                EmptyRoomTtl = (int)o["emptyRoomTtl"],
                 LobbyProps = o["lobbyProps"]?.AsArray().Select(n => (string)n).ToArray() ?? new string[0],
             };
             Merge(room.Props, ReadProps(o["props"]));
