@@ -36,6 +36,8 @@ namespace UnityEngine
         WWW(string url, HttpContent content, bool post)
         {
             this.url = url;
+            // Facebook's profile pictures belong to the sign-in service, which is not rebuilt here: a blank picture, no request.
+            if (Uri.TryCreate(url, UriKind.Absolute, out Uri address) && address.Host == "graph.facebook.com") { finished = true; return; }
             Interlocked.Increment(ref Engine.pendingRequests);
             Task.Run(async () =>
             {
