@@ -29,6 +29,8 @@ namespace GameHost
             { "Login", LoginScene.Build },
             { "Menu", MenuScene.Build },
             { "GamePlay", GamePlayScene.Build },
+            { "PrivateTableCreated", PrivateTableCreatedScene.Build },
+            { "PrivateTableCreated_TeamUp", PrivateTableCreatedScene.BuildTeamUp },
         };
 
         /// <summary>

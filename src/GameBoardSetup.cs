@@ -306,9 +306,16 @@ public class GameBoardSetup : MonoBehaviour
         SceneManager.LoadScene(Constants.Scene_MenuScene);
     }
 
+    /// <summary>An online player's photo or flag, as the Menu's friend rows load theirs; on error the image keeps its sprite.</summary>
     public IEnumerator LoadImageFromUrl(string Url, Image TargetImage)
     {
-        throw new NotImplementedException("shared/GUIDE.md job 10 (the online game)");
+        WWW www = new WWW(Url);
+        yield return www;
+        if (www.error == null)
+        {
+            Texture2D texture = www.texture;
+            TargetImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
+        }
     }
 
     public void OnLeavePlayerInTeamUp(int PlayerIndex)

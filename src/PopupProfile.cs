@@ -49,8 +49,28 @@ public class PopupProfile : MonoBehaviour
         Player4Win.text = PlayerPrefs.GetString("PLAYER_4WIN");
     }
 
+    /// <summary>Fills a popup's bet dropdown with the back end's bet amounts; the shown option is the popup's bet.</summary>
     public void GetBetData(Dropdown BetDropDownList)
     {
-        throw new NotImplementedException("shared/GUIDE.md job 6 (bet dropdown from the back end)");
+        RClient.GetBetList((string JsonResponce) =>
+        {
+            ModelJson.Bet betList = JsonUtility.FromJson<ModelJson.Bet>(JsonResponce);
+            if (betList.success == "true")
+            {
+                BetDropDownList.options.Clear();
+                foreach (ModelJson.BetData bet in betList.data)
+                {
+                    BetDropDownList.options.Add(new Dropdown.OptionData(bet.betAmt));
+                }
+                BetDropDownList.RefreshShownValue();
+            }
+            else
+            {
+                Menu.Instance.ShowMessagePopup(betList.message);
+            }
+        }, (string JsonResponce) =>
+        {
+            Menu.Instance.ShowMessagePopup(JsonResponce);
+        });
     }
 }

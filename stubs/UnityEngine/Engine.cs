@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(MonoBehaviour owner, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object obj, float due)> destroyQueue = new List<(Object, float)>();
+        static readonly List<GameObject> kept = new List<GameObject>();
         static int loading;
         static string pendingScene;
 
@@ -56,6 +57,9 @@ namespace UnityEngine
         internal static void AddRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
 
         internal static void RemoveRoot(GameObject go) { roots.Remove(go); }
+
+        /// <summary>DontDestroyOnLoad: the object stays when another scene loads.</summary>
+        internal static void Keep(GameObject go) { kept.Add(go); }
 
         /// <summary>Registers a clone made by Instantiate and wakes its scripts.</summary>
         internal static void Adopt(GameObject root, Transform parent)
@@ -175,7 +179,7 @@ namespace UnityEngine
         {
             pendingScene = null;
             foreach (GameObject root in roots.ToArray())
-                root.DestroyNow();
+                if (!kept.Contains(root)) root.DestroyNow();
             coroutines.RemoveAll(c => c.done || c.owner.destroyed);
             ActiveScene = name;
             int firstNew = all.Count;
@@ -246,7 +250,7 @@ namespace UnityEngine
         {
             global::PhotonNetwork.Reset();
             foreach (GameObject root in roots.ToArray()) root.DestroyNow();
-            all.Clear(); roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
+            all.Clear(); roots.Clear(); kept.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
             pendingScene = null;
             ActiveScene = "";
             Errors.Clear();

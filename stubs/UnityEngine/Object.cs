@@ -45,6 +45,9 @@ namespace UnityEngine
 
         internal virtual void DestroyNow() { destroyed = true; }
 
+        /// <summary>Keeps the object through scene loads.</summary>
+        public static void DontDestroyOnLoad(Object target) { Engine.Keep(target as GameObject ?? ((Component)target).gameObject); }
+
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }

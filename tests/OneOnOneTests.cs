@@ -1,0 +1,46 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Job 6: 1 on 1 online, from the Menu button to the board on both devices.</summary>
+    public class OneOnOneTests : OnlineTest
+    {
+        [Fact]
+        public void Job6_TwoGuestsWithTheSameModeAndBetMeetPayTheBetAndBothLoadTheBoard()
+        {
+            HostProcess other = Devices(1)[0];
+            SignInAsGuest();
+            Open("Button1On1", "ImagePopupVariation1On1", 1);
+            Do("click ClassicQuick");
+            Do("click ButtonPlay");
+            Assert.True(Host.RunUntil(() => Message() == "Searching Player... Please wait!", 120), Host.Show());
+
+            other.Send("click Button1On1");
+            other.WaitForScreen("BetDropDownList: dropdown .*1 200", Wait, Host);
+            other.Send("pick BetDropDownList 1", "click ClassicQuick", "click ButtonPlay");
+            other.WaitFor("^-- scene GamePlay", Wait, Host);
+            Until(() => Engine.ActiveScene == "GamePlay", "the board");
+
+            Assert.Equal("800", PlayerPrefs.GetString("CURRENT_GOLD"));
+            Until(() => Host.Show().Contains("Green (Guest"), "the other player on the board");
+            string board = Host.Show();
+            Assert.Contains("Board: Quick mode", board);
+            Assert.Contains("Red (Guest", board);
+            Assert.DoesNotContain("Yellow (", board);
+            other.WaitForScreen("Green \\(Guest", Wait, Host);
+        }
+
+        [Fact]
+        public void ABetAboveThePlayersGoldShowsItsMessageAndJoinsNoRoom()
+        {
+            SignInAsGuest();
+            Open("Button1On1", "ImagePopupVariation1On1", 5);
+            Do("click ButtonPlay");
+            Host.RunFor(1);
+            Assert.Equal("Please Buy Gold", Message());
+            Assert.False(PhotonNetwork.inRoom);
+            Assert.Equal("1000", PlayerPrefs.GetString("CURRENT_GOLD"));
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Online play: this test's game, signed in as a guest, and other devices as Host processes.</summary>
+    public abstract class OnlineTest : GameTest, IDisposable
+    {
+        /// <summary>Real seconds that one step of another device may take on a busy machine.</summary>
+        protected const float Wait = 40;
+        const string London = "51.5,-0.12";
+        readonly List<HostProcess> devices = new List<HostProcess>();
+
+        protected void SignInAsGuest()
+        {
+            Environment.SetEnvironmentVariable("GAME_LOCATION", London);
+            Host.Boot("Login");
+            Host.Frame();
+            Do("click ButtonGuest");
+            Assert.True(Host.RunUntil(() => Engine.ActiveScene == "Menu", 120), Host.Show());
+            Host.RunFor(0.1f);
+        }
+
+        /// <summary>Other devices, started together, each signed in as a guest and on its Menu.</summary>
+        protected HostProcess[] Devices(int count)
+        {
+            HostProcess[] started = Enumerable.Range(0, count).Select(i => new HostProcess("GAME_LOCATION=" + London)).ToArray();
+            devices.AddRange(started);
+            foreach (HostProcess device in started)
+            {
+                device.WaitFor("^-- scene Login", Wait);
+                device.Send("click ButtonGuest");
+                device.WaitFor("^-- scene Menu", Wait);
+            }
+            return started;
+        }
+
+        /// <summary>Runs this game in real time, while other devices act, until the condition holds.</summary>
+        protected void Until(Func<bool> condition, string what)
+        {
+            Assert.True(HostProcess.RunInRealTime(Host, condition, Wait), what + "\n" + Host.Show());
+        }
+
+        protected static string Message() { return Find("ResponsePopup/TextMessage")?.GetComponent<Text>().text; }
+
+        /// <summary>Opens a Menu button's popup once Photon is connected and the bet list is in, and picks a bet.</summary>
+        protected void Open(string menuButton, string popup, int betOption)
+        {
+            Do("click " + menuButton);
+            Assert.True(Host.RunUntil(() => (Find(popup + "/BetDropDownList")?.GetComponent<Dropdown>().options.Count ?? 0) > 0, 120), Host.Show());
+            Do("pick " + popup + "/BetDropDownList " + betOption);
+        }
+
+        public new void Dispose()
+        {
+            foreach (HostProcess device in devices) device.Dispose();
+            base.Dispose();
+        }
+    }
+}
