@@ -1,0 +1,61 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Job 9: team-up, two teams of two by their share codes, from the Menu button to the board on all four devices.</summary>
+    public class TeamUpTests : OnlineTest
+    {
+        string CreateTeamUpTable()
+        {
+            Open("ButtonTeamUp", "ImagePopupVariationTeamUp", 1);
+            Do("click CreateTable");
+            Assert.True(Host.RunUntil(() => Engine.ActiveScene == "PrivateTableCreated_TeamUp", 120), Host.Show());
+            Host.RunFor(0.1f);
+            return Find("RoomCodeText").GetComponent<Text>().text;
+        }
+
+        static void JoinTeamUpTable(HostProcess device, string code, GameHost.GameHost game)
+        {
+            device.Send("click ButtonTeamUp");
+            device.WaitForScreen("<ImagePopupVariationTeamUp>", Wait, game);
+            device.Send("type InputFieldRoomCode " + code, "click JoinTable");
+            device.WaitFor("^-- scene PrivateTableCreated_TeamUp", Wait, game);
+        }
+
+        [Fact]
+        public void Job9_TwoTeamsOfTwoMeetByTheirShareCodesAndAllLoadTheBoardWithTheirTeams()
+        {
+            HostProcess[] others = Devices(3);
+            SignInAsGuest();
+            CreateTeamUpTable();
+            Do("click BackGame");
+            Assert.True(Host.RunUntil(() => Engine.ActiveScene == "Menu", 120), Host.Show());
+            Host.RunFor(0.1f);
+
+            string code = CreateTeamUpTable();
+            Assert.Matches("^[0-9]+$", code);
+            JoinTeamUpTable(others[0], code, Host);
+            others[1].Send("click ButtonTeamUp");
+            others[1].WaitForScreen("BetDropDownList: dropdown .*1 200", Wait, Host);
+            others[1].Send("pick BetDropDownList 1", "click CreateTable");
+            others[1].WaitFor("^-- scene PrivateTableCreated_TeamUp", Wait, Host);
+            string otherCode = Regex.Match(others[1].WaitForScreen("RoomCodeText: \"[0-9]+\"", Wait, Host), "[0-9]+").Value;
+            Assert.NotEqual(code, otherCode);
+            JoinTeamUpTable(others[2], otherCode, Host);
+
+            foreach (HostProcess other in others) other.WaitFor("^-- scene GamePlay", Wait, Host);
+            Until(() => Engine.ActiveScene == "GamePlay", "the board");
+            Assert.Equal("800", PlayerPrefs.GetString("CURRENT_GOLD"));
+            var teams = PhotonNetwork.playerList.GroupBy(p => (string)p.customProperties["team_name"]).ToDictionary(t => t.Key, t => t.Select(p => (string)p.customProperties["room_name"]).ToArray());
+            Assert.Equal(new[] { code, code }, teams["Team_1"]);
+            Assert.Equal(new[] { otherCode, otherCode }, teams["Team_2"]);
+
+            string partner = Utility.GetUserName(PhotonNetwork.otherPlayers.Single(p => (string)p.customProperties["team_name"] == "Team_1"));
+            Until(() => Host.Show().Contains("team play (Red (" + PlayerPrefs.GetString(Constants.USER_NAME) + ") with Green (" + partner + "), Yellow (Guest"), "the teams on the board");
+        }
+    }
+}
