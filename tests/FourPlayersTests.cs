@@ -16,12 +16,7 @@ namespace Tests
             Do("click ButtonPlay");
             Assert.True(Host.RunUntil(() => Message() == "Searching Player... Please wait!", 120), Host.Show());
 
-            foreach (HostProcess other in others)
-            {
-                other.Send("click Button4Players");
-                other.WaitForScreen("BetDropDownList: dropdown .*2 500", Wait, Host);
-                other.Send("pick BetDropDownList 2", "click ClassicMaster", "click ButtonPlay");
-            }
+            foreach (HostProcess other in others) Play(other, "Button4Players", 2, "ClassicMaster");
             foreach (HostProcess other in others) other.WaitFor("^-- scene GamePlay", Wait, Host);
             Until(() => Engine.ActiveScene == "GamePlay", "the board");
 

@@ -16,9 +16,7 @@ namespace Tests
             Do("click ButtonPlay");
             Assert.True(Host.RunUntil(() => Message() == "Searching Player... Please wait!", 120), Host.Show());
 
-            other.Send("click Button1On1");
-            other.WaitForScreen("BetDropDownList: dropdown .*1 200", Wait, Host);
-            other.Send("pick BetDropDownList 1", "click ClassicQuick", "click ButtonPlay");
+            Play(other, "Button1On1", 1, "ClassicQuick");
             other.WaitFor("^-- scene GamePlay", Wait, Host);
             Until(() => Engine.ActiveScene == "GamePlay", "the board");
 
@@ -29,6 +27,7 @@ namespace Tests
             Assert.Contains("Red (Guest", board);
             Assert.DoesNotContain("Yellow (", board);
             other.WaitForScreen("Green \\(Guest", Wait, Host);
+            Assert.Empty(Engine.Errors);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -53,6 +54,42 @@ namespace Tests
             Do("click " + menuButton);
             Assert.True(Host.RunUntil(() => (Find(popup + "/BetDropDownList")?.GetComponent<Dropdown>().options.Count ?? 0) > 0, 120), Host.Show());
             Do("pick " + popup + "/BetDropDownList " + betOption);
+        }
+
+        /// <summary>Another device plays a Menu button's popup (1 on 1 or 4 Players) with this bet option and mode.</summary>
+        protected void Play(HostProcess device, string menuButton, int betOption, string mode)
+        {
+            device.Send("click " + menuButton);
+            device.WaitForScreen("BetDropDownList: dropdown .*" + betOption + " [0-9]", Wait, Host);
+            device.Send("pick BetDropDownList " + betOption, "click " + mode, "click ButtonPlay");
+        }
+
+        /// <summary>Creates a team-up table here, with a bet of 200; returns its share code.</summary>
+        protected string CreateTeamUpTable()
+        {
+            Open("ButtonTeamUp", "ImagePopupVariationTeamUp", 1);
+            Do("click CreateTable");
+            Assert.True(Host.RunUntil(() => Engine.ActiveScene == "PrivateTableCreated_TeamUp", 120), Host.Show());
+            Host.RunFor(0.1f);
+            return Find("RoomCodeText").GetComponent<Text>().text;
+        }
+
+        /// <summary>Another device creates a table (Private Table or Team Up) with this bet option; returns its code.</summary>
+        protected string CreateTable(HostProcess device, string menuButton, int betOption, string scene)
+        {
+            device.Send("click " + menuButton);
+            device.WaitForScreen("BetDropDownList: dropdown .*" + betOption + " [0-9]", Wait, Host);
+            device.Send("pick BetDropDownList " + betOption, "click CreateTable");
+            device.WaitFor("^-- scene " + scene + "$", Wait, Host);
+            return Regex.Match(device.WaitForScreen("RoomCodeText: \"[0-9]+\"", Wait, Host), "[0-9]+").Value;
+        }
+
+        protected void JoinTeamUpTable(HostProcess device, string code)
+        {
+            device.Send("click ButtonTeamUp");
+            device.WaitForScreen("<ImagePopupVariationTeamUp>", Wait, Host);
+            device.Send("type InputFieldRoomCode " + code, "click JoinTable");
+            device.WaitFor("^-- scene PrivateTableCreated_TeamUp", Wait, Host);
         }
 
         public new void Dispose()

@@ -1,7 +1,5 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -9,23 +7,6 @@ namespace Tests
     /// <summary>Job 9: team-up, two teams of two by their share codes, from the Menu button to the board on all four devices.</summary>
     public class TeamUpTests : OnlineTest
     {
-        string CreateTeamUpTable()
-        {
-            Open("ButtonTeamUp", "ImagePopupVariationTeamUp", 1);
-            Do("click CreateTable");
-            Assert.True(Host.RunUntil(() => Engine.ActiveScene == "PrivateTableCreated_TeamUp", 120), Host.Show());
-            Host.RunFor(0.1f);
-            return Find("RoomCodeText").GetComponent<Text>().text;
-        }
-
-        static void JoinTeamUpTable(HostProcess device, string code, GameHost.GameHost game)
-        {
-            device.Send("click ButtonTeamUp");
-            device.WaitForScreen("<ImagePopupVariationTeamUp>", Wait, game);
-            device.Send("type InputFieldRoomCode " + code, "click JoinTable");
-            device.WaitFor("^-- scene PrivateTableCreated_TeamUp", Wait, game);
-        }
-
         [Fact]
         public void Job9_TwoTeamsOfTwoMeetByTheirShareCodesAndAllLoadTheBoardWithTheirTeams()
         {
@@ -38,14 +19,10 @@ namespace Tests
 
             string code = CreateTeamUpTable();
             Assert.Matches("^[0-9]+$", code);
-            JoinTeamUpTable(others[0], code, Host);
-            others[1].Send("click ButtonTeamUp");
-            others[1].WaitForScreen("BetDropDownList: dropdown .*1 200", Wait, Host);
-            others[1].Send("pick BetDropDownList 1", "click CreateTable");
-            others[1].WaitFor("^-- scene PrivateTableCreated_TeamUp", Wait, Host);
-            string otherCode = Regex.Match(others[1].WaitForScreen("RoomCodeText: \"[0-9]+\"", Wait, Host), "[0-9]+").Value;
+            JoinTeamUpTable(others[0], code);
+            string otherCode = CreateTable(others[1], "ButtonTeamUp", 1, "PrivateTableCreated_TeamUp");
             Assert.NotEqual(code, otherCode);
-            JoinTeamUpTable(others[2], otherCode, Host);
+            JoinTeamUpTable(others[2], otherCode);
 
             foreach (HostProcess other in others) other.WaitFor("^-- scene GamePlay", Wait, Host);
             Until(() => Engine.ActiveScene == "GamePlay", "the board");
