@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's player loop (not available on this machine). Not a Unity type:
 // the host program drives it. It keeps the scene's objects, calls Awake/OnEnable/Start/Update/
 // OnDisable/OnDestroy as Unity orders them, resumes coroutines, fires Invoke, destroys objects at
-// the end of the frame and loads scenes through the builders that the host registers.
+// the end of the frame and loads scenes through the builders that the host registers (objects
+// marked DontDestroyOnLoad stay).
 using System;
 using System.Collections.Generic;
 
