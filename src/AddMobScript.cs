@@ -31,6 +31,12 @@ public class AddMobScript : MonoBehaviour
         this.RequestRewardedVideo();
     }
 
+    // The ad is one for the whole app: a Menu opened again must not redeem one video twice.
+    private void OnDestroy()
+    {
+        if (this.rewardBasedVideo != null) this.rewardBasedVideo.OnAdRewarded -= new EventHandler<Reward>(this.HandleRewardBasedVideoRewarded);
+    }
+
     private void RequestRewardedVideo()
     {
         string adUnitId = "YOUR_REWARDED_AD_UNIT_ID";

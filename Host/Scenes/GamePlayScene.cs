@@ -134,6 +134,7 @@ namespace GameHost
 
             BuildWinPopups(canvas, setup);
             BuildChatAndEmoji(canvas, prefabs, setup);
+            BuildExitAndWinPrize(canvas, setup);
 
             setup.ResponsePopup = ResponsePopup(canvas);
             setup.LoaderPanel = Ui.LoaderPanel(canvas, out GameObject _);
@@ -199,6 +200,24 @@ namespace GameHost
             teamUp.Button_Lobby.onClick.AddPersistentListener(setup, "GoToLobby");
             teamUp.Button_Share = Ui.Button(team.transform, "ButtonShare", "Share");
             setup.WinPopup_TeamUp_Offline = team;
+        }
+
+        /// <summary>Escape's exit popup (leave for the Menu, or stay), and the win prize button and its popup that an online game shows.</summary>
+        static void BuildExitAndWinPrize(Transform canvas, GameBoardSetup setup)
+        {
+            GameObject exit = Ui.Obj("ExitPopup", canvas, false);
+            Ui.Text(exit.transform, "TextMessage", "Leave the game?");
+            Ui.Button(exit.transform, "ButtonYes", "Yes").onClick.AddPersistentListener(setup, "GoToLobby");
+            Ui.Button(exit.transform, "ButtonNo", "No").onClick.AddPersistentListener(exit, "SetActive", false);
+            Ui.Obj("ExitGame", canvas).AddComponent<ExitPopupTeamUp>().popup = exit;
+
+            WinPrizePopup prize = Ui.Obj("WinPrize", canvas).AddComponent<WinPrizePopup>();
+            Button button = Ui.Button(canvas, "ButtonWinPrize", "Prize");
+            button.onClick.AddPersistentListener(prize, "WinPopup");
+            button.gameObject.SetActive(false);
+            prize.ButtonWinPrize = button.gameObject;
+            prize.ButtonWinPrizePopup = Ui.Obj("ButtonWinPrizePopup", canvas, false);
+            Ui.Text(prize.ButtonWinPrizePopup.transform, "TextMessage", "The winner takes the bets");
         }
 
         /// <summary>Chat and emoji (online only: their buttons stay hidden offline).</summary>

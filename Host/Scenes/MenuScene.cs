@@ -38,6 +38,8 @@ namespace GameHost
             settings.ButtonSettings = Ui.Button(canvas, "ButtonSettings", "Settings");
             PopupWatchVideo video = scripts.AddComponent<PopupWatchVideo>();
             video.ButtonWatchFreeVideo = Ui.Button(canvas, "ButtonWatchFreeVideo", "Free Gold");
+            video.ButtonWatchFreeVideo.gameObject.AddComponent<ButtonsAniamtion>();
+            Ui.Image(video.ButtonWatchFreeVideo.transform, "Coin").gameObject.AddComponent<RotateRound>();
             PopupFriendsActive friends = scripts.AddComponent<PopupFriendsActive>();
             friends.RClient = rest;
             friends.ButtonFriendsActive = Ui.Button(canvas, "ButtonFriendsActive", "Friends");
@@ -109,8 +111,8 @@ namespace GameHost
             settings.ImagePopupBg = video.ImagePopupBg = friends.ImagePopupBg = noFriends.ImagePopupBg = bg;
             p = Popup(canvas, "ImageSettingsPopup", out settings.ButtonClosePopup);
             settings.ImageSettingsPopup = p.gameObject;
+            p.gameObject.AddComponent<ButtonsAniamtion>();
             Button buttonRules = Ui.Button(p, "ButtonRules", "Rules");
-            buttonRules.onClick.AddPersistentListener(Rules(canvas), "SetActive", true);
 
             p = Popup(canvas, "ImageWatchFreeVideoPopup", out video.ButtonClosePopup);
             video.ImageWatchFreeVideoPopup = p.gameObject;
@@ -144,6 +146,24 @@ namespace GameHost
             Transform prefabs = Ui.Obj("Prefabs", null, false).transform;
             friends.FreindData_Prefab = FriendRow(prefabs, rest);
             Rows(prefabs);
+            // Each Rules click opens a fresh copy: the popup's close destroys it.
+            GameObject rules = Rules(prefabs);
+            buttonRules.onClick.AddListener(() => Object.Instantiate(rules, canvas));
+            GameSoundManger sounds = Ui.Obj("GameSoundManger").AddComponent<GameSoundManger>();
+            sounds.PushNotificationPopupParent = canvas;
+            sounds.PushNotificationPopup_Prefab = ChallengePopup(prefabs);
+        }
+
+        /// <summary>The challenge popup that a push opens (GameSoundManger): the message, the challenger's picture, Join now and Later.</summary>
+        static GameObject ChallengePopup(Transform prefabs)
+        {
+            GameObject popup = Ui.Obj("ChallengePopup", prefabs);
+            PushNotificationDataFields fields = popup.AddComponent<PushNotificationDataFields>();
+            fields.picture = Ui.Image(popup.transform, "picture");
+            fields.mSG = Ui.Text(popup.transform, "mSG");
+            fields.JoinNow = Ui.Button(popup.transform, "JoinNow", "Join now").gameObject;
+            fields.LaterJoin = Ui.Button(popup.transform, "LaterJoin", "Later").gameObject;
+            return popup;
         }
 
         /// <summary>An inactive popup with its close button.</summary>
@@ -226,9 +246,9 @@ namespace GameHost
         }
 
         /// <summary>The rules popup: a tab button (label as child 0) and a page per mode.</summary>
-        static GameObject Rules(Transform canvas)
+        static GameObject Rules(Transform prefabs)
         {
-            GameObject popup = Ui.Obj("PopupRules", canvas, false);
+            GameObject popup = Ui.Obj("PopupRules", prefabs);
             PopupRules rules = popup.AddComponent<PopupRules>();
             Transform p = popup.transform;
             rules.ButtonClassic = Ui.Button(p, "ButtonClassic", "Classic");

@@ -71,12 +71,16 @@ namespace OneSignalPush
             };
         }
 
-        /// <summary>The host's push: received while the game runs, then opened when the player taps it.</summary>
+        /// <summary>The host's push: received while the game runs, then opened when the player taps it. A handler's exception is logged, as Unity logs it.</summary>
         public static void Deliver(string body, Dictionary<string, object> additionalData, bool open)
         {
             OSNotification n = new OSNotification { payload = new OSNotificationPayload { body = body, additionalData = additionalData } };
-            if (!open) { received?.Invoke(n); return; }
-            opened?.Invoke(new OSNotificationOpenedResult { notification = n, action = new OSNotificationAction { actionID = "" } });
+            try
+            {
+                if (!open) { received?.Invoke(n); return; }
+                opened?.Invoke(new OSNotificationOpenedResult { notification = n, action = new OSNotificationAction { actionID = "" } });
+            }
+            catch (Exception e) { UnityEngine.Debug.LogException(e); }
         }
     }
 }

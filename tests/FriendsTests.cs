@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Job 15: the Facebook friends who play, the buddies, a friend's profile and removing a buddy.</summary>
+    public class FriendsTests : MenuTest
+    {
+        const string Row = "FreindData_Prefab(Clone)";
+        readonly string bobFb = "fb-" + Guid.NewGuid().ToString("N");
+
+        /// <summary>Bob signs in with Facebook on his own phone (PlayerPrefs file), then Ann, his Facebook friend, on this one; Bob's user id.</summary>
+        string BobThenAnn()
+        {
+            string annPrefs = PlayerPrefs.FilePath;
+            Set("GAME_PLAYERPREFS", annPrefs + ".bob");
+            SignIn(bobFb + "|Bob|Ray|bob@example.com");
+            string bobId = PlayerPrefs.GetString("USER_ID");
+            File.Delete(PlayerPrefs.FilePath);
+            Set("GAME_PLAYERPREFS", annPrefs);
+            SignIn("fb-" + Guid.NewGuid().ToString("N") + "|Ann|Lee|ann@example.com", bobFb);
+            return bobId;
+        }
+
+        /// <summary>Ann and Bob become buddies as an accepted buddy request in a game makes them (job 12).</summary>
+        void AcceptBuddy(string bobId)
+        {
+            bool replied = false;
+            PopupProfile.Instance.RClient.SendBuddyRequestAcceptedData(r => replied = true, r => replied = true, PlayerPrefs.GetString("USER_ID"), bobId, "");
+            Assert.True(Host.RunUntil(() => replied, Wait));
+        }
+
+        static string Sprite(string tab) { return Find(tab).GetComponent<Image>().sprite.name; }
+
+        [Fact]
+        public void Job15_FriendsWhoPlayTheirProfileAndRemovingABuddy()
+        {
+            string bobId = BobThenAnn();
+            ClickUntil("ButtonFriendsActive", () => Find("FreindList/" + Row) != null);
+            Assert.Equal("Bob Ray", TextOf("FreindList/" + Row + "/Text_UserName"));
+            Assert.Equal(bobId, TextOf("FreindList/" + Row + "/User_ID"));
+            ClickUntil("FreindList/" + Row + "/Btn_PlayerProfile", () => Find("MyPlayerProfile") != null);
+            Assert.Equal("Bob Ray", TextOf("MyPlayerProfile/username"));
+            Do("click Close_Btn");
+
+            AcceptBuddy(bobId);
+            ClickUntil("Buddy", () => Find("BuddyList/" + Row) != null);
+            Assert.Equal(("red", "Green"), (Sprite("Buddy"), Sprite("FbFreind")));
+            Assert.Null(Find("FreindList"));
+            ClickUntil("BuddyList/" + Row + "/Btn_PlayerProfile", () => Find("MyPlayerProfile") != null);
+            ClickUntil("BuddyIcon", () => Find("MyPlayerProfile") == null);
+            Host.RunFor(1.1f);
+            Assert.Null(Find("BuddyList/" + Row));
+
+            Do("click FbFreind");
+            Assert.Equal(("Green", "red"), (Sprite("Buddy"), Sprite("FbFreind")));
+            Do("click Buddy");
+            Host.RunFor(1f);
+            Assert.Null(Find("BuddyList/" + Row));
+            Assert.NotNull(Find("BuddyList"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ABuddyIconOnAFriendWhoIsNoBuddyRemovesNothing()
+        {
+            BobThenAnn();
+            ClickUntil("ButtonFriendsActive", () => Find("FreindList/" + Row) != null);
+            ClickUntil("FreindList/" + Row + "/Btn_PlayerProfile", () => Find("MyPlayerProfile") != null);
+            Do("click BuddyIcon");
+            Host.RunFor(1.5f);
+            Assert.NotNull(Find("MyPlayerProfile"));
+            Assert.NotNull(Find("FreindList/" + Row));
+        }
+    }
+}
