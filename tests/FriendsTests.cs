@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
+using System.Text.Json;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -62,6 +66,42 @@ namespace Tests
             Assert.Null(Find("BuddyList/" + Row));
             Assert.NotNull(Find("BuddyList"));
             Assert.Empty(Engine.Errors);
+        }
+
+        /// <summary>The first push that the back end keeps for a user (what the push service would deliver), as the host's push command takes it.</summary>
+        static string PushFor(string userId)
+        {
+            using HttpClient http = new HttpClient();
+            var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["userId"] = userId });
+            string reply = http.PostAsync(Environment.GetEnvironmentVariable("GAME_BASE_URL") + "push-outbox", form).Result.Content.ReadAsStringAsync().Result;
+            return "push " + JsonDocument.Parse(reply).RootElement.GetProperty("data")[0].GetRawText();
+        }
+
+        [Fact]
+        public void Job15And17_AChallengeOpensAPrivateTableAndThePushJoinsTheFriendToIt()
+        {
+            SignIn(bobFb + "|Bob|Ray|bob@example.com");
+            string bobId = PlayerPrefs.GetString("USER_ID");
+            using HostProcess ann = new HostProcess("GAME_LOCATION=51.5,-0.12", "GAME_FB_USER=fb-ann-" + Guid.NewGuid().ToString("N") + "|Ann|Lee|ann@example.com", "GAME_FB_FRIENDS=" + bobFb);
+            ann.WaitFor("^-- scene Login", 40, Host);
+            ann.Send("click ButtonFb");
+            ann.WaitFor("^-- scene Menu", 40, Host);
+            ann.Send("click ButtonFriendsActive");
+            ann.WaitForScreen("\\[Btn_Challenge\\]", 40, Host);
+            ann.Send("click Btn_Challenge");
+            ann.WaitForScreen("BetDropDownList: dropdown .*1 200", 40, Host);
+            ann.Send("pick BetDropDownList 1", "click CreateTable");
+            ann.WaitFor("^-- scene PrivateTableCreated", 40, Host);
+            string code = Regex.Match(ann.WaitForScreen("RoomCodeText: \"[0-9]{7}\"", 40, Host), "[0-9]{7}").Value;
+
+            Do(PushFor(bobId));
+            Host.Frame();
+            Assert.Equal("Ann Lee Challenged you for a match.(Bet: 200)", TextOf("ChallengePopup(Clone)/mSG"));
+            Do("click JoinNow");
+            Assert.True(HostProcess.RunInRealTime(Host, () => Engine.ActiveScene == "PrivateTableCreated", 40), Host.Show());
+            Host.Frame();
+            Assert.Equal(code, TextOf("RoomCodeText"));
+            ann.WaitForScreen("\\[StartGame\\]", 40, Host);
         }
 
         [Fact]

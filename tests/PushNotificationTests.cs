@@ -41,6 +41,18 @@ namespace Tests
         }
 
         [Fact]
+        public void JoinNowForABetAboveTheGoldAsksToBuyGold()
+        {
+            SignIn();
+            Do(Challenge.Replace("\"200\"", "\"5000\""));
+            Host.Frame();
+            Do("click JoinNow");
+            Assert.True(Host.RunUntil(() => Message() != null, Wait), Host.Show());
+            Assert.Equal("Please Buy Gold", Message());
+            Assert.False(PhotonNetwork.inRoom);
+        }
+
+        [Fact]
         public void JoinNowWithoutATableCodeDoesNothing()
         {
             SignIn();
