@@ -20,6 +20,8 @@ namespace GameHost
         /// <summary>Adds the board to `show` in the GamePlay scene (its builder sets it).</summary>
         public static Func<string> ShowBoard;
         static StandIn.Backend.BackendServer backend;
+        /// <summary>The stand-in back end that Configure started (null when another instance serves it).</summary>
+        public static StandIn.Backend.BackendServer Backend { get { return backend; } }
 
         /// <summary>Scenes in build order, for Application.LoadLevel(int).</summary>
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>
@@ -28,6 +30,7 @@ namespace GameHost
             { "Login", LoginScene.Build },
             { "Menu", MenuScene.Build },
             { "GamePlay", GamePlayScene.Build },
+            { "Sample", SampleScene.Build },
         };
 
         /// <summary>
@@ -45,6 +48,8 @@ namespace GameHost
                 catch (System.Net.HttpListenerException) { backend = null; }
                 Environment.SetEnvironmentVariable("GAME_BASE_URL", backend != null ? backend.BaseUrl : "http://127.0.0.1:" + port + "/api/");
             }
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_PAYMENT_URL")))
+                Environment.SetEnvironmentVariable("GAME_PAYMENT_URL", new Uri(Environment.GetEnvironmentVariable("GAME_BASE_URL")).GetLeftPart(UriPartial.Authority) + "/payment/Payment?");
             Engine.SceneBuilders.Clear();
             Engine.BuildScenes.Clear();
             foreach (var scene in Scenes)
@@ -270,7 +275,7 @@ namespace GameHost
             Text t = go.GetComponent<Text>();
             if (t != null)
             {
-                if (go.transform.parent != null && go.transform.parent.GetComponent<Button>() != null) return null;
+                if (go.transform.parent != null && go.transform.parent.GetComponent<Button>() != null && go.transform.parent.GetComponentInChildren<Text>() == t) return null;
                 if (go.transform.parent != null && go.transform.parent.GetComponent<InputField>() != null) return null;
                 return string.IsNullOrEmpty(t.text) ? null : go.name + ": \"" + t.text + "\"";
             }

@@ -222,7 +222,7 @@ public class Constants
 
     public static readonly string GAME_WINNER = Constants.BASE_URL + "game-winner";
 
-    public static readonly string SEND_REQUEST_FOR_GOLD_PURCHASE = "http://203.0.113.11:83/payment/Payment?";
+    public static readonly string SEND_REQUEST_FOR_GOLD_PURCHASE = System.Environment.GetEnvironmentVariable("GAME_PAYMENT_URL") ?? "http://203.0.113.11:83/payment/Payment?";
 
     public static readonly string SEND_REQUEST_FOR_FBFREINDLIST = Constants.BASE_URL + "facebook-friend-list";
 

@@ -80,6 +80,7 @@ namespace GameHost
             p = Popup(canvas, "ImageProfilePopup", out Button close);
             close.onClick.AddPersistentListener(p.gameObject, "SetActive", false);
             buttonProfile.onClick.AddPersistentListener(p.gameObject, "SetActive", true);
+            buttonProfile.onClick.AddPersistentListener(profile, "ShowProfile");
             profile.Level = Ui.Text(p, "Level");
             profile.TotalEarning = Ui.Text(p, "TotalEarning");
             profile.CurrentGold = Ui.Text(p, "CurrentGold");
@@ -90,6 +91,10 @@ namespace GameHost
             profile.Player4Win = Ui.Text(p, "Player4Win");
             profile.UserNameEditProfile = Ui.Input(p, "UserNameEditProfile");
             profile.EditConfirmButton = Ui.Button(p, "EditConfirmButton", "Confirm");
+            profile.EditConfirmButton.onClick.AddPersistentListener(profile, "ConfirmCountry");
+            Ui.Button(p, "ButtonSaveProfile", "Save").onClick.AddPersistentListener(profile, "SaveProfile");
+            profile.AvatarList = Ui.Obj("AvatarList", p).transform;
+            profile.CountryList = Ui.Obj("CountryList", p).transform;
 
             p = Popup(canvas, "ImageGoldPopup", out close);
             close.onClick.AddPersistentListener(p.gameObject, "SetActive", false);
@@ -103,6 +108,16 @@ namespace GameHost
             }
             profile.SelectOptionPopup = Popup(canvas, "SelectOptionPopup", out close).gameObject;
             close.onClick.AddPersistentListener(profile.SelectOptionPopup, "SetActive", false);
+            Ui.Button(profile.SelectOptionPopup.transform, "ButtonInApp", "In-App Store").onClick.AddPersistentListener(profile, "PurchaseInApp");
+            Ui.Button(profile.SelectOptionPopup.transform, "ButtonWebPayment", "Web Payment").onClick.AddPersistentListener(profile, "PurchaseOnWeb");
+
+            // League tables.
+            p = Popup(canvas, "ImageLeaguePopup", out close);
+            close.onClick.AddPersistentListener(p.gameObject, "SetActive", false);
+            Button buttonLeague = Ui.Button(canvas, "ButtonLeague", "League");
+            buttonLeague.onClick.AddPersistentListener(p.gameObject, "SetActive", true);
+            buttonLeague.onClick.AddPersistentListener(profile, "ShowLeagues");
+            profile.LeagueList = Ui.Obj("LeagueList", p).transform;
 
             // Settings, rules, video and friends, over a shared background.
             GameObject bg = Ui.Obj("ImagePopupBg", canvas, false);
@@ -143,7 +158,7 @@ namespace GameHost
             // Prefabs, out of the scene until code instantiates them.
             Transform prefabs = Ui.Obj("Prefabs", null, false).transform;
             friends.FreindData_Prefab = FriendRow(prefabs, rest);
-            Rows(prefabs);
+            Rows(prefabs, profile);
         }
 
         /// <summary>An inactive popup with its close button.</summary>
@@ -289,21 +304,27 @@ namespace GameHost
         /// <summary>
         /// Country, avatar and league rows for the lists that the back end fills: each row button
         /// calls Prefabs with itself (country id as child 0 and tick mark as child 3; picture URL as
-        /// child 1 and tick mark as child 2), and a league row's start button has its label as child 0.
+        /// child 1 and tick mark as child 2), and a league row's start button (its label as child 0) is
+        /// child 0, its prize and wait texts children 1 and 2.
         /// </summary>
-        static void Rows(Transform prefabs)
+        static void Rows(Transform prefabs, PopupProfile profile)
         {
             Button country = RowButton(prefabs, "CountryRow_Prefab", "OnSelectCountry");
             Ui.Text(country.transform, "CountryId");
             Ui.Text(country.transform, "CountryName");
             Ui.Image(country.transform, "CountryFlag");
-            Ui.Image(country.transform, "TickMark").gameObject.SetActive(false);
+            Ui.Text(country.transform, "TickMark", "✓").gameObject.SetActive(false);
+            profile.CountryRow_Prefab = country.gameObject;
             Button avatar = RowButton(prefabs, "AvatarRow_Prefab", "OnSelectProfiolePic");
             Ui.Image(avatar.transform, "Picture");
             Ui.Text(avatar.transform, "PictureUrl");
-            Ui.Image(avatar.transform, "TickMark").gameObject.SetActive(false);
+            Ui.Text(avatar.transform, "TickMark", "✓").gameObject.SetActive(false);
+            profile.AvatarRow_Prefab = avatar.gameObject;
             StartLeagueGame league = Ui.Obj("LeagueRow_Prefab", prefabs).AddComponent<StartLeagueGame>();
             league.StartBtnLeague = Ui.Button(league.transform, "StartBtnLeague", "Start");
+            Ui.Text(league.transform, "Prize");
+            Ui.Text(league.transform, "Wait");
+            profile.LeagueRow_Prefab = league.gameObject;
         }
 
         static Button RowButton(Transform prefabs, string name, string method)

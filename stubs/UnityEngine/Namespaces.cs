@@ -4,8 +4,3 @@ namespace UnityEngine.Networking
 {
     internal static class NamespaceMarker { }
 }
-
-namespace UnityEngine.Purchasing
-{
-    internal static class NamespaceMarker { }
-}
