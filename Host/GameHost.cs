@@ -158,6 +158,7 @@ namespace GameHost
             Button b = go == null ? null : go.GetComponent<Button>();
             if (b == null) return "no active button named " + name;
             if (!b.interactable || !b.enabled) return name + " is not interactable";
+            if (go.GetComponent<Image>() != null && !go.GetComponent<Image>().enabled) return name + " is hidden";
             b.onClick.Invoke();
             Frame();
             return "";

@@ -185,8 +185,9 @@ public class PopupProfile : MonoBehaviour
                 row.TableCode = league.roomName;
                 row.WinGoldAmt = league.goldPrize;
                 row.WaitMinutes = league.waitMinute;
-                row.transform.GetChild(1).GetComponent<Text>().text = "Prize " + league.goldPrize + " gold";
-                row.transform.GetChild(2).GetComponent<Text>().text = "Starts in " + league.waitMinute + " min";
+                row.transform.GetChild(1).GetComponent<Text>().text = league.userName;
+                row.transform.GetChild(2).GetComponent<Text>().text = "Prize " + league.goldPrize + " gold";
+                row.transform.GetChild(3).GetComponent<Text>().text = "Starts in " + league.waitMinute + " min";
                 row.StartBtnLeague.onClick.AddListener(() => WaitMinutes = league.waitMinute);
             }
         }, Menu.Instance.ShowMessagePopup);

@@ -305,7 +305,7 @@ namespace GameHost
         /// Country, avatar and league rows for the lists that the back end fills: each row button
         /// calls Prefabs with itself (country id as child 0 and tick mark as child 3; picture URL as
         /// child 1 and tick mark as child 2), and a league row's start button (its label as child 0) is
-        /// child 0, its prize and wait texts children 1 and 2.
+        /// child 0, its name, prize and wait texts children 1 to 3.
         /// </summary>
         static void Rows(Transform prefabs, PopupProfile profile)
         {
@@ -322,6 +322,7 @@ namespace GameHost
             profile.AvatarRow_Prefab = avatar.gameObject;
             StartLeagueGame league = Ui.Obj("LeagueRow_Prefab", prefabs).AddComponent<StartLeagueGame>();
             league.StartBtnLeague = Ui.Button(league.transform, "StartBtnLeague", "Start");
+            Ui.Text(league.transform, "League");
             Ui.Text(league.transform, "Prize");
             Ui.Text(league.transform, "Wait");
             profile.LeagueRow_Prefab = league.gameObject;
