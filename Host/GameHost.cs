@@ -22,6 +22,7 @@ namespace GameHost
         static StandIn.Backend.BackendServer backend;
         /// <summary>The stand-in back end that Configure started (null when another instance serves it).</summary>
         public static StandIn.Backend.BackendServer Backend { get { return backend; } }
+        static StandIn.Photon.PhotonRelay relay;
 
         /// <summary>Scenes in build order, for Application.LoadLevel(int).</summary>
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>
@@ -31,12 +32,14 @@ namespace GameHost
             { "Menu", MenuScene.Build },
             { "GamePlay", GamePlayScene.Build },
             { "Sample", SampleScene.Build },
+            { "PrivateTableCreated", PrivateTableCreatedScene.Build },
+            { "PrivateTableCreated_TeamUp", PrivateTableCreatedScene.BuildTeamUp },
         };
 
         /// <summary>
         /// Points the game at the back end: GAME_BASE_URL when set, or else the stand-in back end,
         /// started here on 127.0.0.1 at GAME_BACKEND_PORT (0 = any free port), unless another game
-        /// instance already serves it there.
+        /// instance already serves it there. Starts the Photon relay the same way at GAME_PHOTON_PORT.
         /// </summary>
         public static void Configure()
         {
@@ -50,6 +53,13 @@ namespace GameHost
             }
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_PAYMENT_URL")))
                 Environment.SetEnvironmentVariable("GAME_PAYMENT_URL", new Uri(Environment.GetEnvironmentVariable("GAME_BASE_URL")).GetLeftPart(UriPartial.Authority) + "/payment/Payment?");
+            if (relay == null)
+            {
+                // The Photon relay, likewise at GAME_PHOTON_PORT; the port found is written back for child processes.
+                relay = new StandIn.Photon.PhotonRelay(int.Parse(Environment.GetEnvironmentVariable("GAME_PHOTON_PORT") ?? "8771"));
+                try { relay.Start(); Environment.SetEnvironmentVariable("GAME_PHOTON_PORT", relay.Port.ToString()); }
+                catch (System.Net.Sockets.SocketException) { relay = null; }
+            }
             Engine.SceneBuilders.Clear();
             Engine.BuildScenes.Clear();
             foreach (var scene in Scenes)
@@ -354,6 +364,8 @@ namespace GameHost
         {
             backend?.Dispose();
             backend = null;
+            relay?.Dispose();
+            relay = null;
         }
     }
 }

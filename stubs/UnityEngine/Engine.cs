@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(MonoBehaviour owner, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object obj, float due)> destroyQueue = new List<(Object, float)>();
+        static readonly List<GameObject> kept = new List<GameObject>();
         static int loading;
         static string pendingScene;
 
@@ -56,6 +57,9 @@ namespace UnityEngine
         internal static void AddRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
 
         internal static void RemoveRoot(GameObject go) { roots.Remove(go); }
+
+        /// <summary>DontDestroyOnLoad: the object stays when another scene loads.</summary>
+        internal static void Keep(GameObject go) { kept.Add(go); }
 
         /// <summary>Registers a clone made by Instantiate and wakes its scripts.</summary>
         internal static void Adopt(GameObject root, Transform parent)
@@ -175,7 +179,7 @@ namespace UnityEngine
         {
             pendingScene = null;
             foreach (GameObject root in roots.ToArray())
-                root.DestroyNow();
+                if (!kept.Contains(root)) root.DestroyNow();
             coroutines.RemoveAll(c => c.done || c.owner.destroyed);
             ActiveScene = name;
             int firstNew = all.Count;
@@ -190,6 +194,7 @@ namespace UnityEngine
         public static void Frame(float dt)
         {
             if (pendingScene != null) LoadSceneNow(pendingScene);
+            global::PhotonNetwork.Poll();
             FrameCount++;
             DeltaTime = dt * UnityEngine.Time.timeScale;
             Time += DeltaTime;
@@ -233,11 +238,19 @@ namespace UnityEngine
                 if (!mb.destroyed && mb.gameObject.activeInHierarchy) mb.CallByName("OnApplicationPause", paused);
         }
 
+        /// <summary>Sends a message by name to every script on an active object that has the method (Photon's callbacks).</summary>
+        internal static void SendMessageToAll(string method, object arg)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (!mb.destroyed && mb.gameObject.activeInHierarchy) mb.CallByName(method, arg);
+        }
+
         /// <summary>Destroys everything, for a fresh start.</summary>
         public static void Reset()
         {
+            global::PhotonNetwork.Reset();
             foreach (GameObject root in roots.ToArray()) root.DestroyNow();
-            all.Clear(); roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
+            all.Clear(); roots.Clear(); kept.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
             pendingScene = null;
             ActiveScene = "";
             Errors.Clear();
