@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,6 +11,33 @@ namespace Tests
         {
             Do("click ButtonLeague");
             Assert.True(Host.RunUntil(() => Find("Bronze League") != null, 120), Host.Show());
+        }
+
+        [Fact]
+        public void Job18_TwoPlayersJoinALeagueTableAndItsMasterStartsTheGameAfterTheWait()
+        {
+            HostProcess other = Devices(1)[0];
+            StartLeagueGame bronze = Find("Bronze League").GetComponent<StartLeagueGame>();
+            Do("click Bronze League/StartBtnLeague");
+            Assert.True(Host.RunUntil(() => Engine.ActiveScene == "PrivateTableCreated", 120), Host.Show());
+            Host.RunFor(0.1f);
+            Assert.Equal(bronze.WaitMinutes, PopupProfile.Instance.WaitMinutes);
+            Assert.Equal("7000001", PhotonNetwork.room.name);
+            Assert.Contains("TextWait: \"Waiting for the league's players...\"", Host.Show());
+            Assert.Null(Find("BackButton"));
+
+            other.Send("click ButtonLeague");
+            other.WaitForScreen("League: \"Bronze League\"", Wait, Host);
+            other.Send("click Bronze League/StartBtnLeague");
+            other.WaitFor("^-- scene PrivateTableCreated$", Wait, Host);
+            Until(() => PhotonNetwork.room.PlayerCount == 2, "the other player in the league room");
+            Host.RunFor(bronze.WaitMinutes * 60 - 2);
+            Assert.Equal("PrivateTableCreated", Engine.ActiveScene);
+            Host.RunFor(2);
+            Until(() => Engine.ActiveScene == "GamePlay", "the board");
+            other.WaitFor("^-- scene GamePlay", Wait, Host);
+            Assert.Equal("1000", PlayerPrefs.GetString("CURRENT_GOLD"));
+            Assert.Empty(Engine.Errors);
         }
 
         [Fact]

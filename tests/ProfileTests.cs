@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using UnityEngine;
@@ -7,23 +6,15 @@ using Xunit;
 namespace Tests
 {
     /// <summary>A guest signed in with a location, on the Menu.</summary>
-    public abstract class GuestOnMenuTest : GameTest
+    public abstract class GuestOnMenuTest : OnlineTest
     {
-        protected GuestOnMenuTest()
-        {
-            Environment.SetEnvironmentVariable("GAME_LOCATION", "51.5,-0.12");
-            Host.Boot("Login");
-            Host.Frame();
-            Do("click ButtonGuest");
-            Assert.True(Host.RunUntil(() => Engine.ActiveScene == "Menu", 120), Host.Show());
-            Host.RunFor(0.1f);
-        }
+        protected GuestOnMenuTest() { SignInAsGuest(); }
 
         /// <summary>The message popup's text, once the back end's reply has shown it.</summary>
         protected string Reply()
         {
-            Assert.True(Host.RunUntil(() => Find("ResponsePopup") != null, 120), Host.Show());
-            return Find("ResponsePopup/TextMessage").GetComponent<UnityEngine.UI.Text>().text;
+            Assert.True(Host.RunUntil(() => Message() != null, 120), Host.Show());
+            return Message();
         }
     }
 
