@@ -20,6 +20,8 @@ namespace GameHost
         /// <summary>Adds the board to `show` in the GamePlay scene (its builder sets it).</summary>
         public static Func<string> ShowBoard;
         static StandIn.Backend.BackendServer backend;
+        /// <summary>The stand-in back end that Configure started (null when another instance serves it).</summary>
+        public static StandIn.Backend.BackendServer Backend { get { return backend; } }
         static StandIn.Photon.PhotonRelay relay;
 
         /// <summary>Scenes in build order, for Application.LoadLevel(int).</summary>
@@ -29,6 +31,7 @@ namespace GameHost
             { "Login", LoginScene.Build },
             { "Menu", MenuScene.Build },
             { "GamePlay", GamePlayScene.Build },
+            { "Sample", SampleScene.Build },
             { "PrivateTableCreated", PrivateTableCreatedScene.Build },
             { "PrivateTableCreated_TeamUp", PrivateTableCreatedScene.BuildTeamUp },
         };
@@ -48,6 +51,8 @@ namespace GameHost
                 catch (System.Net.HttpListenerException) { backend = null; }
                 Environment.SetEnvironmentVariable("GAME_BASE_URL", backend != null ? backend.BaseUrl : "http://127.0.0.1:" + port + "/api/");
             }
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_PAYMENT_URL")))
+                Environment.SetEnvironmentVariable("GAME_PAYMENT_URL", new Uri(Environment.GetEnvironmentVariable("GAME_BASE_URL")).GetLeftPart(UriPartial.Authority) + "/payment/Payment?");
             if (relay == null)
             {
                 // The Photon relay, likewise at GAME_PHOTON_PORT; the port found is written back for child processes.
@@ -163,6 +168,7 @@ namespace GameHost
             Button b = go == null ? null : go.GetComponent<Button>();
             if (b == null) return "no active button named " + name;
             if (!b.interactable || !b.enabled) return name + " is not interactable";
+            if (go.GetComponent<Image>() != null && !go.GetComponent<Image>().enabled) return name + " is hidden";
             b.onClick.Invoke();
             Frame();
             return "";
@@ -280,7 +286,7 @@ namespace GameHost
             Text t = go.GetComponent<Text>();
             if (t != null)
             {
-                if (go.transform.parent != null && go.transform.parent.GetComponent<Button>() != null) return null;
+                if (go.transform.parent != null && go.transform.parent.GetComponent<Button>() != null && go.transform.parent.GetComponentInChildren<Text>() == t) return null;
                 if (go.transform.parent != null && go.transform.parent.GetComponent<InputField>() != null) return null;
                 return string.IsNullOrEmpty(t.text) ? null : go.name + ": \"" + t.text + "\"";
             }
