@@ -151,6 +151,8 @@ namespace GameHost
         {
             GameObject go = Find(name);
             Button b = go == null ? null : go.GetComponent<Button>();
+            Toggle toggle = go == null ? null : go.GetComponent<Toggle>();
+            if (toggle != null) { toggle.isOn = !toggle.isOn; Frame(); return ""; }
             if (b == null) return "no active button named " + name;
             if (!b.interactable || !b.enabled) return name + " is not interactable";
             b.onClick.Invoke();

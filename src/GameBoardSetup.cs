@@ -28,7 +28,8 @@ public class GameBoardSetup : MonoBehaviour
     public GameObject[] PlayerChatBox;
     public GameObject[] PlayerEmojiBox;
     public GameObject[] LeftPlayerPanel;
-    public bool[] CanBuddyStatus = new bool[4];
+    /// <summary>Whether a buddy request may still be sent to a seat's player (off once declined).</summary>
+    public bool[] CanBuddyStatus = { true, true, true, true };
     public Material[] Material_BoardBlockCells;
     public Material[] Material_BoardContainerCellColors;
     public GameObject PrefabCircleRoundPin;
@@ -57,6 +58,8 @@ public class GameBoardSetup : MonoBehaviour
     int TurnPlayerIndex;
     /// <summary>Set by PinMovement when the move captured a pin: the player rolls again.</summary>
     internal bool PinBiteBonusTurn;
+    /// <summary>Online: the turn timer (MultiplayerGameController.WaitPlayerTimeOut) of the turn in play.</summary>
+    Coroutine TurnTimer;
 
     void Awake()
     {
@@ -215,6 +218,20 @@ public class GameBoardSetup : MonoBehaviour
             StopCoroutine(_CoroutineBlinkContainer);
         }
         _CoroutineBlinkContainer = StartCoroutine(BoardCellBlinkAnimation(PlayerIndex));
+
+        if (Constants.GamePlay == Constants.GamePlay_MultiPlayer)
+        {
+            // A new turn: nothing rolled, moved or reported yet; the turn's 30 seconds start on every device.
+            MultiplayerGameController Controller = MultiplayerGameController.Instance;
+            Controller.DiceRoll = false;
+            Controller.AssignPlayerMove = false;
+            Controller.Pinmovedone = false;
+            if (TurnTimer != null)
+            {
+                Controller.StopCoroutine(TurnTimer);
+            }
+            TurnTimer = Controller.StartCoroutine(Controller.WaitPlayerTimeOut(PlayerTimerImage[PlayerIndex], 30f));
+        }
     }
 
     public void ResetPreviousTurnBoardColor(int PlayerIndex)
@@ -269,6 +286,16 @@ public class GameBoardSetup : MonoBehaviour
             Pin.GetComponent<PinHandeller>().IsPinValidToClick = true;
             NumberOfMovablePins++;
         }
+
+        // Online, the bot picks the pin for a player on autoplay, and the master client for a player who has dropped.
+        if (Constants.GamePlay == Constants.GamePlay_MultiPlayer && NumberOfMovablePins > 0)
+        {
+            MultiplayerGameController Controller = MultiplayerGameController.Instance;
+            if ((Controller.AutoPlay && Controller.PlayerUpdatedTurn == 0) || (!GameObject_PinContainer[Controller.PlayerUpdatedTurn].GetComponent<PinContainerHandller>().IsConnected && PhotonNetwork.isMasterClient))
+            {
+                Controller.OnAutoPlayBotSelectPinToMove();
+            }
+        }
     }
 
     /// <summary>
@@ -306,13 +333,80 @@ public class GameBoardSetup : MonoBehaviour
         SceneManager.LoadScene(Constants.Scene_MenuScene);
     }
 
+    /// <summary>A player's photo or flag from its address; the image keeps its sprite when the download fails.</summary>
     public IEnumerator LoadImageFromUrl(string Url, Image TargetImage)
     {
-        throw new NotImplementedException("shared/GUIDE.md job 10 (the online game)");
+        WWW www = new WWW(Url);
+        yield return www;
+        if (www.error == null)
+        {
+            Texture2D texture = www.texture;
+            TargetImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
+        }
     }
 
+    /// <summary>
+    /// Team play online: a player left (event 12). The leaver's team loses: its panel shows the
+    /// player gone and the game ends; on the winning team's devices (the leaver on seat 1 or 3)
+    /// the win goes to the back end and to all.
+    /// </summary>
     public void OnLeavePlayerInTeamUp(int PlayerIndex)
     {
-        throw new NotImplementedException("shared/GUIDE.md job 10 (the online game)");
+        LeftPlayerPanel[PlayerIndex].SetActive(true);
+        if (GameFinished)
+        {
+            return;
+        }
+        GameFinished = true;
+        ValidToBlinkContainer = false;
+        MultiplayerGameController.Instance.StopTurnAnnimation(PlayerTimerImage[PlayerTurnIndex]);
+        LoaderPanel.SetActive(true);
+        if (PlayerIndex % 2 == 1)
+        {
+            PinMovement.Instance.SendWinOnBackEnd();
+        }
+    }
+
+    /// <summary>
+    /// A tap on a player's photo (online): the back end's details of that player in the profile
+    /// popup, whose buddy icon asks the player to be buddies (event 16) unless they are already,
+    /// or the player has declined in this game.
+    /// </summary>
+    public void ShowPlayerProfile(int PlayerIndex)
+    {
+        PlayerProfileSetup_GamePlay Profile = PlayerProfilePopup_GamePlay.GetComponent<PlayerProfileSetup_GamePlay>();
+        RClient.SendBuddyRequestCheckerData((string JsonResponce) =>
+        {
+            ModelJson.PlayerGamePlayerResult Response = JsonUtility.FromJson<ModelJson.PlayerGamePlayerResult>(JsonResponce);
+            if (Response.success != "true")
+            {
+                ShowMessagePopup(Response.message);
+                return;
+            }
+            ModelJson.PlayerDetailsGamePlay Data = Response.data;
+            Profile.username.text = Data.userName;
+            Profile.level.text = Data.level;
+            Profile.total_earning.text = Data.totalEarning;
+            Profile.current_gold.text = Data.gold;
+            Profile.player_id.text = Data.playerId;
+            Profile.league.text = Data.league;
+            Profile.games_won.text = Data.gamesWon;
+            Profile.win_rate.text = Data.winRate;
+            Profile.twoplayer_win.text = Data.player2Win;
+            Profile.fourplayer_win.text = Data.player4Win;
+            Profile.PlayerProfilePicture.sprite = PlayerProfilePhoto[PlayerIndex].sprite;
+            Profile.flag.sprite = PlayerCountryPhoto[PlayerIndex].sprite;
+            Profile.BuddyIcon.gameObject.SetActive(Data.isCanBuddy == "true" && CanBuddyStatus[PlayerIndex]);
+            Profile.BuddyIcon.onClick.RemoveAllListeners();
+            Profile.BuddyIcon.onClick.AddListener(() =>
+            {
+                MultiplayerGameController.Instance.RaiseEventSendBuddyRequest(PhotonPlayerID[PlayerIndex]);
+                PlayerProfilePopup_GamePlay.SetActive(false);
+            });
+            PlayerProfilePopup_GamePlay.SetActive(true);
+        }, (string JsonResponce) =>
+        {
+            ShowMessagePopup(JsonResponce);
+        }, PhotonNetwork.room.name, PlayerPrefs.GetString("USER_ID"), ServerPlayerId[PlayerIndex].ToString());
     }
 }

@@ -153,17 +153,49 @@ public class PinMovement : MonoBehaviour
         PlayersToAssignRank[PlayerIndex].transform.GetChild(0).gameObject.GetComponent<Text>().text = PlayerWinCount.ToString();
     }
 
+    /// <summary>This device's player won: the win goes to the back end (game-winner), and its reply to every device (event 9).</summary>
+    public void SendWinOnBackEnd()
+    {
+        GameBoardSetup Board = GameBoardSetup.instance;
+        Board.RClient.SendGameWinnerUserData((string JsonResponce) =>
+        {
+            ModelJson.GetUserTotalGold response = JsonUtility.FromJson<ModelJson.GetUserTotalGold>(JsonResponce);
+            if (response.success == "true")
+            {
+                ModelJson.GetUserTotalGoldData data = response.data;
+                MultiplayerGameController.Instance.RaiseEventSendWinnerUserData(data.userId, data.totalGold, data.level, data.totalEarning, data.league, data.gamesWon, data.gamePlayed, data.winRate, data.player2Win, data.player4Win);
+            }
+            else
+            {
+                Board.ShowMessagePopup(response.message);
+            }
+        }, (string JsonResponce) =>
+        {
+            Board.ShowMessagePopup(JsonResponce);
+        }, Board.ServerPlayerId[0].ToString(), Constants.UserWinningAmount.ToString(), Constants.GameType, PhotonNetwork.room.name);
+    }
+
     /// <summary>The win popup: the players by rank, or in team play the winning team.</summary>
     public IEnumerator ShowPlayersWinData()
     {
         GameBoardSetup.instance.GameFinished = true;
         GameBoardSetup.instance.ValidToBlinkContainer = false;
         yield return new WaitForSeconds(1f);
+        GameBoardSetup Board = GameBoardSetup.instance;
         if (Constants.GamePlay == Constants.GamePlay_MultiPlayer)
         {
-            throw new NotImplementedException("shared/GUIDE.md job 10 (the online game): the win on the back end");
+            // Online the popup waits for the win data (event 9), which the winner's device sends
+            // once the back end has the win: the first to finish, or in team play each winner.
+            Board.LoaderPanel.SetActive(true);
+            bool IsWinner = Constants.IsTeamUpEnabled
+                ? Board.GameObject_PinContainer[0].GetComponent<PinContainerHandller>().IsContaineralreadyWins && Board.GameObject_PinContainer[2].GetComponent<PinContainerHandller>().IsContaineralreadyWins
+                : PlayerWinnerList.ContainsKey(1) && PlayerWinnerList[1] == 0;
+            if (IsWinner)
+            {
+                SendWinOnBackEnd();
+            }
+            yield break;
         }
-        GameBoardSetup Board = GameBoardSetup.instance;
         GameSoundManger.instance.WinnerScreen.Play();
         if (!Constants.IsTeamUpEnabled)
         {

@@ -98,6 +98,8 @@ namespace GameHost
                 Transform panel = Ui.Obj("PlayerPanel_" + name, canvas).transform;
                 setup.Text_PlayerName[c] = Ui.Text(panel, "TextPlayerName");
                 setup.PlayerProfilePhoto[c] = Ui.Image(panel, "ProfilePhoto");
+                if (Constants.GamePlay == Constants.GamePlay_MultiPlayer)
+                    setup.PlayerProfilePhoto[c].gameObject.AddComponent<Button>().onClick.AddPersistentListener(setup, "ShowPlayerProfile", c);
                 setup.PlayerCountryPhoto[c] = Ui.Image(panel, "CountryFlag");
                 setup.PlayerTimerImage[c] = Ui.Image(panel, "TimerImage");
                 setup.PlayerTimerImage[c].fillAmount = 0;
@@ -149,6 +151,24 @@ namespace GameHost
             controller.TimeDuration = 30f;
             controller.PlayerAutoPlay = Ui.Obj("ToggleAutoPlay", canvas, false).AddComponent<Toggle>();
             setup.GameObject_MultiplayerGameController = multiplayer;
+            BuildExitPopup(canvas, setup, controller);
+        }
+
+        /// <summary>Escape opens the exit popup (ExitPopupTeamUp); Yes leaves: offline to the Menu, online through the leave events (team play: 12, then 15).</summary>
+        static void BuildExitPopup(Transform canvas, GameBoardSetup setup, MultiplayerGameController controller)
+        {
+            GameObject popup = Ui.Obj("ExitPopup", canvas, false);
+            Ui.Obj("ExitPopupTeamUp", canvas).AddComponent<ExitPopupTeamUp>().popup = popup;
+            Ui.Text(popup.transform, "TextMessage", "Do you want to leave the game?");
+            Button yes = Ui.Button(popup.transform, "ButtonYes", "Yes");
+            if (Constants.GamePlay == Constants.GamePlay_Local)
+                yes.onClick.AddPersistentListener(setup, "GoToLobby");
+            else
+            {
+                if (Constants.IsTeamUpEnabled) yes.onClick.AddPersistentListener(controller, "RaiseEventLeaveTeamup", PhotonNetwork.player.ID);
+                yes.onClick.AddPersistentListener(controller, "RaiseEventPlayerLeftRoom");
+            }
+            Ui.Button(popup.transform, "ButtonNo", "No").onClick.AddPersistentListener(popup, "SetActive", false);
         }
 
         static GameObject Cell(Transform board, string name, Material material, Vector3 position)
