@@ -189,6 +189,7 @@ namespace UnityEngine
         /// <summary>Runs one frame of dt seconds.</summary>
         public static void Frame(float dt)
         {
+            if (Paused) { Time += dt; return; }
             if (pendingScene != null) LoadSceneNow(pendingScene);
             global::PhotonNetwork.Poll();
             FrameCount++;
@@ -227,11 +228,15 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
+        /// <summary>A paused app: the clock goes on, but no script, coroutine or network message runs until it resumes.</summary>
+        public static bool Paused { get; private set; }
+
         /// <summary>Tells every script that the app was paused or resumed.</summary>
         public static void Pause(bool paused)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (!mb.destroyed && mb.gameObject.activeInHierarchy) mb.CallByName("OnApplicationPause", paused);
+            Paused = paused;
         }
 
         /// <summary>Sends a message by name to every script on an active object that has the method (Photon's callbacks).</summary>
@@ -248,6 +253,7 @@ namespace UnityEngine
             foreach (GameObject root in roots.ToArray()) root.DestroyNow();
             all.Clear(); roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
             pendingScene = null;
+            Paused = false;
             ActiveScene = "";
             Errors.Clear();
         }
