@@ -158,7 +158,7 @@ namespace GameHost
         static void BuildExitPopup(Transform canvas, GameBoardSetup setup, MultiplayerGameController controller)
         {
             GameObject popup = Ui.Obj("ExitPopup", canvas, false);
-            Ui.Obj("ExitPopupTeamUp", canvas).AddComponent<ExitPopupTeamUp>().popup = popup;
+            Ui.Obj("EscapeKey", canvas).AddComponent<ExitPopupTeamUp>().popup = popup;
             Ui.Text(popup.transform, "TextMessage", "Do you want to leave the game?");
             Button yes = Ui.Button(popup.transform, "ButtonYes", "Yes");
             if (Constants.GamePlay == Constants.GamePlay_Local)
@@ -305,6 +305,7 @@ namespace GameHost
                 foreach (var rank in PinMovement.Instance.PlayerWinnerList)
                     if (rank.Value == c) sb.Append(" rank " + rank.Key);
                 if (Constants.GameMode != Constants.GameMode_Classic) sb.Append(container.OpponentPinBite ? " [captured]" : " [home column closed]");
+                if (setup.PlayerEmojiBox[c].activeSelf) sb.Append(" [emoji " + setup.PlayerEmojiBox[c].transform.GetChild(0).GetComponent<Image>().sprite?.name + "]");
                 sb.Append(":");
                 for (int j = 0; j < 4; j++)
                 {
@@ -315,10 +316,12 @@ namespace GameHost
             }
             DiceController dice = setup.GameObject_Dice[0].transform.GetChild(0).GetComponent<DiceController>();
             string face = !DiceController.ValidToRoll && DiceController.IsRolling ? "rolling" : dice.DiceNumber == 0 ? "-" : dice.DiceNumber.ToString();
+            bool online = Constants.GamePlay == Constants.GamePlay_MultiPlayer;
             string next = setup.GameFinished ? "game over"
                 : DiceController.ValidToRoll && dice.GetComponent<BoxCollider>().enabled ? "tap Dice"
-                : GameBoardSetup.NumberOfMovablePins > 0 && !PinMovement.PinMove ? "tap a pin marked *" : "wait";
-            sb.Append("  Dice: " + face + "   Turn: " + Seat(GameBoardSetup.PlayerTurnIndex) + "   Next: " + next);
+                : GameBoardSetup.NumberOfMovablePins > 0 && !PinMovement.PinMove && (!online || GameBoardSetup.PlayerTurnIndex == 0) ? "tap a pin marked *" : "wait";
+            string timer = online && !setup.GameFinished ? " (" + System.Math.Max(0, (int)System.Math.Ceiling(MultiplayerGameController.Instance.TimeDuration)) + " s left)" : "";
+            sb.Append("  Dice: " + face + "   Turn: " + Seat(GameBoardSetup.PlayerTurnIndex) + timer + "   Next: " + next);
             return sb.ToString();
         }
 
