@@ -221,7 +221,9 @@ public class GameBoardSetup : MonoBehaviour
 
         if (Constants.GamePlay == Constants.GamePlay_MultiPlayer)
         {
-            // A new turn: nothing rolled, moved or reported yet; the turn's 30 seconds start on every device.
+            // A new turn: nothing rolled, picked, moved or reported yet; the turn's 30 seconds start on every device.
+            PinHandeller.SinglePinMove = false;
+            PinMovement.Instance.SelectedPin = null;
             MultiplayerGameController Controller = MultiplayerGameController.Instance;
             Controller.DiceRoll = false;
             Controller.AssignPlayerMove = false;

@@ -51,7 +51,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheTurnGoesToTheSeatOfTheSenderIdAndOnlyThatPlayerMayRollOrPick()
+        public void TheTurnGoesToTheSeatOfTheSenderIdAndOnlyThatPlayerMayRollOrPickEachTurn()
         {
             Start();
             Assert.Equal(new[] { 0, 2 }, Controller.PlayerList.Keys);
@@ -79,6 +79,15 @@ namespace Tests
             Assert.Contains("Next: tap Dice", Host.Show());
             Do("tap Dice");
             Assert.True(Controller.DiceRoll);
+
+            // Each turn of this player takes a tap on one of its marked pins.
+            Roll(Me, 6);
+            Do("tap Red_Pin_1");
+            Assert.Equal("Red_Pin_1", PinMovement.Instance.SelectedPin.name);
+            Receive(4, Me, Me);
+            Roll(Me, 6);
+            Do("tap Red_Pin_2");
+            Assert.Equal("Red_Pin_2", PinMovement.Instance.SelectedPin.name);
         }
 
         /// <summary>My turn on autoplay: a roll of `face`; the bot's pick, which then moves (event 2).</summary>
