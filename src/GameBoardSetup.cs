@@ -329,9 +329,14 @@ public class GameBoardSetup : MonoBehaviour
         Home.enabled = true;
     }
 
-    /// <summary>The win popups' Lobby button (wired in the inspector).</summary>
+    /// <summary>The win popups' Lobby button (wired in the inspector); online it leaves the room too.</summary>
     public void GoToLobby()
     {
+        if (Constants.GamePlay == Constants.GamePlay_MultiPlayer)
+        {
+            MultiplayerGameController.Instance.PlayerLeftRoom();
+            return;
+        }
         SceneManager.LoadScene(Constants.Scene_MenuScene);
     }
 
