@@ -340,7 +340,7 @@ public class GameBoardSetup : MonoBehaviour
         SceneManager.LoadScene(Constants.Scene_MenuScene);
     }
 
-    /// <summary>A player's photo or flag from its address; the image keeps its sprite when the download fails.</summary>
+    /// <summary>An online player's photo or flag, as the Menu's friend rows load theirs; on error the image keeps its sprite.</summary>
     public IEnumerator LoadImageFromUrl(string Url, Image TargetImage)
     {
         WWW www = new WWW(Url);
