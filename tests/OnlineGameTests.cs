@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>A 1-on-1 game between this test's game (the room's maker, so the first turn) and another device.</summary>
+    public abstract class OneOnOneGameTest : OnlineTest
+    {
+        protected HostProcess Other;
+
+        protected void PlayOneOnOne()
+        {
+            Other = Devices(1)[0];
+            SignInAsGuest();
+            Open("Button1On1", "ImagePopupVariation1On1", 0);
+            Do("click ButtonPlay");
+            Assert.True(Host.RunUntil(() => Message() == "Searching Player... Please wait!", 120), Host.Show());
+            Other.Send("click Button1On1");
+            Other.WaitForScreen("BetDropDownList: dropdown .*0 100", Wait, Host);
+            Other.Send("pick BetDropDownList 0", "click ButtonPlay");
+            Other.WaitFor("^-- scene GamePlay", Wait, Host);
+            Until(() => Engine.ActiveScene == "GamePlay" && Host.Show().Contains("Turn: Red (Guest"), "the first turn, on this device");
+        }
+
+        protected static string OtherName { get { return GameBoardSetup.instance.Text_PlayerName[2].text; } }
+
+        protected static string MyName { get { return GameBoardSetup.instance.Text_PlayerName[0].text; } }
+    }
+
+    /// <summary>Job 10: the online game across two devices.</summary>
+    public class OnlineGameTests : OneOnOneGameTest
+    {
+        /// <summary>A tap on the dice, this game's generator seeded so that the roll comes up `face`.</summary>
+        void TapRoll(int face)
+        {
+            int seed = 0;
+            do { Random.InitState(++seed); } while (Random.Range(1, 7) != face);
+            Random.InitState(seed);
+            Do("tap Dice");
+            Until(() => Host.Show().Contains("Dice: " + face + " "), "the roll of " + face);
+        }
+
+        /// <summary>Each player's pins (by name, as path squares) and whose turn it is: alike on every device whatever its colours.</summary>
+        static Dictionary<string, string> Pins(string board)
+        {
+            Dictionary<string, string> pins = Regex.Matches(board, @"^  \w+ \((Guest\d+)\): (.*)$", RegexOptions.Multiline)
+                .ToDictionary(m => m.Groups[1].Value, m => Regex.Replace(m.Groups[2].Value, @"\w+_Pin_| \[[^\]]*\]| \*|\r", ""));
+            pins["turn"] = Regex.Match(board, @"Turn: \w+ \((Guest\d+)\)").Groups[1].Value;
+            return pins;
+        }
+
+        /// <summary>The other device's board as it shows it now.</summary>
+        string OthersBoard()
+        {
+            int before = Regex.Matches(Other.Output, "Board: ").Count;
+            Other.Send("show");
+            string board = null;
+            Until(() =>
+            {
+                string output = Other.Output;
+                if (Regex.Matches(output, "Board: ").Count == before) return false;
+                board = output.Substring(output.LastIndexOf("Board: "));
+                return board.Contains("\n  Dice: ");
+            }, "the other's board");
+            return board;
+        }
+
+        void AssertSameBoard()
+        {
+            Until(() => Pins(Host.Show()).OrderBy(p => p.Key).SequenceEqual(Pins(OthersBoard()).OrderBy(p => p.Key)), "the same board on both devices");
+        }
+
+        [Fact]
+        public void Job10_RollsAndMovesReachTheOtherATimedOutTurnPlaysItselfAndALeaverLosesWithTheWinOnTheBackEnd()
+        {
+            PlayOneOnOne();
+            Assert.Contains("Next: tap Dice", Host.Show());
+            TapRoll(6);
+            Until(() => Host.Show().Contains("Red_Pin_1 home *"), "the pins a six can move");
+            Do("tap Red_Pin_1");
+            Until(() => Host.Show().Contains("Red_Pin_1 square 0 [Square_0 safe]") && Host.Show().Contains("Next: tap Dice"), "the move and the six's second roll");
+            TapRoll(4);
+            Do("tap Red_Pin_1");
+            Other.WaitForScreen("Green_Pin_1 square 4 \\[Square_30\\]", Wait, Host);
+            Other.WaitForScreen("Turn: Red \\(Guest.*Next: tap Dice", Wait, Host);
+
+            // The other player does not roll: its turn times out, autoplay rolls (and picks) for it, and this game sees it.
+            Other.WaitForScreen("ToggleAutoPlay: toggle on", Wait, Host);
+            string dice = Other.WaitForScreen("Dice: \\d   Turn: Green \\(Guest", Wait, Host);
+            Until(() => Host.Show().Contains(dice.Substring(dice.IndexOf("Dice: "), 7) + "   Turn: Red ("), "the other's roll");
+            AssertSameBoard();
+
+            Other.Send("key escape", "click ButtonYes");
+            Other.WaitFor("^-- scene Menu", Wait, Host);
+            Until(() => Find("WinPopup") != null, "the win popup");
+            Assert.Equal(MyName, Find("WinPopup/Rank_1/TextPlace_1").GetComponent<Text>().text);
+            Assert.Equal("1 home, 2 home, 3 home, 4 home", Pins(Host.Show())[OtherName]);
+            Until(() => PlayerPrefs.GetString("GAME_SWON") == "1", "the win on the back end");
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void Job10_APausedPlayerMissesItsTurnToTheNewMasterClientAndGetsTheBoardBackOnResume()
+        {
+            PlayOneOnOne();
+            Assert.True(PhotonNetwork.isMasterClient);
+            Do("pause");
+            Other.WaitForScreen("Turn: Red \\(Guest.*Next: tap Dice", Wait, Host);
+            Other.Send("tap Dice");
+            Other.WaitForScreen("Dice: \\d   Turn: .*Next: (wait|tap a pin)", Wait, Host);
+            Do("resume");
+            Until(() => Message() == "Player Connected", "the board sent back");
+            Assert.False(PhotonNetwork.isMasterClient);
+            AssertSameBoard();
+            Assert.True(Find("ToggleAutoPlay").GetComponent<Toggle>().isOn);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
