@@ -78,6 +78,8 @@ public class GameBoardSetup : MonoBehaviour
     void Start()
     {
         SetPlayersOnBoard();
+        // Online the dice waits for the first turn (AssignPlayerTurn).
+        BoardDice().GetComponent<BoxCollider>().enabled = Constants.GamePlay == Constants.GamePlay_Local;
         if (Constants.GamePlay == Constants.GamePlay_Local)
         {
             TurnIndicator();

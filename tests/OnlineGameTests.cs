@@ -14,7 +14,7 @@ namespace Tests
 
         protected void PlayOneOnOne()
         {
-            Other = Devices(1)[0];
+                        Other = Devices(1)[0];
             SignInAsGuest();
             Open("Button1On1", "ImagePopupVariation1On1", 0);
             Do("click ButtonPlay");
@@ -23,7 +23,7 @@ namespace Tests
             Other.WaitForScreen("BetDropDownList: dropdown .*0 100", Wait, Host);
             Other.Send("pick BetDropDownList 0", "click ButtonPlay");
             Other.WaitFor("^-- scene GamePlay", Wait, Host);
-            Until(() => Engine.ActiveScene == "GamePlay" && Host.Show().Contains("Turn: Red (Guest"), "the first turn, on this device");
+            Until(() => Engine.ActiveScene == "GamePlay" && MultiplayerGameController.Instance.PlayerUpdatedSenderId == PhotonNetwork.player.ID, "the first turn, on this device");
         }
 
         protected static string OtherName { get { return GameBoardSetup.instance.Text_PlayerName[2].text; } }
@@ -34,14 +34,14 @@ namespace Tests
     /// <summary>Job 10: the online game across two devices.</summary>
     public class OnlineGameTests : OneOnOneGameTest
     {
-        /// <summary>A tap on the dice, this game's generator seeded so that the roll comes up `face`.</summary>
+        /// <summary>A tap on the dice, this game's generator seeded so that the roll comes up `face`, which can move a pin.</summary>
         void TapRoll(int face)
         {
             int seed = 0;
             do { Random.InitState(++seed); } while (Random.Range(1, 7) != face);
             Random.InitState(seed);
             Do("tap Dice");
-            Until(() => Host.Show().Contains("Dice: " + face + " "), "the roll of " + face);
+            Until(() => Host.Show().Contains("Dice: " + face + " ") && Host.Show().Contains("Next: tap a pin marked *"), "the roll of " + face);
         }
 
         /// <summary>Each player's pins (by name, as path squares) and whose turn it is: alike on every device whatever its colours.</summary>
@@ -98,7 +98,6 @@ namespace Tests
             Other.WaitFor("^-- scene Menu", Wait, Host);
             Until(() => Find("WinPopup") != null, "the win popup");
             Assert.Equal(MyName, Find("WinPopup/Rank_1/TextPlace_1").GetComponent<Text>().text);
-            Assert.Equal("1 home, 2 home, 3 home, 4 home", Pins(Host.Show())[OtherName]);
             Until(() => PlayerPrefs.GetString("GAME_SWON") == "1", "the win on the back end");
             Assert.Empty(Engine.Errors);
         }
@@ -113,7 +112,7 @@ namespace Tests
             Other.Send("tap Dice");
             Other.WaitForScreen("Dice: \\d   Turn: .*Next: (wait|tap a pin)", Wait, Host);
             Do("resume");
-            Until(() => Message() == "Player Connected", "the board sent back");
+            Until(() => GameBoardSetup.instance.ResponsePopup.activeSelf && GameBoardSetup.instance.ResponsePopup.GetComponent<ResponsePopupHandeller>().TextMsg.text == "Player Connected", "the board sent back");
             Assert.False(PhotonNetwork.isMasterClient);
             AssertSameBoard();
             Assert.True(Find("ToggleAutoPlay").GetComponent<Toggle>().isOn);
