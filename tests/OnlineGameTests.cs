@@ -17,11 +17,10 @@ namespace Tests
                         Other = Devices(1)[0];
             SignInAsGuest();
             Open("Button1On1", "ImagePopupVariation1On1", 0);
+            Do("click ClassicMode");
             Do("click ButtonPlay");
             Assert.True(Host.RunUntil(() => Message() == "Searching Player... Please wait!", 120), Host.Show());
-            Other.Send("click Button1On1");
-            Other.WaitForScreen("BetDropDownList: dropdown .*0 100", Wait, Host);
-            Other.Send("pick BetDropDownList 0", "click ButtonPlay");
+            Play(Other, "Button1On1", 0, "ClassicMode");
             Other.WaitFor("^-- scene GamePlay", Wait, Host);
             Until(() => Engine.ActiveScene == "GamePlay" && MultiplayerGameController.Instance.PlayerUpdatedSenderId == PhotonNetwork.player.ID, "the first turn, on this device");
         }
