@@ -163,9 +163,13 @@ public class GameBoardSetup : MonoBehaviour
         return GameObject_Dice[0].transform.GetChild(0).GetComponent<DiceController>();
     }
 
-    /// <summary>A seat is out of turns once its pins are all in the win box (in team play, once its partner's are too).</summary>
+    /// <summary>A seat is out of turns once its pins are all in the win box (in team play, once its partner's are too), or online once its player has left the game.</summary>
     bool IsPlayerDone(int PlayerIndex)
     {
+        if (Constants.GamePlay == Constants.GamePlay_MultiPlayer && MultiplayerGameController.Instance.OtherPlayerLeaveRoomtList.Contains(PlayerIndex))
+        {
+            return true;
+        }
         return GameObject_PinContainer[PlayerIndex].GetComponent<PinContainerHandller>().IsContaineralreadyWins
             && (!Constants.IsTeamUpEnabled || GameObject_PinContainer[(PlayerIndex + 2) % 4].GetComponent<PinContainerHandller>().IsContaineralreadyWins);
     }
