@@ -102,6 +102,41 @@ namespace Tests
         }
 
         [Fact]
+        public void Job10_AnOnlineWinGoesToTheBackEndAndItsDataToEveryBoard()
+        {
+            SignInAsGuest();
+            PhotonManager.Instance.ConnectToPhoton();
+            Assert.True(Host.RunUntil(() => PhotonNetwork.connectedAndReady, 30));
+            Utility.SetProfieToPhotonPlayer();
+            PhotonNetwork.CreateRoom("win", new RoomOptions { MaxPlayers = 2 }, null);
+            Assert.True(Host.RunUntil(() => PhotonNetwork.inRoom, 30));
+            Constants.GamePlay = Constants.GamePlay_MultiPlayer;
+            Constants.GameType = Constants.GAMETYPE_1_ON_1;
+            Constants.IsTeamUpEnabled = false;
+            Utility.NumberOfPlayersPlaying = 2;
+            Engine.LoadSceneNow("GamePlay");
+            MultiplayerGameController.Instance.PlayerList[2] = 99;
+            Until(() => MultiplayerGameController.Instance.PlayerUpdatedSenderId == PhotonNetwork.player.ID, "the first turn");
+
+            // Three pins in the win box, the fourth two squares short of it.
+            PinContainerHandller mine = GameBoardSetup.instance.GameObject_PinContainer[0].GetComponent<PinContainerHandller>();
+            for (int i = 0; i < 4; i++)
+            {
+                PinHandeller pin = mine.Pins[i].GetComponent<PinHandeller>();
+                pin.CurrentBoardIndex = i < 3 ? 57 : 55;
+                pin.CurrentBoardName = mine.PinPath[pin.CurrentBoardIndex];
+            }
+            TapRoll(2);
+            Do("tap Red_Pin_4");
+            Until(() => Find("WinPopup") != null, "the win popup, from the win data");
+            Assert.Equal(MyName, Find("WinPopup/Rank_1/TextPlace_1").GetComponent<Text>().text);
+            Assert.Null(Find("LoaderPanel"));
+            Assert.Equal("1", PlayerPrefs.GetString("GAME_SWON"));
+            Assert.Contains("Next: game over", Host.Show());
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void Job10_APausedPlayerMissesItsTurnToTheNewMasterClientAndGetsTheBoardBackOnResume()
         {
             PlayOneOnOne();
