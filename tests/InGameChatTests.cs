@@ -28,7 +28,7 @@ namespace Tests
             Until(() => Bubble(GameBoardSetup.instance.PlayerChatBox[2]) == "Hi there", "the other's message by its name");
             Until(() => ChatList.childCount == 2, "the other's line in the chat list");
             Assert.Equal(OtherName + " : Hi there", ChatList.GetChild(1).GetChild(0).GetComponent<Text>().text);
-            Other.Send("click ButtonChat", "click ChatText");
+            Other.Send("click ButtonEmoji", "click ChatText");
             Until(() => Bubble(GameBoardSetup.instance.PlayerChatBox[2]) == "Hello!", "the other's quick-chat text");
             Other.Send("click ButtonEmoji", "click Emoji_2");
             Until(() => GameBoardSetup.instance.PlayerEmojiBox[2].activeSelf, "the other's emoji");

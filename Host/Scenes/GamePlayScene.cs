@@ -231,16 +231,17 @@ namespace GameHost
             chat.PlayerchatParent = Ui.Obj("ChatList", chatPopup.transform);
             chat.PlayerchatPrefabs = Ui.Obj("PlayerChat", prefabs);
             Ui.Text(chat.PlayerchatPrefabs.transform, "TextChat");
-            foreach (string text in new[] { "Hello!", "Well played!", "Good luck!" })
-            {
-                Button quick = Ui.Button(chatPopup.transform, "ChatText", text);
-                quick.gameObject.AddComponent<ChatTexthandeller>().ChatTextButton = quick;
-            }
             Button closeChat = Ui.Button(chatPopup.transform, "ButtonCloseChat", "Close");
             closeChat.onClick.AddPersistentListener(chatPopup, "SetActive", false);
             closeChat.onClick.AddPersistentListener(chat, "ChatEmojiPanelOff");
 
             GameObject emojiPopup = Ui.Obj("EmojiPopup", canvas, false);
+            // The quick-chat texts sit with the emoji: a text sent closes the emoji popup (ChatTexthandeller).
+            foreach (string text in new[] { "Hello!", "Well played!", "Good luck!" })
+            {
+                Button quick = Ui.Button(emojiPopup.transform, "ChatText", text);
+                quick.gameObject.AddComponent<ChatTexthandeller>().ChatTextButton = quick;
+            }
             for (int i = 1; i <= 3; i++)
             {
                 Button emoji = Ui.Button(emojiPopup.transform, "Emoji_" + i);
