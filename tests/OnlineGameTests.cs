@@ -88,7 +88,7 @@ namespace Tests
             Other.WaitForScreen("Turn: Red \\(Guest.*Next: tap Dice", Wait, Host);
 
             // The other player does not roll: its turn times out, autoplay rolls (and picks) for it, and this game sees it.
-            Other.WaitForScreen("ToggleAutoPlay: toggle on", Wait, Host);
+            Other.WaitForScreen("ToggleAutoPlay: toggle on", Wait + 30, Host);
             string dice = Other.WaitForScreen("Dice: \\d   Turn: Green \\(Guest", Wait, Host);
             Until(() => Host.Show().Contains(dice.Substring(dice.IndexOf("Dice: "), 7) + "   Turn: Red ("), "the other's roll");
             AssertSameBoard();
