@@ -38,8 +38,7 @@ namespace Tests
             Do("click ButtonChat");
             Do("click ButtonSend");
             Assert.NotNull(Find("ChatPopup"));
-            Other.Send("show");
-            Other.WaitFor("^  Dice: ", Wait, Host);
+            HostProcess.RunInRealTime(Host, () => false, 1);
             Assert.Equal(2, ChatList.childCount);
             Assert.Empty(Engine.Errors);
         }
