@@ -102,6 +102,45 @@ namespace Tests
         }
 
         [Fact]
+        public void Job10_FourPlayersTakeTheirTurnsRoundTheTableAndOneWhoLeftIsSkipped()
+        {
+            HostProcess[] others = Devices(3);
+            SignInAsGuest();
+            Open("Button4Players", "ImagePopupVariation4Players", 0);
+            Do("click ClassicMode");
+            Do("click ButtonPlay");
+            Assert.True(Host.RunUntil(() => Message() == "Searching Player... Please wait!", 120), Host.Show());
+            foreach (HostProcess other in others) Play(other, "Button4Players", 0, "ClassicMode");
+            foreach (HostProcess other in others) other.WaitFor("^-- scene GamePlay", Wait, Host);
+            Until(() => Engine.ActiveScene == "GamePlay" && MultiplayerGameController.Instance.PlayerUpdatedSenderId == PhotonNetwork.player.ID, "the first turn, on this device");
+
+            // Whoever's turn it is rolls (and moves its first pin on a six); the turns as this board shows them.
+            List<string> turns = new List<string>();
+            void PlayRound(int count)
+            {
+                while (turns.Count < count)
+                {
+                    string turn = Regex.Match(Host.Show(), @"Turn: (\w+)").Groups[1].Value;
+                    if (turns.Count == 0 || turns[turns.Count - 1] != turn) turns.Add(turn);
+                    if (turn == "Red" && DiceController.ValidToRoll) Do("tap Dice");
+                    if (Host.Show().Contains("Next: tap a pin marked *")) Do("tap Red_Pin_1");
+                    foreach (HostProcess other in others) other.Send("tap Dice", "tap Red_Pin_1");
+                    HostProcess.RunInRealTime(Host, () => false, 0.5f);
+                }
+            }
+            PlayRound(5);
+            Assert.Equal(new[] { "Red", "Yellow", "Green", "Blue", "Red" }, turns);
+
+            string green = Regex.Match(Host.Show(), @"Green \((Guest\d+)\)").Groups[1].Value;
+            HostProcess leaver = others.Single(other => other.WaitForScreen(@"^  Red \(Guest", Wait, Host).Contains("(" + green + ")"));
+            leaver.Send("key escape", "click ButtonYes");
+            Until(() => Find("PlayerPanel_Green/LeftPlayerPanel") != null, "the player gone from the board");
+            PlayRound(8);
+            Assert.Equal(new[] { "Red", "Yellow", "Blue", "Red" }, turns.Skip(4));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void Job10_AnOnlineWinGoesToTheBackEndAndItsDataToEveryBoard()
         {
             SignInAsGuest();
