@@ -28,7 +28,8 @@ public class GameBoardSetup : MonoBehaviour
     public GameObject[] PlayerChatBox;
     public GameObject[] PlayerEmojiBox;
     public GameObject[] LeftPlayerPanel;
-    public bool[] CanBuddyStatus = new bool[4];
+    /// <summary>Whether a buddy request may still be sent to a seat's player (off once declined).</summary>
+    public bool[] CanBuddyStatus = { true, true, true, true };
     public Material[] Material_BoardBlockCells;
     public Material[] Material_BoardContainerCellColors;
     public GameObject PrefabCircleRoundPin;
@@ -57,6 +58,8 @@ public class GameBoardSetup : MonoBehaviour
     int TurnPlayerIndex;
     /// <summary>Set by PinMovement when the move captured a pin: the player rolls again.</summary>
     internal bool PinBiteBonusTurn;
+    /// <summary>Online: the turn timer (MultiplayerGameController.WaitPlayerTimeOut) of the turn in play.</summary>
+    Coroutine TurnTimer;
 
     void Awake()
     {
@@ -75,6 +78,8 @@ public class GameBoardSetup : MonoBehaviour
     void Start()
     {
         SetPlayersOnBoard();
+        // Online the dice waits for the first turn (AssignPlayerTurn).
+        BoardDice().GetComponent<BoxCollider>().enabled = Constants.GamePlay == Constants.GamePlay_Local;
         if (Constants.GamePlay == Constants.GamePlay_Local)
         {
             TurnIndicator();
@@ -158,9 +163,13 @@ public class GameBoardSetup : MonoBehaviour
         return GameObject_Dice[0].transform.GetChild(0).GetComponent<DiceController>();
     }
 
-    /// <summary>A seat is out of turns once its pins are all in the win box (in team play, once its partner's are too).</summary>
+    /// <summary>A seat is out of turns once its pins are all in the win box (in team play, once its partner's are too), or online once its player has left the game.</summary>
     bool IsPlayerDone(int PlayerIndex)
     {
+        if (Constants.GamePlay == Constants.GamePlay_MultiPlayer && MultiplayerGameController.Instance.OtherPlayerLeaveRoomtList.Contains(PlayerIndex))
+        {
+            return true;
+        }
         return GameObject_PinContainer[PlayerIndex].GetComponent<PinContainerHandller>().IsContaineralreadyWins
             && (!Constants.IsTeamUpEnabled || GameObject_PinContainer[(PlayerIndex + 2) % 4].GetComponent<PinContainerHandller>().IsContaineralreadyWins);
     }
@@ -215,6 +224,22 @@ public class GameBoardSetup : MonoBehaviour
             StopCoroutine(_CoroutineBlinkContainer);
         }
         _CoroutineBlinkContainer = StartCoroutine(BoardCellBlinkAnimation(PlayerIndex));
+
+        if (Constants.GamePlay == Constants.GamePlay_MultiPlayer)
+        {
+            // A new turn: nothing rolled, picked, moved or reported yet; the turn's 30 seconds start on every device.
+            PinHandeller.SinglePinMove = false;
+            PinMovement.Instance.SelectedPin = null;
+            MultiplayerGameController Controller = MultiplayerGameController.Instance;
+            Controller.DiceRoll = false;
+            Controller.AssignPlayerMove = false;
+            Controller.Pinmovedone = false;
+            if (TurnTimer != null)
+            {
+                Controller.StopCoroutine(TurnTimer);
+            }
+            TurnTimer = Controller.StartCoroutine(Controller.WaitPlayerTimeOut(PlayerTimerImage[PlayerIndex], 30f));
+        }
     }
 
     public void ResetPreviousTurnBoardColor(int PlayerIndex)
@@ -269,6 +294,16 @@ public class GameBoardSetup : MonoBehaviour
             Pin.GetComponent<PinHandeller>().IsPinValidToClick = true;
             NumberOfMovablePins++;
         }
+
+        // Online, the bot picks the pin for a player on autoplay, and the master client for a player who has dropped.
+        if (Constants.GamePlay == Constants.GamePlay_MultiPlayer && NumberOfMovablePins > 0)
+        {
+            MultiplayerGameController Controller = MultiplayerGameController.Instance;
+            if ((Controller.AutoPlay && Controller.PlayerUpdatedTurn == 0) || (!GameObject_PinContainer[Controller.PlayerUpdatedTurn].GetComponent<PinContainerHandller>().IsConnected && PhotonNetwork.isMasterClient))
+            {
+                Controller.OnAutoPlayBotSelectPinToMove();
+            }
+        }
     }
 
     /// <summary>
@@ -300,9 +335,14 @@ public class GameBoardSetup : MonoBehaviour
         Home.enabled = true;
     }
 
-    /// <summary>The win popups' Lobby button (wired in the inspector).</summary>
+    /// <summary>The win popups' Lobby button (wired in the inspector); online it leaves the room too.</summary>
     public void GoToLobby()
     {
+        if (Constants.GamePlay == Constants.GamePlay_MultiPlayer)
+        {
+            MultiplayerGameController.Instance.PlayerLeftRoom();
+            return;
+        }
         SceneManager.LoadScene(Constants.Scene_MenuScene);
     }
 
@@ -318,8 +358,68 @@ public class GameBoardSetup : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Team play online: a player left (event 12). The leaver's team loses: its panel shows the
+    /// player gone and the game ends; on the winning team's devices (the leaver on seat 1 or 3)
+    /// the win goes to the back end and to all.
+    /// </summary>
     public void OnLeavePlayerInTeamUp(int PlayerIndex)
     {
-        throw new NotImplementedException("shared/GUIDE.md job 10 (the online game)");
+        LeftPlayerPanel[PlayerIndex].SetActive(true);
+        if (GameFinished)
+        {
+            return;
+        }
+        GameFinished = true;
+        ValidToBlinkContainer = false;
+        MultiplayerGameController.Instance.StopTurnAnnimation(PlayerTimerImage[PlayerTurnIndex]);
+        LoaderPanel.SetActive(true);
+        if (PlayerIndex % 2 == 1)
+        {
+            PinMovement.Instance.SendWinOnBackEnd();
+        }
+    }
+
+    /// <summary>
+    /// A tap on a player's photo (online): the back end's details of that player in the profile
+    /// popup, whose buddy icon asks the player to be buddies (event 16) unless they are already,
+    /// or the player has declined in this game.
+    /// </summary>
+    public void ShowPlayerProfile(int PlayerIndex)
+    {
+        PlayerProfileSetup_GamePlay Profile = PlayerProfilePopup_GamePlay.GetComponent<PlayerProfileSetup_GamePlay>();
+        RClient.SendBuddyRequestCheckerData((string JsonResponce) =>
+        {
+            ModelJson.PlayerGamePlayerResult Response = JsonUtility.FromJson<ModelJson.PlayerGamePlayerResult>(JsonResponce);
+            if (Response.success != "true")
+            {
+                ShowMessagePopup(Response.message);
+                return;
+            }
+            ModelJson.PlayerDetailsGamePlay Data = Response.data;
+            Profile.username.text = Data.userName;
+            Profile.level.text = Data.level;
+            Profile.total_earning.text = Data.totalEarning;
+            Profile.current_gold.text = Data.gold;
+            Profile.player_id.text = Data.playerId;
+            Profile.league.text = Data.league;
+            Profile.games_won.text = Data.gamesWon;
+            Profile.win_rate.text = Data.winRate;
+            Profile.twoplayer_win.text = Data.player2Win;
+            Profile.fourplayer_win.text = Data.player4Win;
+            Profile.PlayerProfilePicture.sprite = PlayerProfilePhoto[PlayerIndex].sprite;
+            Profile.flag.sprite = PlayerCountryPhoto[PlayerIndex].sprite;
+            Profile.BuddyIcon.gameObject.SetActive(Data.isCanBuddy == "true" && CanBuddyStatus[PlayerIndex]);
+            Profile.BuddyIcon.onClick.RemoveAllListeners();
+            Profile.BuddyIcon.onClick.AddListener(() =>
+            {
+                MultiplayerGameController.Instance.RaiseEventSendBuddyRequest(PhotonPlayerID[PlayerIndex]);
+                PlayerProfilePopup_GamePlay.SetActive(false);
+            });
+            PlayerProfilePopup_GamePlay.SetActive(true);
+        }, (string JsonResponce) =>
+        {
+            ShowMessagePopup(JsonResponce);
+        }, PhotonNetwork.room.name, PlayerPrefs.GetString("USER_ID"), ServerPlayerId[PlayerIndex].ToString());
     }
 }

@@ -98,6 +98,8 @@ namespace GameHost
                 Transform panel = Ui.Obj("PlayerPanel_" + name, canvas).transform;
                 setup.Text_PlayerName[c] = Ui.Text(panel, "TextPlayerName");
                 setup.PlayerProfilePhoto[c] = Ui.Image(panel, "ProfilePhoto");
+                if (Constants.GamePlay == Constants.GamePlay_MultiPlayer)
+                    setup.PlayerProfilePhoto[c].gameObject.AddComponent<Button>().onClick.AddPersistentListener(setup, "ShowPlayerProfile", c);
                 setup.PlayerCountryPhoto[c] = Ui.Image(panel, "CountryFlag");
                 setup.PlayerTimerImage[c] = Ui.Image(panel, "TimerImage");
                 setup.PlayerTimerImage[c].fillAmount = 0;
@@ -150,6 +152,24 @@ namespace GameHost
             controller.TimeDuration = 30f;
             controller.PlayerAutoPlay = Ui.Obj("ToggleAutoPlay", canvas, false).AddComponent<Toggle>();
             setup.GameObject_MultiplayerGameController = multiplayer;
+            BuildExitPopup(canvas, setup, controller);
+        }
+
+        /// <summary>Escape opens the exit popup (ExitPopupTeamUp); Yes leaves: offline to the Menu, online through the leave events (team play: 12, then 15).</summary>
+        static void BuildExitPopup(Transform canvas, GameBoardSetup setup, MultiplayerGameController controller)
+        {
+            GameObject popup = Ui.Obj("ExitPopup", canvas, false);
+            Ui.Obj("EscapeKey", canvas).AddComponent<ExitPopupTeamUp>().popup = popup;
+            Ui.Text(popup.transform, "TextMessage", "Do you want to leave the game?");
+            Button yes = Ui.Button(popup.transform, "ButtonYes", "Yes");
+            if (Constants.GamePlay == Constants.GamePlay_Local)
+                yes.onClick.AddPersistentListener(setup, "GoToLobby");
+            else
+            {
+                if (Constants.IsTeamUpEnabled) yes.onClick.AddPersistentListener(controller, "RaiseEventLeaveTeamup", PhotonNetwork.player.ID);
+                yes.onClick.AddPersistentListener(controller, "RaiseEventPlayerLeftRoom");
+            }
+            Ui.Button(popup.transform, "ButtonNo", "No").onClick.AddPersistentListener(popup, "SetActive", false);
         }
 
         static GameObject Cell(Transform board, string name, Material material, Vector3 position)
@@ -230,16 +250,17 @@ namespace GameHost
             chat.PlayerchatParent = Ui.Obj("ChatList", chatPopup.transform);
             chat.PlayerchatPrefabs = Ui.Obj("PlayerChat", prefabs);
             Ui.Text(chat.PlayerchatPrefabs.transform, "TextChat");
-            foreach (string text in new[] { "Hello!", "Well played!", "Good luck!" })
-            {
-                Button quick = Ui.Button(chatPopup.transform, "ChatText", text);
-                quick.gameObject.AddComponent<ChatTexthandeller>().ChatTextButton = quick;
-            }
             Button closeChat = Ui.Button(chatPopup.transform, "ButtonCloseChat", "Close");
             closeChat.onClick.AddPersistentListener(chatPopup, "SetActive", false);
             closeChat.onClick.AddPersistentListener(chat, "ChatEmojiPanelOff");
 
             GameObject emojiPopup = Ui.Obj("EmojiPopup", canvas, false);
+            // The quick-chat texts sit with the emoji: a text sent closes the emoji popup (ChatTexthandeller).
+            foreach (string text in new[] { "Hello!", "Well played!", "Good luck!" })
+            {
+                Button quick = Ui.Button(emojiPopup.transform, "ChatText", text);
+                quick.gameObject.AddComponent<ChatTexthandeller>().ChatTextButton = quick;
+            }
             for (int i = 1; i <= 3; i++)
             {
                 Button emoji = Ui.Button(emojiPopup.transform, "Emoji_" + i);
@@ -304,6 +325,7 @@ namespace GameHost
                 foreach (var rank in PinMovement.Instance.PlayerWinnerList)
                     if (rank.Value == c) sb.Append(" rank " + rank.Key);
                 if (Constants.GameMode != Constants.GameMode_Classic) sb.Append(container.OpponentPinBite ? " [captured]" : " [home column closed]");
+                if (setup.PlayerEmojiBox[c].activeSelf) sb.Append(" [emoji " + setup.PlayerEmojiBox[c].transform.GetChild(0).GetComponent<Image>().sprite?.name + "]");
                 sb.Append(":");
                 for (int j = 0; j < 4; j++)
                 {
@@ -314,10 +336,12 @@ namespace GameHost
             }
             DiceController dice = setup.GameObject_Dice[0].transform.GetChild(0).GetComponent<DiceController>();
             string face = !DiceController.ValidToRoll && DiceController.IsRolling ? "rolling" : dice.DiceNumber == 0 ? "-" : dice.DiceNumber.ToString();
+            bool online = Constants.GamePlay == Constants.GamePlay_MultiPlayer;
             string next = setup.GameFinished ? "game over"
                 : DiceController.ValidToRoll && dice.GetComponent<BoxCollider>().enabled ? "tap Dice"
-                : GameBoardSetup.NumberOfMovablePins > 0 && !PinMovement.PinMove ? "tap a pin marked *" : "wait";
-            sb.Append("  Dice: " + face + "   Turn: " + Seat(GameBoardSetup.PlayerTurnIndex) + "   Next: " + next);
+                : GameBoardSetup.NumberOfMovablePins > 0 && !PinMovement.PinMove && (!online || GameBoardSetup.PlayerTurnIndex == 0) ? "tap a pin marked *" : "wait";
+            string timer = online && !setup.GameFinished ? " (" + System.Math.Max(0, (int)System.Math.Ceiling(MultiplayerGameController.Instance.TimeDuration)) + " s left)" : "";
+            sb.Append("  Dice: " + face + "   Turn: " + Seat(GameBoardSetup.PlayerTurnIndex) + timer + "   Next: " + next);
             return sb.ToString();
         }
 
