@@ -44,7 +44,7 @@ namespace Tests
             Host.RunFor(0.2f);
             Assert.Null(Find("ButtonWinPrize"));
             Do("key escape");
-            Assert.Equal("Leave the game?", TextOf("ExitPopup/TextMessage"));
+            Assert.Equal("Do you want to leave the game?", TextOf("ExitPopup/TextMessage"));
             Do("click ButtonNo");
             Assert.Null(Find("ExitPopup"));
             Do("key escape");

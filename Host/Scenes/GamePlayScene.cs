@@ -136,7 +136,7 @@ namespace GameHost
 
             BuildWinPopups(canvas, setup);
             BuildChatAndEmoji(canvas, prefabs, setup);
-            BuildExitAndWinPrize(canvas, setup);
+            BuildWinPrize(canvas);
 
             setup.ResponsePopup = ResponsePopup(canvas);
             setup.LoaderPanel = Ui.LoaderPanel(canvas, out GameObject _);
@@ -222,15 +222,9 @@ namespace GameHost
             setup.WinPopup_TeamUp_Offline = team;
         }
 
-        /// <summary>Escape's exit popup (leave for the Menu, or stay), and the win prize button and its popup that an online game shows.</summary>
-        static void BuildExitAndWinPrize(Transform canvas, GameBoardSetup setup)
+        /// <summary>The win prize button and its popup that an online game shows.</summary>
+        static void BuildWinPrize(Transform canvas)
         {
-            GameObject exit = Ui.Obj("ExitPopup", canvas, false);
-            Ui.Text(exit.transform, "TextMessage", "Leave the game?");
-            Ui.Button(exit.transform, "ButtonYes", "Yes").onClick.AddPersistentListener(setup, "GoToLobby");
-            Ui.Button(exit.transform, "ButtonNo", "No").onClick.AddPersistentListener(exit, "SetActive", false);
-            Ui.Obj("ExitGame", canvas).AddComponent<ExitPopupTeamUp>().popup = exit;
-
             WinPrizePopup prize = Ui.Obj("WinPrize", canvas).AddComponent<WinPrizePopup>();
             Button button = Ui.Button(canvas, "ButtonWinPrize", "Prize");
             button.onClick.AddPersistentListener(prize, "WinPopup");
