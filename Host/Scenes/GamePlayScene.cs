@@ -231,7 +231,7 @@ namespace GameHost
             button.gameObject.SetActive(false);
             prize.ButtonWinPrize = button.gameObject;
             prize.ButtonWinPrizePopup = Ui.Obj("ButtonWinPrizePopup", canvas, false);
-            Ui.Text(prize.ButtonWinPrizePopup.transform, "TextMessage", "The winner takes the bets");
+            Ui.Text(prize.ButtonWinPrizePopup.transform, "TextMessage", "Win prize");
         }
 
         /// <summary>Chat and emoji (online only: their buttons stay hidden offline).</summary>
