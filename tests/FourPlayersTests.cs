@@ -10,14 +10,7 @@ namespace Tests
         public void Job7_FourGuestsWithTheSameModeAndBetFillARoomPayTheBetAndAllLoadTheBoard()
         {
             HostProcess[] others = Devices(3);
-            SignInAsGuest();
-            Open("Button4Players", "ImagePopupVariation4Players", 2);
-            Do("click ClassicMaster");
-            Do("click ButtonPlay");
-            Assert.True(Host.RunUntil(() => Message() == "Searching Player... Please wait!", 120), Host.Show());
-
-            foreach (HostProcess other in others) Play(other, "Button4Players", 2, "ClassicMaster");
-            foreach (HostProcess other in others) other.WaitFor("^-- scene GamePlay", Wait, Host);
+            PlayTogether(others, "Button4Players", "ImagePopupVariation4Players", 2, "ClassicMaster");
             Until(() => Engine.ActiveScene == "GamePlay", "the board");
 
             Assert.Equal("500", PlayerPrefs.GetString("CURRENT_GOLD"));

@@ -32,6 +32,9 @@ namespace Tests
 
         protected static GameObject Find(string name) { return GameHost.GameHost.Find(name); }
 
+        /// <summary>The message popup's text, or null while it is closed.</summary>
+        protected static string Message() { return Find("ResponsePopup/TextMessage")?.GetComponent<UnityEngine.UI.Text>().text; }
+
         protected void Do(string command) { Assert.Equal("", Host.Execute(command)); }
 
         public void Dispose()

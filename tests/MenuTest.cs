@@ -36,8 +36,6 @@ namespace Tests
 
         protected static string TextOf(string name) { return Find(name)?.GetComponent<Text>().text; }
 
-        protected static string Message() { return TextOf("ResponsePopup/TextMessage"); }
-
         protected static string Gold() { return TextOf("ButtonPurchaseGold/Text"); }
     }
 }

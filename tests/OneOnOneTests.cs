@@ -10,14 +10,7 @@ namespace Tests
         public void Job6_TwoGuestsWithTheSameModeAndBetMeetPayTheBetAndBothLoadTheBoard()
         {
             HostProcess other = Devices(1)[0];
-            SignInAsGuest();
-            Open("Button1On1", "ImagePopupVariation1On1", 1);
-            Do("click ClassicQuick");
-            Do("click ButtonPlay");
-            Assert.True(Host.RunUntil(() => Message() == "Searching Player... Please wait!", 120), Host.Show());
-
-            Play(other, "Button1On1", 1, "ClassicQuick");
-            other.WaitFor("^-- scene GamePlay", Wait, Host);
+            PlayTogether(new[] { other }, "Button1On1", "ImagePopupVariation1On1", 1, "ClassicQuick");
             Until(() => Engine.ActiveScene == "GamePlay", "the board");
 
             Assert.Equal("800", PlayerPrefs.GetString("CURRENT_GOLD"));

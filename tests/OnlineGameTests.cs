@@ -14,14 +14,8 @@ namespace Tests
 
         protected void PlayOneOnOne()
         {
-                        Other = Devices(1)[0];
-            SignInAsGuest();
-            Open("Button1On1", "ImagePopupVariation1On1", 0);
-            Do("click ClassicMode");
-            Do("click ButtonPlay");
-            Assert.True(Host.RunUntil(() => Message() == "Searching Player... Please wait!", 120), Host.Show());
-            Play(Other, "Button1On1", 0, "ClassicMode");
-            Other.WaitFor("^-- scene GamePlay", Wait, Host);
+            Other = Devices(1)[0];
+            PlayTogether(new[] { Other }, "Button1On1", "ImagePopupVariation1On1", 0, "ClassicMode");
             Until(() => Engine.ActiveScene == "GamePlay" && MultiplayerGameController.Instance.PlayerUpdatedSenderId == PhotonNetwork.player.ID, "the first turn, on this device");
         }
 
@@ -105,13 +99,7 @@ namespace Tests
         public void Job10_FourPlayersTakeTheirTurnsRoundTheTableAndOneWhoLeftIsSkipped()
         {
             HostProcess[] others = Devices(3);
-            SignInAsGuest();
-            Open("Button4Players", "ImagePopupVariation4Players", 0);
-            Do("click ClassicMode");
-            Do("click ButtonPlay");
-            Assert.True(Host.RunUntil(() => Message() == "Searching Player... Please wait!", 120), Host.Show());
-            foreach (HostProcess other in others) Play(other, "Button4Players", 0, "ClassicMode");
-            foreach (HostProcess other in others) other.WaitFor("^-- scene GamePlay", Wait, Host);
+            PlayTogether(others, "Button4Players", "ImagePopupVariation4Players", 0, "ClassicMode");
             Until(() => Engine.ActiveScene == "GamePlay" && MultiplayerGameController.Instance.PlayerUpdatedSenderId == PhotonNetwork.player.ID, "the first turn, on this device");
 
             // Whoever's turn it is rolls (and moves its first pin on a six); the turns as this board shows them.

@@ -46,14 +46,24 @@ namespace Tests
             Assert.True(HostProcess.RunInRealTime(Host, condition, Wait), what + "\n" + Host.Show());
         }
 
-        protected static string Message() { return Find("ResponsePopup/TextMessage")?.GetComponent<Text>().text; }
-
         /// <summary>Opens a Menu button's popup once Photon is connected and the bet list is in, and picks a bet.</summary>
         protected void Open(string menuButton, string popup, int betOption)
         {
             Do("click " + menuButton);
             Assert.True(Host.RunUntil(() => (Find(popup + "/BetDropDownList")?.GetComponent<Dropdown>().options.Count ?? 0) > 0, 120), Host.Show());
             Do("pick " + popup + "/BetDropDownList " + betOption);
+        }
+
+        /// <summary>This game, then the other devices, play a Menu button's popup with this bet option and mode; all the others reach the board.</summary>
+        protected void PlayTogether(HostProcess[] others, string menuButton, string popup, int betOption, string mode)
+        {
+            SignInAsGuest();
+            Open(menuButton, popup, betOption);
+            Do("click " + mode);
+            Do("click ButtonPlay");
+            Assert.True(Host.RunUntil(() => Message() == "Searching Player... Please wait!", 120), Host.Show());
+            foreach (HostProcess other in others) Play(other, menuButton, betOption, mode);
+            foreach (HostProcess other in others) other.WaitFor("^-- scene GamePlay", Wait, Host);
         }
 
         /// <summary>Another device plays a Menu button's popup (1 on 1 or 4 Players) with this bet option and mode.</summary>

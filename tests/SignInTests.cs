@@ -26,8 +26,6 @@ namespace Tests
             Host.RunFor(0.1f);
         }
 
-        static string Message() { return Find("ResponsePopup/TextMessage")?.GetComponent<Text>().text; }
-
         void SignInWithFacebook()
         {
             Set("GAME_LOCATION", London);

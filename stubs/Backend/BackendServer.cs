@@ -101,8 +101,9 @@ namespace StandIn.Backend
             HttpListener l = listener;
             listener = null;
             if (l == null) return;
+            try { l.Stop(); } catch (Exception) { }
             // Close can throw on this platform when requests were still pending; the server is gone either way.
-            try { l.Stop(); l.Close(); } catch (Exception) { }
+            try { l.Close(); } catch (Exception) { }
         }
 
         /// <summary>Records a paid purchase of planId by userId, as a store would; returns the receipt that plan-purchase then accepts once.</summary>

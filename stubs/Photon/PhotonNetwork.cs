@@ -40,7 +40,7 @@ public enum ReceiverGroup : byte { Others = 0, All = 1, MasterClient = 2 }
 
 public enum EventCaching : byte { DoNotCache = 0, AddToRoomCache = 4 }
 
-public enum MatchmakingMode : byte { FillRoom = 0, SerialMatching = 1, RandomMatching = 2 }
+public enum MatchmakingMode : byte { FillRoom = 0 }
 
 public class TypedLobby
 {
@@ -59,7 +59,7 @@ public class RaiseEventOptions
 }
 
 
-/// <summary>A new room's options. PlayerTtl: milliseconds a player who left inactive or dropped out is kept (-1: for good). EmptyRoomTtl is not used: a room goes when its last player, active or inactive, has gone.</summary>
+/// <summary>A new room's options. PlayerTtl: milliseconds a player who left inactive or dropped out is kept (-1: for good). A room goes when its last player, active or inactive, has gone.</summary>
 public class RoomOptions
 {
     public byte MaxPlayers;
@@ -68,7 +68,6 @@ public class RoomOptions
     public Hashtable CustomRoomProperties;
     public string[] CustomRoomPropertiesForLobby;
     public int PlayerTtl;
-    public int EmptyRoomTtl;
 }
 
 public class PhotonPlayer
@@ -295,8 +294,6 @@ public static class PhotonNetwork
 
     public static PhotonPlayer player { get { return localPlayer; } }
 
-    public static string playerName { get { return localPlayer.NickName; } set { localPlayer.NickName = value; } }
-
     public static PhotonPlayer masterClient { get; internal set; }
 
     public static bool isMasterClient { get { return inRoom && localPlayer.IsMasterClient; } }
@@ -375,13 +372,7 @@ public static class PhotonNetwork
         return !inRoom && Operation(Join("joinOrCreate", typedLobby, Options(roomName, roomOptions)));
     }
 
-    /// <summary>Joins an open, visible, not full room of the lobby this client is in (else the default lobby) that has these properties (and this max players when not 0).</summary>
-    public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)
-    {
-        return JoinRandomRoom(expectedCustomRoomProperties, expectedMaxPlayers, MatchmakingMode.FillRoom, null, null);
-    }
-
-    /// <summary>The same in the given lobby; the matchmaking mode and SQL filter are not used.</summary>
+    /// <summary>Joins an open, visible, not full room of the given lobby (else the one this client is in, else the default lobby) that has these properties (and this max players when not 0); the matchmaking mode and SQL filter are not used.</summary>
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers, MatchmakingMode matchingType, TypedLobby typedLobby, string sqlLobbyFilter)
     {
         JsonObject m = Join("random", typedLobby, null);
