@@ -101,9 +101,9 @@ namespace StandIn.Backend
             HttpListener l = listener;
             listener = null;
             if (l == null) return;
-            try { l.Stop(); } catch (Exception) { }
-            // Close can throw on this platform when requests were still pending; the server is gone either way.
-            try { l.Close(); } catch (Exception) { }
+            // Abort drops the open connections too, as a stopped server does (a closing listener answers a request
+            // still on its way with an empty 200); it can throw on this platform, and the server is gone either way.
+            try { l.Abort(); } catch (Exception) { }
         }
 
         /// <summary>Records a paid purchase of planId by userId, as a store would; returns the receipt that plan-purchase then accepts once.</summary>
