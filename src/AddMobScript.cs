@@ -126,8 +126,8 @@ public class AddMobScript : MonoBehaviour
                 Menu.Instance.ShowMessagePopup(json.message);
             }
         }, delegate (string JsonResponce) {
-            ModelJson.ReedemVideoBonus json = JsonUtility.FromJson<ModelJson.ReedemVideoBonus>(JsonResponce);
-            Menu.Instance.ShowMessagePopup(json.message);
+            // A failed request hands on the error text, not JSON.
+            Menu.Instance.ShowMessagePopup(JsonResponce);
         });
     }
 }

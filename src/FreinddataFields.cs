@@ -123,6 +123,7 @@ public class FreinddataFields : MonoBehaviour {
             // 64, 48).
             TargetImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
         }
+        www.Dispose();
     }
 
 

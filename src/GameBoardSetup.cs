@@ -59,7 +59,7 @@ public class GameBoardSetup : MonoBehaviour
     /// <summary>Set by PinMovement when the move captured a pin: the player rolls again.</summary>
     internal bool PinBiteBonusTurn;
     /// <summary>Online: the turn timer (MultiplayerGameController.WaitPlayerTimeOut) of the turn in play.</summary>
-    Coroutine TurnTimer;
+    internal Coroutine TurnTimer;
 
     void Awake()
     {

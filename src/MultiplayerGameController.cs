@@ -210,6 +210,10 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
         PhotonManager.Instance.AttachEvent(GotResponse);
     }
 
+    void OnDestroy() {
+        PhotonManager.Instance.DeAttachEvent(GotResponse);
+    }
+
     //Receiving and sending response
 
     #region SEND EVENT RESPONSE
@@ -589,7 +593,11 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                         ///ASSIGN PLAYER TURN//
                         NotConnected = false;
                         Instance.StopTurnAnnimation(GameBoardSetup.instance.PlayerTimerImage[GameBoardSetup.PlayerTurnIndex]);
-                        StartCoroutine(Instance.WaitPlayerTimeOut(GameBoardSetup.instance.PlayerTimerImage[GameBoardSetup.PlayerTurnIndex], float.Parse(Messagedata["timeduration"])));
+                        // The running timer goes before the new one starts, or both would count down.
+                        if (GameBoardSetup.instance.TurnTimer != null) {
+                            StopCoroutine(GameBoardSetup.instance.TurnTimer);
+                        }
+                        GameBoardSetup.instance.TurnTimer = StartCoroutine(Instance.WaitPlayerTimeOut(GameBoardSetup.instance.PlayerTimerImage[GameBoardSetup.PlayerTurnIndex], float.Parse(Messagedata["timeduration"])));
                         List<ModelJson.PlayerGameProperties> PlayerGamePropertiesUpdated = jsonReader.Read<List<ModelJson.PlayerGameProperties>>(Messagedata["playergameproperties"]);
                         PlayerGamePropertiesUpdatedList = PlayerGamePropertiesUpdated;
                         foreach (ModelJson.PlayerGameProperties PlayerGameProperties in PlayerGamePropertiesUpdatedList) {
@@ -627,7 +635,6 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                     break;
                 case 14:
                     ModelJson.PlayerGameProperties PlayerGameProperties1 = jsonReader.Read<ModelJson.PlayerGameProperties>(Convert.ToString(content));
-                    PlayerGamePropertiesUpdatedList.Add(PlayerGameProperties1);
                     ModelJson.PlayerGameProperties CheckOldDataExits = PlayerGamePropertiesUpdatedList.Where(x => x.PlayerID == PlayerGameProperties1.PlayerID).FirstOrDefault();
                     if (CheckOldDataExits != null) {
                         PlayerGamePropertiesUpdatedList.Remove(CheckOldDataExits);
@@ -853,7 +860,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                     PinMovement.Instance.PlayerWinCount = PinMovement.Instance.PlayerWinCount + 1;
                     PinMovement.Instance.PlayerWinnerList.Add(PinMovement.Instance.PlayerWinCount, GameBoardSetup.instance.GameObject_PinContainer[0].GetComponent<PinContainerHandller>().ContanerIndex);
                     PinMovement.Instance.PlayersToAssignRank[0].SetActive(true);
-                    PinMovement.Instance.PlayersToAssignRank[GameBoardSetup.PlayerTurnIndex].transform.GetChild(0).gameObject.GetComponent<Text>().text = PinMovement.Instance.PlayerWinCount.ToString();
+                    PinMovement.Instance.PlayersToAssignRank[0].transform.GetChild(0).gameObject.GetComponent<Text>().text = PinMovement.Instance.PlayerWinCount.ToString();
                     StartCoroutine(PinMovement.Instance.ShowPlayersWinData());
                 }
                 else if (Instance.PlayerLeftCount == 2 && PinMovement.Instance.PlayerWinCount == 1) {
@@ -868,7 +875,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                     PinMovement.Instance.PlayerWinCount = PinMovement.Instance.PlayerWinCount + 1;
                     PinMovement.Instance.PlayerWinnerList.Add(PinMovement.Instance.PlayerWinCount, GameBoardSetup.instance.GameObject_PinContainer[0].GetComponent<PinContainerHandller>().ContanerIndex);
                     PinMovement.Instance.PlayersToAssignRank[0].SetActive(true);
-                    PinMovement.Instance.PlayersToAssignRank[GameBoardSetup.PlayerTurnIndex].transform.GetChild(0).gameObject.GetComponent<Text>().text = PinMovement.Instance.PlayerWinCount.ToString();
+                    PinMovement.Instance.PlayersToAssignRank[0].transform.GetChild(0).gameObject.GetComponent<Text>().text = PinMovement.Instance.PlayerWinCount.ToString();
                     StartCoroutine(PinMovement.Instance.ShowPlayersWinData());
                 }
                 else if (Instance.PlayerLeftCount == 1 && PinMovement.Instance.PlayerWinCount == 1) {
@@ -1484,7 +1491,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
     }
 
     public IEnumerator check(int PlayerIndexValue) {
-
+        CheckMaster = true;
         if (PhotonNetwork.player.IsMasterClient) {
             if (GameBoardSetup.PlayerTurnIndex == PlayerIndexValue) {
                 if (PhotonNetwork.player.IsMasterClient) {

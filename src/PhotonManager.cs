@@ -34,14 +34,6 @@ public class PhotonManager : MonoBehaviour
 
     public void AttachEvent(PhotonNetwork.EventCallback handler)
     {
-        // The handlers of an earlier scene's scripts, destroyed since, go (or a second game would handle each event twice).
-        foreach (Delegate attached in PhotonNetwork.OnEventCall?.GetInvocationList() ?? new Delegate[0])
-        {
-            if (attached.Target is UnityEngine.Object target && target == null)
-            {
-                PhotonNetwork.OnEventCall -= (PhotonNetwork.EventCallback)attached;
-            }
-        }
         PhotonNetwork.OnEventCall += handler;
     }
 

@@ -218,5 +218,6 @@ public class PopupFriendsActive : MonoBehaviour
       Texture2D t = www.texture;
       TargetImage.sprite = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.zero);
     }
+    www.Dispose();
   }
 }

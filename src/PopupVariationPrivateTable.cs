@@ -154,8 +154,7 @@ public class PopupVariationPrivateTable : MonoBehaviour
 
     /// <summary>
     /// The room is created only after two checks pass: a basic connectivity check and then an
-    /// asynchronous speed check. If Photon is not connected and ready, the callback does nothing
-    /// and no message is shown.
+    /// asynchronous speed check. If Photon is not connected and ready, the player is told.
     /// </summary>
     void CreatePrivateTable()
     {
@@ -185,6 +184,10 @@ public class PopupVariationPrivateTable : MonoBehaviour
                     );
 
 
+                }
+                else
+                {
+                    Menu.Instance.ShowMessagePopup("No Internet Connection");
                 }
 
 
@@ -226,6 +229,10 @@ public class PopupVariationPrivateTable : MonoBehaviour
 
 
                 }
+                else
+                {
+                    Menu.Instance.ShowMessagePopup("No Internet Connection");
+                }
 
 
             }, (string Responce) =>
@@ -266,7 +273,7 @@ public class PopupVariationPrivateTable : MonoBehaviour
 
 
         for (int i = 0; i<7; i++) {
-            int randomIndex =  UnityEngine.Random.Range(0, 9);
+            int randomIndex =  UnityEngine.Random.Range(0, 10);
             RoomCode = RoomCode + randomIndex.ToString();
         }
         
@@ -309,7 +316,7 @@ public class PopupVariationPrivateTable : MonoBehaviour
          }, (string JsonResponce) =>
          {
 
-          
+             Menu.Instance.ShowMessagePopup(JsonResponce);
 
          }, RoomCode, BetAmount.text,FreinddataFields.IdOfFreindToWhomChallenged, PlayerPrefs.GetString("USER_ID"));
         }

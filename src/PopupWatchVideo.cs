@@ -62,8 +62,7 @@ public class PopupWatchVideo : MonoBehaviour
                             BonusGoldAmount.text = "1 Video + " + bonusGoldData.bonusGold.ToString() + " Gold";
                             ImagePopupBg.SetActive(true);
                             ImageWatchFreeVideoPopup.SetActive(true);
-                            // Within this method the loader is hidden only on success; the other
-                            // branches show a message or just log.
+                            // On the other branches the message (ShowMessagePopup) hides the loader.
                             Menu.Instance.LoaderPanel.SetActive(false);
                         }
                         else
@@ -72,16 +71,16 @@ public class PopupWatchVideo : MonoBehaviour
                         }
                     }, (JsonResponce) =>
                     {
-                        // A null failure response is treated as no server reply and is only
-                        // logged, with nothing shown to the player.
+                        // A failed request hands on the error text, not JSON; a null one means no
+                        // server reply, and the loader goes either way.
                         if (JsonResponce != null)
                         {
-                            ModelJson.VideoBonusGold modelFailure = JsonUtility.FromJson<ModelJson.VideoBonusGold>(JsonResponce);
-                            Menu.Instance.ShowMessagePopup(modelFailure.message);
+                            Menu.Instance.ShowMessagePopup(JsonResponce);
                         }
                         else
                         {
                             Debug.Log("Server Not Responding!");
+                            Menu.Instance.LoaderPanel.SetActive(false);
                         }
                     });
 

@@ -159,6 +159,11 @@ public class PrivateTableCreated : MonoBehaviour
         PhotonManager.Instance.AttachEvent(GotResponse);
     }
 
+    void OnDestroy()
+    {
+        PhotonManager.Instance.DeAttachEvent(GotResponse);
+    }
+
     public void StartGamePrivateTable_Events()
     {
         RaiseEvents(5, null);

@@ -164,6 +164,11 @@ public class PrivateTableCreated_TeamUp : MonoBehaviour
         PhotonManager.Instance.AttachEvent(GotResponse);
     }
 
+    void OnDestroy()
+    {
+        PhotonManager.Instance.DeAttachEvent(GotResponse);
+    }
+
     public void BackGameTeamUp_Event()
     {
         // Event 11 goes to every receiver including this client, so the sender also leaves through

@@ -150,10 +150,14 @@ public class SocialLogin : MonoBehaviour
             {
                 Debug.Log("ID is :: " + data.id);
                 MyFBFriendsIds = MyFBFriendsIds + data.id + ",";
+            }
 
-                int index = MyFBFriendsIds.LastIndexOf(",");
-                Debug.Log("index" + index);
-                MyFBFriendsIds.Remove(index, 1);
+            // The comma after the last id goes.
+            int index = MyFBFriendsIds.LastIndexOf(",");
+            Debug.Log("index" + index);
+            if (index >= 0)
+            {
+                MyFBFriendsIds = MyFBFriendsIds.Remove(index, 1);
             }
         }
         else

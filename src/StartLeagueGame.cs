@@ -17,6 +17,8 @@ public class StartLeagueGame : MonoBehaviour
   public short WaitMinutes;
 
   public static bool LeagueGame = false;
+  // The click listener this enable added, taken off again on disable.
+  UnityEngine.Events.UnityAction StartClicked;
 
 
   private void OnEnable()
@@ -24,7 +26,7 @@ public class StartLeagueGame : MonoBehaviour
     // Cleared on enable so that a join only follows a fresh click.
     once = false;
     StartCoroutine(WAITDISABLE());
-    StartBtnLeague.GetComponent<Button>().onClick.AddListener(() =>
+    StartBtnLeague.GetComponent<Button>().onClick.AddListener(StartClicked = () =>
     {
       Debug.Log("StartBtnLeague Clicked");
       if (!string.IsNullOrEmpty(TableCode))
@@ -39,6 +41,11 @@ public class StartLeagueGame : MonoBehaviour
         CreateORJoinTableChallenege();
       }
     });
+  }
+
+  private void OnDisable()
+  {
+    StartBtnLeague.GetComponent<Button>().onClick.RemoveListener(StartClicked);
   }
 
   private void Update()

@@ -31,8 +31,8 @@ public class WinPrizePopup : MonoBehaviour {
 
 
     /// <summary>
-    /// Toggles the popup: count 0 opens it and schedules the hide, count 1 closes it. A manual
-    /// close leaves the pending hide running, and it resets the count again.
+    /// Toggles the popup: count 0 opens it and schedules the hide, count 1 closes it and drops
+    /// the pending hide.
     /// </summary>
     public void WinPopup()
     {
@@ -44,6 +44,7 @@ public class WinPrizePopup : MonoBehaviour {
         }
         else
         {
+            StopAllCoroutines();
             ButtonWinPrizePopup.SetActive(false);
             ButtonCount = 0;
         }

@@ -41,6 +41,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ARowShownAgainStartsItsJoinOncePerClick()
+        {
+            GameObject popup = Find("ImageLeaguePopup");
+            popup.SetActive(false);
+            popup.SetActive(true);
+            int clicks = 0;
+            Debug.Sink = line => { if (line == "StartBtnLeague Clicked") clicks++; };
+            try { Do("click Bronze League/StartBtnLeague"); }
+            finally { Debug.Sink = null; }
+            Assert.Equal(1, clicks);
+        }
+
+        [Fact]
         public void ARowsStartButtonHidesAfterItsWait()
         {
             StartLeagueGame bronze = Find("Bronze League").GetComponent<StartLeagueGame>();

@@ -156,6 +156,8 @@ namespace Tests
             TapRoll(2);
             Do("tap Red_Pin_4");
             Until(() => Find("WinPopup") != null, "the win popup, from the win data");
+            List<int> players = MultiplayerGameController.Instance.PlayerGamePropertiesUpdatedList.Select(p => p.PlayerID).ToList();
+            Assert.Equal(new[] { PhotonNetwork.player.ID }, players);
             Assert.Equal(MyName, Find("WinPopup/Rank_1/TextPlace_1").GetComponent<Text>().text);
             Assert.Null(Find("LoaderPanel"));
             Assert.Equal("1", PlayerPrefs.GetString("GAME_SWON"));
@@ -174,6 +176,10 @@ namespace Tests
             Other.WaitForScreen("Dice: \\d   Turn: .*Next: (wait|tap a pin)", Wait, Host);
             Do("resume");
             Until(() => GameBoardSetup.instance.ResponsePopup.activeSelf && GameBoardSetup.instance.ResponsePopup.GetComponent<ResponsePopupHandeller>().TextMsg.text == "Player Connected", "the board sent back");
+            // One turn timer counts down: the one running before the board came back stopped.
+            float left = MultiplayerGameController.Instance.TimeDuration;
+            Host.RunFor(1);
+            Assert.True(left - MultiplayerGameController.Instance.TimeDuration < 1.5f, "the turn's seconds went down twice as fast");
             Assert.False(PhotonNetwork.isMasterClient);
             AssertSameBoard();
             Assert.True(Find("ToggleAutoPlay").GetComponent<Toggle>().isOn);

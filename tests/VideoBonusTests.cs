@@ -38,5 +38,21 @@ namespace Tests
             Assert.Equal("1000", Gold());
             Assert.Equal("1000", PlayerPrefs.GetString(Constants.CURRENT_GOLD));
         }
+
+        [Fact]
+        public void AVideoWatchedWhileTheServerCannotBeReachedShowsTheErrorAndKeepsTheGold()
+        {
+            SignIn();
+            GameHost.GameHost.SetBackendRunning(false);
+            try
+            {
+                GoogleMobileAds.Api.RewardBasedVideoAd.Instance.Show();
+                Assert.True(Host.RunUntil(() => Message() != null, Wait), Host.Show());
+            }
+            finally { GameHost.GameHost.SetBackendRunning(true); }
+            Assert.Equal("Cannot connect to destination host", Message());
+            Assert.Equal("1000", Gold());
+            Assert.Empty(Engine.Errors);
+        }
     }
 }

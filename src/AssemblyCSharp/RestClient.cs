@@ -346,6 +346,7 @@ namespace AssemblyCSharp
                 FailureDelegate(www.error);
 
             }
+            www.Dispose();
         }
 
         public void GetBetList(OnApiSuccess Success, OnApiFailure Failure)

@@ -60,6 +60,8 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
 
+        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
+
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 
         public static void print(object message) { Debug.Log(message); }
