@@ -166,6 +166,8 @@ namespace StandIn.Backend
             try
             {
                 ctx.Response.StatusCode = status;
+                // No connection is kept open between requests: a request after Dispose then finds no server.
+                ctx.Response.KeepAlive = false;
                 ctx.Response.ContentType = type;
                 ctx.Response.ContentLength64 = body.Length;
                 ctx.Response.OutputStream.Write(body, 0, body.Length);
