@@ -3,11 +3,11 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 7: 4 players online, from the Menu button to the board on all four devices.</summary>
+    /// <summary>4 players online, from the Menu button to the board on all four devices.</summary>
     public class FourPlayersTests : OnlineTest
     {
         [Fact]
-        public void Job7_FourGuestsWithTheSameModeAndBetFillARoomPayTheBetAndAllLoadTheBoard()
+        public void FourGuestsWithTheSameModeAndBetFillARoomPayTheBetAndAllLoadTheBoard()
         {
             HostProcess[] others = Devices(3);
             PlayTogether(others, "Button4Players", "ImagePopupVariation4Players", 2, "ClassicMaster");

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 15: the Facebook friends who play, the buddies, a friend's profile and removing a buddy.</summary>
+    /// <summary>The Facebook friends who play, the buddies, a friend's profile and removing a buddy.</summary>
     public class FriendsTests : MenuTest
     {
         const string Row = "FreindData_Prefab(Clone)";
@@ -29,7 +29,7 @@ namespace Tests
             return bobId;
         }
 
-        /// <summary>Ann and Bob become buddies as an accepted buddy request in a game makes them (job 12).</summary>
+        /// <summary>Ann and Bob become buddies as an accepted buddy request in a game makes them.</summary>
         void AcceptBuddy(string bobId)
         {
             bool replied = false;
@@ -40,7 +40,7 @@ namespace Tests
         static string Sprite(string tab) { return Find(tab).GetComponent<Image>().sprite.name; }
 
         [Fact]
-        public void Job15_FriendsWhoPlayTheirProfileAndRemovingABuddy()
+        public void FriendsWhoPlayTheirProfileAndRemovingABuddy()
         {
             string bobId = BobThenAnn();
             ClickUntil("ButtonFriendsActive", () => Find("FreindList/" + Row) != null);
@@ -78,7 +78,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job15And17_AChallengeOpensAPrivateTableAndThePushJoinsTheFriendToIt()
+        public void AChallengeOpensAPrivateTableAndThePushJoinsTheFriendToIt()
         {
             SignIn(bobFb + "|Bob|Ray|bob@example.com");
             string bobId = PlayerPrefs.GetString("USER_ID");

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 14: the gold plans' payment choice; the in-app store and the web payment page answer unpaid.</summary>
+    /// <summary>The gold plans' payment choice; the in-app store and the web payment page answer unpaid.</summary>
     public class GoldTests : GuestOnMenuTest
     {
         public GoldTests()
@@ -13,7 +13,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_UnpaidInAppAndWebPurchasesAddNoGold()
+        public void UnpaidInAppAndWebPurchasesAddNoGold()
         {
             Do("click gold_bag");
             Assert.Equal("gold_bag", PopupProfile.Instance.StoreKey);

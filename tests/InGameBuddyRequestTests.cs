@@ -4,13 +4,13 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 12: a buddy request from a player's profile in an online game.</summary>
+    /// <summary>A buddy request from a player's profile in an online game.</summary>
     public class InGameBuddyRequestTests : OneOnOneGameTest
     {
         static string Text(string name) { return Find(name).GetComponent<Text>().text; }
 
         [Fact]
-        public void Job12_ARejectedRequestHidesTheBuddyIconAndAnAcceptedOneMakesBuddiesOnTheBackEnd()
+        public void ARejectedRequestHidesTheBuddyIconAndAnAcceptedOneMakesBuddiesOnTheBackEnd()
         {
             PlayOneOnOne();
             Do("click PlayerPanel_Green/ProfilePhoto");

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 11: chat in an online game.</summary>
+    /// <summary>Chat in an online game.</summary>
     public class InGameChatTests : OneOnOneGameTest
     {
         static Transform ChatList { get { return ChatHandeller.Instance.PlayerchatParent.transform; } }
@@ -12,7 +12,7 @@ namespace Tests
         static string Bubble(GameObject box) { return box.activeSelf ? box.transform.GetChild(0).GetComponent<Text>().text : null; }
 
         [Fact]
-        public void Job11_ATypedMessageAQuickChatTextAndAnEmojiReachTheOtherAndAnEmptyMessageIsNotSent()
+        public void ATypedMessageAQuickChatTextAndAnEmojiReachTheOtherAndAnEmptyMessageIsNotSent()
         {
             PlayOneOnOne();
             Do("click ButtonChat");

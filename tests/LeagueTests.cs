@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 18: the back end's league tables as StartLeagueGame rows; Start joins the table as a private table.</summary>
+    /// <summary>The back end's league tables as StartLeagueGame rows; Start joins the table as a private table.</summary>
     public class LeagueTests : GuestOnMenuTest
     {
         public LeagueTests()
@@ -14,7 +14,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job18_TwoPlayersJoinALeagueTableAndItsMasterStartsTheGameAfterTheWait()
+        public void TwoPlayersJoinALeagueTableAndItsMasterStartsTheGameAfterTheWait()
         {
             HostProcess other = Devices(1)[0];
             StartLeagueGame bronze = Find("Bronze League").GetComponent<StartLeagueGame>();

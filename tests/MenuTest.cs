@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>A player signed in from Login and on the Menu, where jobs 15, 16, 17 and 19 start.</summary>
+    /// <summary>A player signed in from Login and on the Menu.</summary>
     public abstract class MenuTest : GameTest
     {
         /// <summary>Game seconds to wait for the back end: frames run fast while a request is on its way.</summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The offline game (job 5) on the GamePlay scene, as the Menu's offline popup leaves it set up.</summary>
+    /// <summary>The offline game on the GamePlay scene, as the Menu's offline popup leaves it set up.</summary>
     public class OfflineGameTests : GameTest
     {
         public OfflineGameTests()

@@ -3,11 +3,11 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 6: 1 on 1 online, from the Menu button to the board on both devices.</summary>
+    /// <summary>1 on 1 online, from the Menu button to the board on both devices.</summary>
     public class OneOnOneTests : OnlineTest
     {
         [Fact]
-        public void Job6_TwoGuestsWithTheSameModeAndBetMeetPayTheBetAndBothLoadTheBoard()
+        public void TwoGuestsWithTheSameModeAndBetMeetPayTheBetAndBothLoadTheBoard()
         {
             HostProcess other = Devices(1)[0];
             PlayTogether(new[] { other }, "Button1On1", "ImagePopupVariation1On1", 1, "ClassicQuick");

@@ -24,7 +24,7 @@ namespace Tests
         protected static string MyName { get { return GameBoardSetup.instance.Text_PlayerName[0].text; } }
     }
 
-    /// <summary>Job 10: the online game across two devices.</summary>
+    /// <summary>The online game across two devices.</summary>
     public class OnlineGameTests : OneOnOneGameTest
     {
         /// <summary>A tap on the dice, this game's generator seeded so that the roll comes up `face`, which can move a pin.</summary>
@@ -68,7 +68,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job10_RollsAndMovesReachTheOtherATimedOutTurnPlaysItselfAndALeaverLosesWithTheWinOnTheBackEnd()
+        public void RollsAndMovesReachTheOtherATimedOutTurnPlaysItselfAndALeaverLosesWithTheWinOnTheBackEnd()
         {
             PlayOneOnOne();
             Assert.Contains("Next: tap Dice", Host.Show());
@@ -91,12 +91,12 @@ namespace Tests
             Other.WaitFor("^-- scene Menu", Wait, Host);
             Until(() => Find("WinPopup") != null, "the win popup");
             Assert.Equal(MyName, Find("WinPopup/Rank_1/TextPlace_1").GetComponent<Text>().text);
-            Until(() => PlayerPrefs.GetString("GAME_SWON") == "1", "the win on the back end");
+            Until(() => PlayerPrefs.GetString(Constants.GAMES_WON) == "1", "the win on the back end");
             Assert.Empty(Engine.Errors);
         }
 
         [Fact]
-        public void Job10_FourPlayersTakeTheirTurnsRoundTheTableAndOneWhoLeftIsSkipped()
+        public void FourPlayersTakeTheirTurnsRoundTheTableAndOneWhoLeftIsSkipped()
         {
             HostProcess[] others = Devices(3);
             PlayTogether(others, "Button4Players", "ImagePopupVariation4Players", 0, "ClassicMode");
@@ -129,7 +129,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job10_AnOnlineWinGoesToTheBackEndAndItsDataToEveryBoard()
+        public void AnOnlineWinGoesToTheBackEndAndItsDataToEveryBoard()
         {
             SignInAsGuest();
             PhotonManager.Instance.ConnectToPhoton();
@@ -160,13 +160,13 @@ namespace Tests
             Assert.Equal(new[] { PhotonNetwork.player.ID }, players);
             Assert.Equal(MyName, Find("WinPopup/Rank_1/TextPlace_1").GetComponent<Text>().text);
             Assert.Null(Find("LoaderPanel"));
-            Assert.Equal("1", PlayerPrefs.GetString("GAME_SWON"));
+            Assert.Equal("1", PlayerPrefs.GetString(Constants.GAMES_WON));
             Assert.Contains("Next: game over", Host.Show());
             Assert.Empty(Engine.Errors);
         }
 
         [Fact]
-        public void Job10_APausedPlayerMissesItsTurnToTheNewMasterClientAndGetsTheBoardBackOnResume()
+        public void APausedPlayerMissesItsTurnToTheNewMasterClientAndGetsTheBoardBackOnResume()
         {
             PlayOneOnOne();
             Assert.True(PhotonNetwork.isMasterClient);

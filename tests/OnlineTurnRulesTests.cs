@@ -39,7 +39,7 @@ namespace Tests
 
         void Roll(int sender, int face)
         {
-            Receive(1, new Dictionary<string, int> { { "senderid", sender }, { "dicenumber", face } }, sender);
+            Receive(Constants.SendDiceNo_Event, new Dictionary<string, int> { { Constants.KEY_SENDERID, sender }, { Constants.KEY_DICENUMBER, face } }, sender);
         }
 
         static void Place(string name, int index)
@@ -56,7 +56,7 @@ namespace Tests
             Start();
             Assert.Equal(new[] { 0, 2 }, Controller.PlayerList.Keys);
 
-            Receive(4, Other, Other);
+            Receive(Constants.AssignNextTurn_Event, Other, Other);
             Assert.Equal(2, GameBoardSetup.PlayerTurnIndex);
             Assert.Equal(Other, Controller.PlayerUpdatedSenderId);
             Assert.Contains("Turn: Green", Host.Show());
@@ -70,10 +70,10 @@ namespace Tests
             Assert.Contains("Green_Pin_1 home *", Host.Show());
             Assert.False(Find("Green_Pin_1").GetComponent<BoxCollider>().enabled);
 
-            Receive(2, new Dictionary<string, int> { { "senderid", Other }, { "selectedpinindex", 0 } }, Other);
+            Receive(Constants.AssignPlayerPinMove_Event, new Dictionary<string, int> { { Constants.KEY_SENDERID, Other }, { Constants.KEY_SELECTEDPININDEX, 0 } }, Other);
             Assert.Contains("Green_Pin_1 square 0 [Square_26 safe]", Host.Show());
 
-            Receive(4, Me, Me);
+            Receive(Constants.AssignNextTurn_Event, Me, Me);
             Assert.Equal(0, GameBoardSetup.PlayerTurnIndex);
             Assert.Contains("Turn: Red", Host.Show());
             Assert.Contains("Next: tap Dice", Host.Show());
@@ -84,20 +84,20 @@ namespace Tests
             Roll(Me, 6);
             Do("tap Red_Pin_1");
             Assert.Equal("Red_Pin_1", PinMovement.Instance.SelectedPin.name);
-            Receive(4, Me, Me);
+            Receive(Constants.AssignNextTurn_Event, Me, Me);
             Roll(Me, 6);
             Do("tap Red_Pin_2");
             Assert.Equal("Red_Pin_2", PinMovement.Instance.SelectedPin.name);
         }
 
-        /// <summary>My turn on autoplay: a roll of `face`; the bot's pick, which then moves (event 2).</summary>
+        /// <summary>My turn on autoplay: a roll of `face`; the bot's pick, which then moves (the pin-move event).</summary>
         string BotPick(int face)
         {
-            Receive(4, Me, Me);
+            Receive(Constants.AssignNextTurn_Event, Me, Me);
             PinMovement.Instance.SelectedPin = null;
             Roll(Me, face);
             GameObject pin = PinMovement.Instance.SelectedPin;
-            Receive(2, new Dictionary<string, int> { { "senderid", Me }, { "selectedpinindex", pin.name[pin.name.Length - 1] - '1' } }, Me);
+            Receive(Constants.AssignPlayerPinMove_Event, new Dictionary<string, int> { { Constants.KEY_SENDERID, Me }, { Constants.KEY_SELECTEDPININDEX, pin.name[pin.name.Length - 1] - '1' } }, Me);
             return pin.name;
         }
 

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 4: the Menu's Play Offline popup sets the game up and opens GamePlay on this device.</summary>
+    /// <summary>The Menu's Play Offline popup sets the game up and opens GamePlay on this device.</summary>
     public class PlayOfflineTests : GameTest
     {
         public PlayOfflineTests()
@@ -22,7 +22,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job4_ThreeNamedPlayersInMasterModeOpenTheBoard()
+        public void ThreeNamedPlayersInMasterModeOpenTheBoard()
         {
             Do("click ButtonPlayerUntick1");
             Do("type InputFieldPlayerNames0 Ann");

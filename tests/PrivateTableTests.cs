@@ -6,11 +6,11 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 8: a private table, created with its code, joined by that code, started into the board.</summary>
+    /// <summary>A private table, created with its code, joined by that code, started into the board.</summary>
     public class PrivateTableTests : OnlineTest
     {
         [Fact]
-        public void Job8_ATableJoinedByItsCodeIsStartedByItsCreatorIntoTheBoardAndAWrongCodeShowsItsMessage()
+        public void ATableJoinedByItsCodeIsStartedByItsCreatorIntoTheBoardAndAWrongCodeShowsItsMessage()
         {
             HostProcess other = Devices(1)[0];
             SignInAsGuest();

@@ -18,7 +18,7 @@ namespace Tests
         }
     }
 
-    /// <summary>Job 13: the profile popup of a guest: country rows, name and picture, saved on the back end and in PlayerPrefs.</summary>
+    /// <summary>The profile popup of a guest: country rows, name and picture, saved on the back end and in PlayerPrefs.</summary>
     public class ProfileTests : GuestOnMenuTest
     {
         public ProfileTests()
@@ -35,7 +35,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job13_TheGuestChangesCountryNameAndPicture()
+        public void TheGuestChangesCountryNameAndPicture()
         {
             Assert.Contains("UserNameEditProfile: input \"Guest", Host.Show());
             Do("click United Kingdom");

@@ -3,13 +3,13 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 17: the device token, and the pushes that the host delivers as the push service would.</summary>
+    /// <summary>The device token, and the pushes that the host delivers as the push service would.</summary>
     public class PushNotificationTests : MenuTest
     {
         const string Challenge = "push {\"challengefriend\":{\"TableCode\":\"1234567\",\"BetAmt\":\"200\",\"UserName\":\"Bob\",\"Pic\":\"\"}}";
 
         [Fact]
-        public void Job17_TheTokenIsStoredAChallengeOpensItsPopupAndAGoldPushSetsTheGold()
+        public void TheTokenIsStoredAChallengeOpensItsPopupAndAGoldPushSetsTheGold()
         {
             SignIn();
             Assert.Equal("push-" + SystemInfo.deviceUniqueIdentifier, Preferences.GetDeviceToken());

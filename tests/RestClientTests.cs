@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 20: each RestClient call reaches its endpoint and hands the reply, or the error text, to its callback.</summary>
+    /// <summary>Each RestClient call reaches its endpoint and hands the reply, or the error text, to its callback.</summary>
     public class RestClientTests : GameTest
     {
         RestClient rest;

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 19: the settings and rules popups, Escape's exit popup in a game, the win prize popup and the small animations.</summary>
+    /// <summary>The settings and rules popups, Escape's exit popup in a game, the win prize popup and the small animations.</summary>
     public class SettingsRulesExitTests : MenuTest
     {
         static string Page()
@@ -17,7 +17,7 @@ namespace Tests
         static Color Tab(string tab) { return Find("PopupRules(Clone)/" + tab + "/Text").GetComponent<Text>().color; }
 
         [Fact]
-        public void Job19_SettingsRulesTabsAndEscapesExitPopupInAGame()
+        public void SettingsRulesTabsAndEscapesExitPopupInAGame()
         {
             SignIn();
             Do("click ButtonSettings");

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 1, 2 and 3: Splash, Login with Facebook or as a guest, and the Menu's go-online button.</summary>
+    /// <summary>Splash, Login with Facebook or as a guest, and the Menu's go-online button.</summary>
     public class SignInTests : GameTest
     {
         /// <summary>Game seconds to wait for the back end: frames run fast while a request is on its way.</summary>
@@ -42,7 +42,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job1_ReturningFacebookPlayerIsRegisteredAgainAndLandsOnTheMenu()
+        public void ReturningFacebookPlayerIsRegisteredAgainAndLandsOnTheMenu()
         {
             SignInWithFacebook();
             Set("GAME_FB_USER", null);
@@ -79,7 +79,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job2_FacebookLoginSavesTheProfileAndOpensTheMenu()
+        public void FacebookLoginSavesTheProfileAndOpensTheMenu()
         {
             Set("GAME_FB_FRIENDS", "fb-bob,fb-cy");
             SignInWithFacebook();
@@ -112,7 +112,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job3_GuestRegistersAndOpensTheMenu()
+        public void GuestRegistersAndOpensTheMenu()
         {
             Set("GAME_LOCATION", London);
             Open("Login");
@@ -150,7 +150,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job3_GoOnlineRegistersTheOfflineGuestAndReloadsTheMenu()
+        public void GoOnlineRegistersTheOfflineGuestAndReloadsTheMenu()
         {
             Set("GAME_LOCATION", London);
             Set("GAME_OFFLINE", "1");

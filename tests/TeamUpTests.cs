@@ -4,11 +4,11 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 9: team-up, two teams of two by their share codes, from the Menu button to the board on all four devices.</summary>
+    /// <summary>Team-up, two teams of two by their share codes, from the Menu button to the board on all four devices.</summary>
     public class TeamUpTests : OnlineTest
     {
         [Fact]
-        public void Job9_TwoTeamsOfTwoMeetByTheirShareCodesAndAllLoadTheBoardWithTheirTeams()
+        public void TwoTeamsOfTwoMeetByTheirShareCodesAndAllLoadTheBoardWithTheirTeams()
         {
             HostProcess[] others = Devices(3);
             SignInAsGuest();

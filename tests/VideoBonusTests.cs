@@ -3,11 +3,11 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 16: the watch-video popup, the rewarded video and the back end's bonus.</summary>
+    /// <summary>The watch-video popup, the rewarded video and the back end's bonus.</summary>
     public class VideoBonusTests : MenuTest
     {
         [Fact]
-        public void Job16_EachWatchedVideoRedeemsTheBonusOnceOnTheBackEndAndShowsTheNewGold()
+        public void EachWatchedVideoRedeemsTheBonusOnceOnTheBackEndAndShowsTheNewGold()
         {
             SignIn();
             Host.Boot("Menu");
