@@ -138,19 +138,18 @@ public class DiceController : MonoBehaviour
         // still only picks a number on the owning client.
         if( Constants.GamePlay == "GamePlay_Local" ||  PhotonNetwork.player.ID == MultiplayerGameController.Instance.SenderID || (!GameBoardSetup.instance.GameObject_PinContainer[GameBoardSetup.PlayerTurnIndex].GetComponent<PinContainerHandller>().IsConnected && PhotonNetwork.isMasterClient))
         {
-            int Num = 0;
             // The int overload excludes the upper bound, giving 1 to 6.
-            Num = UnityEngine.Random.Range(1, 7);
+            int RolledNumber = UnityEngine.Random.Range(1, 7);
 
             // When the status check returns 0 the roll is used as is and the no-six counter is
             // left alone.
             if(GameBoardSetup.instance.GetStatusOfPinsUnderContainer() == 0)
             {
-                DiceNumber = Num;
+                DiceNumber = RolledNumber;
             }
             else
             {
-                if (Num != 6)
+                if (RolledNumber != 6)
                 {
                     GameBoardSetup.instance.GameObject_PinContainer[GameBoardSetup.PlayerTurnIndex].GetComponent<PinContainerHandller>().GetPlayerTurnCount += 1;
                 }
@@ -163,7 +162,7 @@ public class DiceController : MonoBehaviour
                 // row (counts 1, 2, 3, 4) the fifth roll becomes a 6 whatever was rolled.
                 if (GameBoardSetup.instance.GameObject_PinContainer[GameBoardSetup.PlayerTurnIndex].GetComponent<PinContainerHandller>().GetPlayerTurnCount <= 4)
                 {
-                    DiceNumber = Num;
+                    DiceNumber = RolledNumber;
                 }
                 else
                 {

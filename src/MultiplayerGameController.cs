@@ -151,7 +151,6 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
             if (!Constants.IsTeamUpEnabled) {
                 List<int> playerList = PhotonNetwork.playerList.OrderBy(x => x.ID).Select(x => x.ID).ToList();
                 //For Player List Rotaion
-                int index = playerList.FindIndex(x => x == PhotonNetwork.player.ID);
                 int myId = PhotonNetwork.player.ID;
                 List<int> OtherPlayers = playerList.Where(x => x > myId).OrderBy(x => x).Select(x => x).ToList();
 
@@ -166,9 +165,9 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                     Key++;
                 }
                 if (OtherPlayersSmallerIds.Count > 0) {
-                    foreach (int Index in OtherPlayersSmallerIds) {
+                    foreach (int SmallerId in OtherPlayersSmallerIds) {
                         Key++;
-                        PlayerList.Add(Key, Index);
+                        PlayerList.Add(Key, SmallerId);
                     }
                 }
             }
@@ -222,13 +221,13 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
         Dictionary<string, int> MessageData = new Dictionary<string, int>();
         MessageData.Add("senderid", SenderID);
         MessageData.Add("dicenumber", DiceNumber);
-        RaiseEvents(1, MessageData);
+        RaiseEvents(Constants.SendDiceNo_Event, MessageData);
     }
     public void RaiseEventSendMessage(string Message) {
         Dictionary<string, string> MessageData = new Dictionary<string, string>();
         MessageData.Add("username", PlayerPrefs.GetString("USER_NAME"));
         MessageData.Add("message", Message);
-        RaiseEvents(6, MessageData);
+        RaiseEvents(Constants.SendMessage_Event, MessageData);
     }
     public IEnumerator RaiseEventSendDisconnect() {
         while (IsOn) {
@@ -238,21 +237,21 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
             MessageData.Add("validtoroll", DiceController.ValidToRoll.ToString());
             MessageData.Add("pinmove", PinMovement.PinMove.ToString());
             MessageData.Add("pinmovedone", Pinmovedone.ToString());
-            RaiseEvents(21, MessageData);
+            RaiseEvents(Constants.SendDisconnectEvent, MessageData);
             yield return null;
         }
     }
     public void RaiseEventSendReConnect() {
-        RaiseEvents(22, PhotonNetwork.player.ID);
+        RaiseEvents(Constants.SendConnectEvent, PhotonNetwork.player.ID);
     }
 
     public void RaiseEventPlayerLeftRoom() {
         if (SenderID == PhotonNetwork.player.ID) {
             Dictionary<string, int> MessageData = new Dictionary<string, int>();
             MessageData.Add("senderid", SenderID);
-            RaiseEvents(3, MessageData);
+            RaiseEvents(Constants.PinMoveDone, MessageData);
         }
-        RaiseEvents(15, PhotonNetwork.player.ID);
+        RaiseEvents(Constants.SendPlayerLeftRoom, PhotonNetwork.player.ID);
     }
     public void RaiseEventSendWinnerUserData(string UserId, string Totalgold, string level, string totalEarning, string league, string gamesWon, string gamesPlayed, string winRate, string player2Win, string player4Win) {
         Dictionary<string, string> AssignUserWinningData = new Dictionary<string, string>();
@@ -267,14 +266,14 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
         AssignUserWinningData.Add("PLAYER_2WIN", player2Win);
         AssignUserWinningData.Add("PLAYER_4WIN", player4Win);
 
-        RaiseEvents(9, AssignUserWinningData);
+        RaiseEvents(Constants.SendWinUserData_Event, AssignUserWinningData);
     }
 
     public void RaiseEventSendChatMessage(string Message) {
-        RaiseEvents(7, Message);
+        RaiseEvents(Constants.SendChatTextMessage_Event, Message);
     }
     public void RaiseEventSendEmojiMessage(string Message) {
-        RaiseEvents(8, Message);
+        RaiseEvents(Constants.SendEmojiMessage_Event, Message);
     }
     IEnumerator Check() {
         while (true) {
@@ -295,13 +294,13 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                     Pinmovedone = true;
                     Dictionary<string, int> MessageData = new Dictionary<string, int>();
                     MessageData.Add("senderid", Instance.PlayerUpdatedSenderId);
-                    RaiseEvents(3, MessageData);
+                    RaiseEvents(Constants.PinMoveDone, MessageData);
                 }
             }
         }
     }
     public void RaiseEventAssignNextTurn(int NextPlayerTurnId) {
-        RaiseEvents(4, NextPlayerTurnId);
+        RaiseEvents(Constants.AssignNextTurn_Event, NextPlayerTurnId);
     }
     public void RaiseEventAssignPlayerPinMove(int SelectedPinIndex) {
         AssignPlayerMove = true;
@@ -314,23 +313,23 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
         Dictionary<string, int> MessageData = new Dictionary<string, int>();
         MessageData.Add("senderid", SenderID);
         MessageData.Add("selectedpinindex", SelectedPinIndex);
-        RaiseEvents(2, MessageData);
+        RaiseEvents(Constants.AssignPlayerPinMove_Event, MessageData);
     }
 
     public void RaiseEventLeaveTeamup(int LeftPlayerId) {
-        RaiseEvents(12, LeftPlayerId);
+        RaiseEvents(Constants.LeaveGameTeamUp_Event, LeftPlayerId);
     }
 
     public void RaiseEventSendBuddyRequest(int PlayerIdToMakeBuddy) {
-        RaiseEvents(16, PlayerIdToMakeBuddy);
+        RaiseEvents(Constants.SendBuddyRequest, PlayerIdToMakeBuddy);
     }
 
     public void RaiseEventSendBuddyRequestdDenied(int PlayerIdToSendDenyNotification) {
-        RaiseEvents(17, PlayerIdToSendDenyNotification);
+        RaiseEvents(Constants.SendBuddyRequestResponseDenied, PlayerIdToSendDenyNotification);
     }
 
     public void RaiseEventSendBuddyRequestdAccepted(int PlayerIdToSendAcceptNotification) {
-        RaiseEvents(18, PlayerIdToSendAcceptNotification);
+        RaiseEvents(Constants.SendBuddyRequestResponseAccepted, PlayerIdToSendAcceptNotification);
     }
 
 
@@ -355,10 +354,10 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
         MessageData.Add("assignplayermove", AssignPlayerMove.ToString());
         MessageData.Add("dicenumber", DiceController.instance.DiceNumber.ToString());
         MessageData.Add("diceroll", DiceRoll.ToString());
-        RaiseEvents(13, MessageData);
+        RaiseEvents(Constants.SendDataToConnectedPlayer, MessageData);
     }
     public void RaiseEventGameFinishedSentToConnectedPlayer(int connectedPlayerId) {
-        RaiseEvents(19, connectedPlayerId);
+        RaiseEvents(Constants.SendGameFinishedEvent, connectedPlayerId);
     }
 
     ///CHECK FOR TEAM UP///
@@ -380,7 +379,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
     public void RaiseEventSendPlayerGameData(ModelJson.PlayerGameProperties playergameproperties) {
         JsonWriter jsonWriter = new JsonWriter();
         string jsondata = jsonWriter.Write(playergameproperties);
-        RaiseEvents(14, jsondata);
+        RaiseEvents(Constants.SendPlayerGameData, jsondata);
     }
 
     //Raising events
@@ -399,7 +398,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
         //Received DiceNumber when Dice rolled
         if (!PlayerInternetChecker) {
             switch (eventCode) {
-                case 1:
+                case Constants.SendDiceNo_Event:
                     if (!NotConnected && !GameBoardSetup.instance.GameFinished) {
                         Dictionary<string, int> Response = (Dictionary<string, int>)content;
                         SenderID = Response["senderid"];
@@ -409,7 +408,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                     }
                     break;
 
-                case 2:
+                case Constants.AssignPlayerPinMove_Event:
                     if (!NotConnected && !GameBoardSetup.instance.GameFinished) {
                         Dictionary<string, int> Response = (Dictionary<string, int>)content;
                         SenderID = Response["senderid"];
@@ -425,7 +424,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                     }
                     break;
 
-                case 3:
+                case Constants.PinMoveDone:
                     if (!GameBoardSetup.instance.GameFinished) {
                         if (PlayerWantToConnect) {
                             PlayerWantToConnect = false;
@@ -441,7 +440,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                     }
                     break;
 
-                case 4:
+                case Constants.AssignNextTurn_Event:
                     if (!NotConnected && !GameBoardSetup.instance.GameFinished) {
                         SenderID = (int)content;
                         GetPlayerTurnIndex_Multiplayer(SenderID);
@@ -482,31 +481,31 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                         GameBoardSetup.instance.AssignPlayerTurn(GameBoardSetup.PlayerTurnIndex);
                     }
                     break;
-                case 6:
+                case Constants.SendMessage_Event:
                     Dictionary<string, string> message = (Dictionary<string, string>)content;
                     SetPlayerMessageInBoard(senderId, message["message"]);
                     SetPlayersMessageList(message);
                     break;
-                case 7:
+                case Constants.SendChatTextMessage_Event:
                     if (PlayerPrefs.GetInt("GameChatOn") == 0) {
                         SetPlayerMessageInBoard(senderId, content.ToString());
                     }
                     break;
-                case 8:
+                case Constants.SendEmojiMessage_Event:
                     SetPlayerEmojiMessageInBoard(senderId, content.ToString());
                     break;
-                case 9:
+                case Constants.SendWinUserData_Event:
                     Dictionary<string, string> PlayerWinningamount = (Dictionary<string, string>)content;
                     SetPlayerWinningAmount(PlayerWinningamount);
                     break;
-                case 12:
+                case Constants.LeaveGameTeamUp_Event:
                     foreach (KeyValuePair<int, int> key in PlayerList) {
                         if (senderId == key.Value) {
                             GameBoardSetup.instance.OnLeavePlayerInTeamUp(key.Key);
                         }
                     }
                     break;
-                case 13:
+                case Constants.SendDataToConnectedPlayer:
                     Dictionary<string, string> Messagedata = (Dictionary<string, string>)content;
                     if (PhotonNetwork.player.ID == int.Parse(Messagedata["otherplayerid"])) {
                         SenderID = int.Parse(Messagedata["senderid"]);
@@ -583,8 +582,8 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                             foreach (int data in movablePins.MovablePin) {
                                 if (data == 1) {
                                     GameObject pins = GameBoardSetup.instance.GameObject_PinContainer[PlayerUpdatedTurn].GetComponent<PinContainerHandller>().Pins[index];
-                                    GameObject ph2 = Instantiate(GameBoardSetup.instance.PrefabCircleRoundPin);
-                                    ph2.transform.SetParent(pins.transform, false);
+                                    GameObject Circle = Instantiate(GameBoardSetup.instance.PrefabCircleRoundPin);
+                                    Circle.transform.SetParent(pins.transform, false);
                                     pins.GetComponent<PinHandeller>().IsPinValidToClick = true;
                                 }
                                 index++;
@@ -598,8 +597,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                             StopCoroutine(GameBoardSetup.instance.TurnTimer);
                         }
                         GameBoardSetup.instance.TurnTimer = StartCoroutine(Instance.WaitPlayerTimeOut(GameBoardSetup.instance.PlayerTimerImage[GameBoardSetup.PlayerTurnIndex], float.Parse(Messagedata["timeduration"])));
-                        List<ModelJson.PlayerGameProperties> PlayerGamePropertiesUpdated = jsonReader.Read<List<ModelJson.PlayerGameProperties>>(Messagedata["playergameproperties"]);
-                        PlayerGamePropertiesUpdatedList = PlayerGamePropertiesUpdated;
+                        PlayerGamePropertiesUpdatedList = jsonReader.Read<List<ModelJson.PlayerGameProperties>>(Messagedata["playergameproperties"]);
                         foreach (ModelJson.PlayerGameProperties PlayerGameProperties in PlayerGamePropertiesUpdatedList) {
                             /**UPDATE PIN***/
                             for (int i = 0; i < GameBoardSetup.instance.PhotonPlayerID.Length; i++) {
@@ -633,16 +631,16 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                         StartCoroutine(ShowConnectedPopup());
                     }
                     break;
-                case 14:
-                    ModelJson.PlayerGameProperties PlayerGameProperties1 = jsonReader.Read<ModelJson.PlayerGameProperties>(Convert.ToString(content));
-                    ModelJson.PlayerGameProperties CheckOldDataExits = PlayerGamePropertiesUpdatedList.Where(x => x.PlayerID == PlayerGameProperties1.PlayerID).FirstOrDefault();
+                case Constants.SendPlayerGameData:
+                    ModelJson.PlayerGameProperties ReceivedGameProperties = jsonReader.Read<ModelJson.PlayerGameProperties>(Convert.ToString(content));
+                    ModelJson.PlayerGameProperties CheckOldDataExits = PlayerGamePropertiesUpdatedList.Where(x => x.PlayerID == ReceivedGameProperties.PlayerID).FirstOrDefault();
                     if (CheckOldDataExits != null) {
                         PlayerGamePropertiesUpdatedList.Remove(CheckOldDataExits);
                     }
-                    PlayerGamePropertiesUpdatedList.Add(PlayerGameProperties1);
+                    PlayerGamePropertiesUpdatedList.Add(ReceivedGameProperties);
                     break;
 
-                case 15:
+                case Constants.SendPlayerLeftRoom:
                     if ((int)content != PhotonNetwork.player.ID) {
                         WinningEventCall((int)content);
                     }
@@ -651,7 +649,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                         Application.LoadLevel("Menu");
                     }
                     break;
-                case 16:
+                case Constants.SendBuddyRequest:
                     if ((int)content == PhotonNetwork.player.ID) {
                         if (PlayerPrefs.GetInt("AllowBuddyRequestsOn") == 0) {
                             if (PlayerPrefs.GetInt("NotificationOn") == 0) {
@@ -680,7 +678,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                         }
                     }
                     break;
-                case 17:
+                case Constants.SendBuddyRequestResponseDenied:
                     if ((int)content == PhotonNetwork.player.ID) {
                         if (PlayerPrefs.GetInt("NotificationOn") == 0) {
                             GameBoardSetup.instance.BuddyRequestDeniedNotification.SetActive(true);
@@ -692,7 +690,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                         }
                     }
                     break;
-                case 18:
+                case Constants.SendBuddyRequestResponseAccepted:
                     if ((int)content == PhotonNetwork.player.ID) {
                         if (PlayerPrefs.GetInt("NotificationOn") == 0) {
                             GameBoardSetup.instance.BuddyRequestAcceptedNotification.SetActive(true);
@@ -703,16 +701,16 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                         }
                     }
                     break;
-                case 19:
+                case Constants.SendGameFinishedEvent:
                     if ((int)content == PhotonNetwork.player.ID) {
                         SceneManager.LoadScene("Menu");
                     }
                     break;
-                case 21:
+                case Constants.SendDisconnectEvent:
                     Dictionary<string, string> PlayerCheck = (Dictionary<string, string>)content;
                     if (int.Parse(PlayerCheck["otherplayerid"]) != PhotonNetwork.player.ID) {
-                        int Index = OtherPlayerDisconectList.Where(x => x == int.Parse(PlayerCheck["otherplayerid"])).Select(x => x).FirstOrDefault();
-                        if (Index <= 0) {
+                        int ListedPlayerId = OtherPlayerDisconectList.Where(x => x == int.Parse(PlayerCheck["otherplayerid"])).Select(x => x).FirstOrDefault();
+                        if (ListedPlayerId <= 0) {
                             if (int.Parse(PlayerCheck["otherplayerid"]) == PhotonNetwork.masterClient.ID) {
                                 try {
                                     PhotonNetwork.SetMasterClient(PhotonNetwork.masterClient.GetNext());
@@ -747,15 +745,15 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                                     Pinmovedone = false;
                                 }
                             }
-                            CheckMasterPlayer = StartCoroutine(check(PlayerIndexValue));
+                            CheckMasterPlayer = StartCoroutine(PlayTurnOnceMaster(PlayerIndexValue));
                         }
                     }
                     break;
-                case 22:
+                case Constants.SendConnectEvent:
                     if ((int)content != PhotonNetwork.player.ID) {
                         if (!GameBoardSetup.instance.GameFinished) {
-                            int Index = OtherPlayerDisconectList.Where(x => x == (int)content).Select(x => x).FirstOrDefault();
-                            if (Index > 0) {
+                            int ListedPlayerId = OtherPlayerDisconectList.Where(x => x == (int)content).Select(x => x).FirstOrDefault();
+                            if (ListedPlayerId > 0) {
                                 Debug.Log("PhotonPlayerConnected OR Active!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!" + (int)content);
                                 OtherPlayerDisconectList.Remove((int)content);
                                 int PlayerIndexValue = Array.IndexOf(GameBoardSetup.instance.PhotonPlayerID, (int)content);
@@ -1010,8 +1008,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
             if (senderId == key.Value) {
                 GameBoardSetup.instance.PlayerChatBox[key.Key].transform.GetChild(0).GetComponent<Text>().text = message;
                 GameBoardSetup.instance.PlayerChatBox[key.Key].SetActive(true);
-                GameObject obj = GameBoardSetup.instance.PlayerChatBox[key.Key];
-                StartCoroutine(OffPlayerChatBoxPanel(obj));
+                StartCoroutine(OffPlayerChatBoxPanel(GameBoardSetup.instance.PlayerChatBox[key.Key]));
             }
         }
     }
@@ -1020,14 +1017,13 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
             if (senderId == key.Value) {
                 GameBoardSetup.instance.PlayerEmojiBox[key.Key].transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>("GamePlay/" + message);
                 GameBoardSetup.instance.PlayerEmojiBox[key.Key].SetActive(true);
-                GameObject obj = GameBoardSetup.instance.PlayerEmojiBox[key.Key];
-                StartCoroutine(OffPlayerChatBoxPanel(obj));
+                StartCoroutine(OffPlayerChatBoxPanel(GameBoardSetup.instance.PlayerEmojiBox[key.Key]));
             }
         }
     }
-    public IEnumerator OffPlayerChatBoxPanel(GameObject obj) {
+    public IEnumerator OffPlayerChatBoxPanel(GameObject panel) {
         yield return new WaitForSeconds(1.5f);
-        obj.SetActive(false);
+        panel.SetActive(false);
     }
 
     public IEnumerator WaitPlayerTimeOut(Image PlayerTimerImage, float time) {
@@ -1041,7 +1037,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
             PlayerTimerImage.fillAmount = 1 - fillAmountValue;
             if (Instance.AutoPlay && Instance.PlayerUpdatedTurn == 0) {
                 if (!PlayerWantToLeft) {
-                    if (TimeDuration > (GameBoardSetup.PlayerTurnIndex == 0 ? 2f : 2f) && TimeDuration < 26f) {
+                    if (TimeDuration > 2f && TimeDuration < 26f) {
                         if (!PlayerInternetChecker && !Play) {
                             DiceController.instance.CheckToRollDice();
                         }
@@ -1206,9 +1202,9 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
     }
 
     //CHECK WHICH PIN HAS OPPONENT PIN ON ITS BACK 6 STEP///
-    public bool CheckOnBackOpponentPinPositionISClose(List<GameObject> MovablePinsList1, Dictionary<PinHandeller, GameObject> MatchedPinsPinList) {
+    public bool CheckOnBackOpponentPinPositionISClose(List<GameObject> MovablePinsList, Dictionary<PinHandeller, GameObject> MatchedPinsPinList) {
         if (MatchedPinsPinList.Count > 0) {
-            IEnumerable<GameObject> MovablePinsList = MovablePinsList1.Where(x => x.GetComponent<PinHandeller>().CurrentBoardName.tag != "StopPoint").Select(x => x);
+            IEnumerable<GameObject> MovablePinsOffStopPoints = MovablePinsList.Where(x => x.GetComponent<PinHandeller>().CurrentBoardName.tag != "StopPoint").Select(x => x);
             Dictionary<GameObject, int> NearbyMatchedPinsLists = new Dictionary<GameObject, int>();
             foreach (KeyValuePair<PinHandeller, GameObject> key in MatchedPinsPinList) {
                 if (key.Key.CurrentBoardIndex < 51) {
@@ -1221,7 +1217,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                     }
                     for (; Distance < DistanceIndex; Distance++) {
                         Transform dest = key.Value.transform.parent.gameObject.GetComponent<PinContainerHandller>().PinPath[Distance].transform;
-                        GameObject MovablePinsListFind = MovablePinsList.Where(x => x.GetComponent<PinHandeller>().CurrentBoardName.name == dest.gameObject.name).Select(x => x).FirstOrDefault();
+                        GameObject MovablePinsListFind = MovablePinsOffStopPoints.Where(x => x.GetComponent<PinHandeller>().CurrentBoardName.name == dest.gameObject.name).Select(x => x).FirstOrDefault();
                         if (MovablePinsListFind != null) {
                             if (MovablePinsListFind.GetComponent<PinHandeller>().CurrentBoardIndex < 46) {
                                 if (DicDistance.Select(x => x.Key).Where(x => x == MovablePinsListFind).Count() < 1) {
@@ -1379,8 +1375,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
             AllMovablePinsList.Add(pins, StepCount);
         }
         if (AllMovablePinsList.Count > 0) {
-            IEnumerable<KeyValuePair<GameObject, int>> Movablepiness = AllMovablePinsList.OrderBy(x => x.Value).Select(x => x);
-            foreach (KeyValuePair<GameObject, int> MovabPin in Movablepiness) {
+            foreach (KeyValuePair<GameObject, int> MovabPin in AllMovablePinsList.OrderBy(x => x.Value)) {
                 int MatchedPinIndex = MovabPin.Key.GetComponent<PinHandeller>().CurrentBoardIndex;
                 int FinalIndex = MatchedPinIndex + DiceController.instance.DiceNumber;
                 int count = 0;
@@ -1409,8 +1404,8 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
 
     public void OnPhotonPlayerActivityChanged(PhotonPlayer otherPlayer) {
         if (otherPlayer.IsInactive) {
-            int Index = OtherPlayerDisconectList.Where(x => x == otherPlayer.ID).Select(x => x).FirstOrDefault();
-            if (Index <= 0) {
+            int ListedPlayerId = OtherPlayerDisconectList.Where(x => x == otherPlayer.ID).Select(x => x).FirstOrDefault();
+            if (ListedPlayerId <= 0) {
                 Debug.Log("PhotonPlayerDisconnected OR IsInactive!!!!!!!!" + otherPlayer.ID);
                 if (otherPlayer.IsMasterClient) {
                     try {
@@ -1427,13 +1422,13 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                 if (PlayerIndexValue > -1) {
                     GameBoardSetup.instance.GameObject_PinContainer[PlayerIndexValue].GetComponent<PinContainerHandller>().IsConnected = false;
                 }
-                CheckMasterPlayer = StartCoroutine(check(PlayerIndexValue));
+                CheckMasterPlayer = StartCoroutine(PlayTurnOnceMaster(PlayerIndexValue));
             }
         }
         else {
             if (!GameBoardSetup.instance.GameFinished) {
-                int Index = OtherPlayerDisconectList.Where(x => x == otherPlayer.ID).Select(x => x).FirstOrDefault();
-                if (Index > 0) {
+                int ListedPlayerId = OtherPlayerDisconectList.Where(x => x == otherPlayer.ID).Select(x => x).FirstOrDefault();
+                if (ListedPlayerId > 0) {
                     Debug.Log("PhotonPlayerConnected OR Active!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!" + otherPlayer.ID);
                     OtherPlayerDisconectList.Remove(otherPlayer.ID);
                     int PlayerIndexValue = Array.IndexOf(GameBoardSetup.instance.PhotonPlayerID, otherPlayer.ID);
@@ -1464,7 +1459,6 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                 for (int j = 0; j < GameBoardSetup.instance.GameObject_PinContainer[i].GetComponent<PinContainerHandller>().Pins.Length; j++) {
                     if (GameBoardSetup.instance.GameObject_PinContainer[i].GetComponent<PinContainerHandller>().Pins[j].activeInHierarchy) {
                         int currentBoardIndex = GameBoardSetup.instance.GameObject_PinContainer[i].GetComponent<PinContainerHandller>().Pins[j].GetComponent<PinHandeller>().CurrentBoardIndex;
-                        bool pinWinStatus = GameBoardSetup.instance.GameObject_PinContainer[i].GetComponent<PinContainerHandller>().Pins[j].GetComponent<PinHandeller>().PinWinStatus;
                         playerPinProperties.Add(new ModelJson.PlayerPinProperties { PlayerId = GameBoardSetup.instance.PhotonPlayerID[i], PinIndex = j, CurrentBoardIndex = currentBoardIndex });
                     }
                 }
@@ -1490,7 +1484,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
         }
     }
 
-    public IEnumerator check(int PlayerIndexValue) {
+    public IEnumerator PlayTurnOnceMaster(int PlayerIndexValue) {
         CheckMaster = true;
         if (PhotonNetwork.player.IsMasterClient) {
             if (GameBoardSetup.PlayerTurnIndex == PlayerIndexValue) {

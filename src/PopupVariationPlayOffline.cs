@@ -89,19 +89,19 @@ public class PopupVariationPlayOffline : MonoBehaviour
         ButtonPlay.onClick.AddListener(() =>
         {
             // Counts the name fields whose text is within the 15-character limit.
-            int isValidName = 0;
+            int ValidNameCount = 0;
             for (int i = 0; i < InputFieldPlayerNames.Length; i++)
             {
                 if (InputFieldPlayerNames[i].text.Length <= 15)
                 {
-                    isValidName += 1;
+                    ValidNameCount += 1;
                 }
             }
 
             // Play proceeds only when all four name fields, including ones greyed out for absent
             // players, hold 15 characters or fewer. For example, if one field has 16 characters
             // the count is 3 and the popup shows the error instead.
-            if (isValidName == 4)
+            if (ValidNameCount == 4)
             {
                 Menu.Instance.LoaderPanel.SetActive(true);
 
@@ -335,10 +335,10 @@ public class PopupVariationPlayOffline : MonoBehaviour
    void ButtonPinPlayer1Click() {
         if (!PanelColorsToSelect[0].activeInHierarchy)
         {
-            IsEnableGameObject(PanelColorsToSelect[0].gameObject, true);
+            IsEnableGameObject(PanelColorsToSelect[0], true);
         }
         else {
-            IsEnableGameObject(PanelColorsToSelect[0].gameObject, false);
+            IsEnableGameObject(PanelColorsToSelect[0], false);
 
         }
     }
@@ -347,11 +347,11 @@ public class PopupVariationPlayOffline : MonoBehaviour
     {
         if (!PanelColorsToSelect[1].activeInHierarchy)
         {
-            IsEnableGameObject(PanelColorsToSelect[1].gameObject, true);
+            IsEnableGameObject(PanelColorsToSelect[1], true);
         }
         else
         {
-            IsEnableGameObject(PanelColorsToSelect[1].gameObject, false);
+            IsEnableGameObject(PanelColorsToSelect[1], false);
 
         }
     }
@@ -360,11 +360,11 @@ public class PopupVariationPlayOffline : MonoBehaviour
     {
         if (!PanelColorsToSelect[2].activeInHierarchy)
         {
-            IsEnableGameObject(PanelColorsToSelect[2].gameObject, true);
+            IsEnableGameObject(PanelColorsToSelect[2], true);
         }
         else
         {
-            IsEnableGameObject(PanelColorsToSelect[2].gameObject, false);
+            IsEnableGameObject(PanelColorsToSelect[2], false);
 
         }
     }
@@ -373,11 +373,11 @@ public class PopupVariationPlayOffline : MonoBehaviour
     {
         if (!PanelColorsToSelect[3].activeInHierarchy)
         {
-            IsEnableGameObject(PanelColorsToSelect[3].gameObject, true);
+            IsEnableGameObject(PanelColorsToSelect[3], true);
         }
         else
         {
-            IsEnableGameObject(PanelColorsToSelect[3].gameObject, false);
+            IsEnableGameObject(PanelColorsToSelect[3], false);
 
         }
     }
