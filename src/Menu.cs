@@ -84,7 +84,7 @@ public class Menu : MonoBehaviour, IPhotonCallbacks
 
 					// int.Parse throws a FormatException if the stored gold is not a plain
 					// integer. Only an empty value is ruled out above.
-					if (int.Parse(PlayerPrefs.GetString("CURRENT_GOLD")) >= 0)
+					if (int.Parse(PlayerPrefs.GetString("CURRENT_GOLD")) >= Constants.MinimumBetAmount)
 					{
 						Constants.GamePlay = "GamePlay_MultiPlayer";
 						LoaderPanel.SetActive(true);
@@ -117,7 +117,7 @@ public class Menu : MonoBehaviour, IPhotonCallbacks
 						}
 					} else
 					{
-						Instance.ShowMessagePopup("Please Buy Gold Minimum " + 0 + " Gold Is Required");
+						Instance.ShowMessagePopup("Please Buy Gold Minimum " + Constants.MinimumBetAmount + " Gold Is Required");
 					}
 				} else
 				{
@@ -195,7 +195,7 @@ public class Menu : MonoBehaviour, IPhotonCallbacks
 					PopupVariation1On1.Instance.SetupGameModeButton(PopupVariation4Players.Instance.ClassicMode, PopupVariation4Players.Instance.ClassicQuick, PopupVariation4Players.Instance.ClassicMaster);
 					AnyModeSelected = true;
 
-					if (int.Parse(PlayerPrefs.GetString("CURRENT_GOLD")) >= 0)
+					if (int.Parse(PlayerPrefs.GetString("CURRENT_GOLD")) >= Constants.MinimumBetAmount)
 					{
 						Constants.UserBetAmount = 0;
 						Constants.GamePlay = "GamePlay_MultiPlayer";
@@ -226,7 +226,7 @@ public class Menu : MonoBehaviour, IPhotonCallbacks
 					}
 					else
 					{
-						Instance.ShowMessagePopup("Please Buy Gold Minimum " + 0 + " Gold Is Required");
+						Instance.ShowMessagePopup("Please Buy Gold Minimum " + Constants.MinimumBetAmount + " Gold Is Required");
 					}
 				}
 				else
@@ -293,16 +293,16 @@ public class Menu : MonoBehaviour, IPhotonCallbacks
 
 					// An empty profile model is sent. In guest mode, all profile data comes back
 					// from the server response.
-					ModelSocialProfile.FbUserProfile form_User_Model = new ModelSocialProfile.FbUserProfile();
-					PopupProfile.Instance.RClient.RegisterOrUpdateUser(form_User_Model, (String JsonResponce) =>
+					ModelSocialProfile.FbUserProfile profile = new ModelSocialProfile.FbUserProfile();
+					PopupProfile.Instance.RClient.RegisterOrUpdateUser(profile, (String JsonResponce) =>
 					{
 						//Create UserProfile Model and save it on PlayerPref
-						ModelSocialProfile.ModelSuccesFailure FBFormModel = JsonUtility.FromJson<ModelSocialProfile.ModelSuccesFailure>(JsonResponce);
-						if (FBFormModel.success == "true")
+						ModelSocialProfile.ModelSuccesFailure response = JsonUtility.FromJson<ModelSocialProfile.ModelSuccesFailure>(JsonResponce);
+						if (response.success == "true")
 						{
 							// On success, the first entry of data is used as the profile. An empty
 							// array would throw here.
-							ModelSocialProfile.FbUserProfile UserModel = FBFormModel.data[0];
+							ModelSocialProfile.FbUserProfile UserModel = response.data[0];
 							Constants.Offline = false;
 							PlayerPref.SetUserProfile(UserModel);
 							// The Menu scene is reloaded so the whole menu is rebuilt from the
@@ -311,7 +311,7 @@ public class Menu : MonoBehaviour, IPhotonCallbacks
 						}
 						else
 						{
-							ShowMessagePopup(FBFormModel.message);
+							ShowMessagePopup(response.message);
 
 						}
 
@@ -319,8 +319,8 @@ public class Menu : MonoBehaviour, IPhotonCallbacks
 					{
 						// The failure body is parsed as the same success/failure model. A body
 						// that is not JSON of that shape throws inside this callback.
-						ModelSocialProfile.ModelSuccesFailure FBFormModel = JsonUtility.FromJson<ModelSocialProfile.ModelSuccesFailure>(JsonResponce);
-						ShowMessagePopup(FBFormModel.message);
+						ModelSocialProfile.ModelSuccesFailure response = JsonUtility.FromJson<ModelSocialProfile.ModelSuccesFailure>(JsonResponce);
+						ShowMessagePopup(response.message);
 					});
 
 				}
@@ -345,7 +345,7 @@ public class Menu : MonoBehaviour, IPhotonCallbacks
 	public void OnPrivateTableBtnClicked()
 	{
 		AnyModeSelected = true;
-		if (int.Parse(PlayerPrefs.GetString("CURRENT_GOLD")) >= 0)
+		if (int.Parse(PlayerPrefs.GetString("CURRENT_GOLD")) >= Constants.MinimumBetAmount)
 		{
 			Constants.UserBetAmount = 0;
 			Constants.GamePlay = "GamePlay_MultiPlayer";
@@ -376,7 +376,7 @@ public class Menu : MonoBehaviour, IPhotonCallbacks
 		}
 		else
 		{
-			Instance.ShowMessagePopup("Please Buy Gold Minimum " + 0 + " Gold Is Required");
+			Instance.ShowMessagePopup("Please Buy Gold Minimum " + Constants.MinimumBetAmount + " Gold Is Required");
 		}
 	}
 
@@ -552,10 +552,9 @@ public class Menu : MonoBehaviour, IPhotonCallbacks
 				SceneManager.LoadScene("PrivateTableCreated");
 				break;
 			case "team_up":
-				string _betAmount = null;
 				// The bet amount is copied from the room to the player's own properties below, so
 				// every member carries it.
-				_betAmount = (string)PhotonNetwork.room.customProperties["bet_amount"];
+				string betAmount = (string)PhotonNetwork.room.customProperties["bet_amount"];
 
 				string creator = PhotonManager.Instance.creator;
 
@@ -686,7 +685,7 @@ public class Menu : MonoBehaviour, IPhotonCallbacks
 				
 				ExitGames.Client.Photon.Hashtable hash = new  ExitGames.Client.Photon.Hashtable();
 
-				hash.Add("bet_amount", _betAmount);
+				hash.Add("bet_amount", betAmount);
 				hash.Add("room_name", roomR);
 				hash.Add("team_name", team);
 				hash.Add("team_creator", creator);

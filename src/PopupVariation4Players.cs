@@ -41,13 +41,13 @@ public class PopupVariation4Players : MonoBehaviour
 
         // The bet starts at 0 each time Start runs, but Constants.UserBetAmount keeps its old
         // value until a step button is pressed.
-        TextGoldAmount.text = 0.ToString();
+        TextGoldAmount.text = Constants.MinimumBetAmount.ToString();
 
         AddGoldAmount.onClick.AddListener(() =>
         {
             // Throws if CURRENT_GOLD is missing or not a number. Example: with 250 gold, 0 -> 100
             // -> 200, and the next press to 300 is refused.
-            int BetAmount = int.Parse(TextGoldAmount.text) + 100;
+            int BetAmount = int.Parse(TextGoldAmount.text) + Constants.IncrementBetAmount;
 
             if (BetAmount <= int.Parse(PlayerPrefs.GetString("CURRENT_GOLD")))
             {
@@ -60,9 +60,9 @@ public class PopupVariation4Players : MonoBehaviour
         MinusGoldAmount.onClick.AddListener(() =>
         {
             // The bet never drops below 0: from 100 it goes to 0, and from 0 the press is ignored.
-            int BetAmount = int.Parse(TextGoldAmount.text) - 100;
+            int BetAmount = int.Parse(TextGoldAmount.text) - Constants.IncrementBetAmount;
 
-            if (BetAmount >= 0)
+            if (BetAmount >= Constants.MinimumBetAmount)
             {
                 TextGoldAmount.text = BetAmount.ToString();
 

@@ -43,13 +43,13 @@ public class PopupVariationPrivateTable : MonoBehaviour
         Instance = this;
 
 
-        TextGoldAmount.text = 0.ToString();
+        TextGoldAmount.text = Constants.MinimumBetAmount.ToString();
 
         AddGoldAmount.onClick.AddListener(() => {
 
             // Each press raises the bet by 100, but never past the gold stored under CURRENT_GOLD.
             // That value must parse as an int, or the click throws.
-            int CurrentBetAmount = int.Parse(TextGoldAmount.text) + 100;
+            int CurrentBetAmount = int.Parse(TextGoldAmount.text) + Constants.IncrementBetAmount;
 
             if (CurrentBetAmount <= int.Parse(PlayerPrefs.GetString("CURRENT_GOLD"))) {
                 TextGoldAmount.text = CurrentBetAmount.ToString();
@@ -61,8 +61,8 @@ public class PopupVariationPrivateTable : MonoBehaviour
 
             // Each press lowers the bet by 100, but never below zero. For example, from 100 it
             // goes to 0, and the next press leaves it at 0.
-            int CurrentBetAmount = int.Parse(TextGoldAmount.text) - 100;
-            if (CurrentBetAmount >= 0)
+            int CurrentBetAmount = int.Parse(TextGoldAmount.text) - Constants.IncrementBetAmount;
+            if (CurrentBetAmount >= Constants.MinimumBetAmount)
             {
                 TextGoldAmount.text = CurrentBetAmount.ToString();
                 Constants.UserBetAmount = CurrentBetAmount;
@@ -273,8 +273,8 @@ public class PopupVariationPrivateTable : MonoBehaviour
 
 
         for (int i = 0; i<7; i++) {
-            int randomIndex =  UnityEngine.Random.Range(0, 10);
-            RoomCode = RoomCode + randomIndex.ToString();
+            int digit =  UnityEngine.Random.Range(0, 10);
+            RoomCode = RoomCode + digit.ToString();
         }
         
     }

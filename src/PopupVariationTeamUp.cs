@@ -36,12 +36,12 @@ public class PopupVariationTeamUp : MonoBehaviour
         Instance = this;
         // The stepper starts at zero, and each Add or Minus click moves it by 100 and mirrors the
         // new value into Constants.UserBetAmount.
-        TextGoldAmount.text = 0.ToString();
+        TextGoldAmount.text = Constants.MinimumBetAmount.ToString();
         AddGoldAmount.onClick.AddListener(delegate
         {
             // A step up is kept only while it stays at or below the gold stored under
             // CURRENT_GOLD. With 350 gold, 300 stays at 300 because 400 would exceed it.
-            int gold = int.Parse( TextGoldAmount.text) + 100;
+            int gold = int.Parse( TextGoldAmount.text) + Constants.IncrementBetAmount;
             if (gold <= int.Parse(PlayerPrefs.GetString("CURRENT_GOLD")))
             {
                 TextGoldAmount.text = gold.ToString();
@@ -50,9 +50,9 @@ public class PopupVariationTeamUp : MonoBehaviour
         });
         MinusGoldAmount.onClick.AddListener(delegate
         {
-            int gold = int.Parse(TextGoldAmount.text) - 100;
+            int gold = int.Parse(TextGoldAmount.text) - Constants.IncrementBetAmount;
             // Stepping down stops at zero, so a click at 0 changes nothing.
-            if (gold >= 0)
+            if (gold >= Constants.MinimumBetAmount)
             {
                 TextGoldAmount.text = gold.ToString();
                 Constants.UserBetAmount = gold;

@@ -69,7 +69,7 @@ public class PrivateTableCreated : MonoBehaviour
 
     public void BackGameTeamUp_Event()
     {
-        RaiseEvents(11, null);
+        RaiseEvents(Constants.BackGameTeamUp_Event, null);
 
     }
 
@@ -166,7 +166,7 @@ public class PrivateTableCreated : MonoBehaviour
 
     public void StartGamePrivateTable_Events()
     {
-        RaiseEvents(5, null);
+        RaiseEvents(Constants.StartGamePrivateTable_Event, null);
     }
 
     public void RaiseEvents(byte eventCode, object content)
@@ -179,8 +179,8 @@ public class PrivateTableCreated : MonoBehaviour
     {
         switch (eventCode)
         {
-            case 5: OnClickStartGame(); break;
-            case 11: OnClickBackGame(); break;
+            case Constants.StartGamePrivateTable_Event: OnClickStartGame(); break;
+            case Constants.BackGameTeamUp_Event: OnClickBackGame(); break;
 
         }
     }

@@ -20,7 +20,6 @@ public class PrivateTableCreated_TeamUp : MonoBehaviour
 
     public bool checkUser;
     public bool GameStart;
-    private static OnApiFailure re;
 
     // Use this for initialization
     void Start()
@@ -65,9 +64,9 @@ public class PrivateTableCreated_TeamUp : MonoBehaviour
 
                 if (response.success == "true")
                 {
-                    var xyz = response.data;
+                    var statusData = response.data;
 
-                    if (xyz.status == "0")
+                    if (statusData.status == "0")
                     {
                         responsebackpopup.gameObject.SetActive(true);
                     }
@@ -123,19 +122,19 @@ public class PrivateTableCreated_TeamUp : MonoBehaviour
                 // Clearing checkUser alone would not end the loop, so the coroutine is stopped
                 // explicitly.
                 StopCoroutine(CheckUserAvaliabiltiy);
-                var xyz = response.data;
+                var goldData = response.data;
 
                 // Caches the server's latest stats locally. Keys are used exactly as spelled,
                 // including "GAME_SWON".
-                PlayerPrefs.SetString("CURRENT_GOLD", xyz.totalGold);
-                PlayerPrefs.SetString("LEVEL", xyz.level);
-                PlayerPrefs.SetString("TOTAL_EARNINGS", xyz.totalEarning);
-                PlayerPrefs.SetString("LEAGUE", xyz.league);
-                PlayerPrefs.SetString("GAME_SWON", xyz.gamesWon);
-                PlayerPrefs.SetString("GAME_PLAYED", xyz.gamePlayed);
-                PlayerPrefs.SetString("WIN_RATE", xyz.winRate);
-                PlayerPrefs.SetString("PLAYER_2WIN", xyz.player2Win);
-                PlayerPrefs.SetString("PLAYER_4WIN", xyz.player4Win);
+                PlayerPrefs.SetString("CURRENT_GOLD", goldData.totalGold);
+                PlayerPrefs.SetString("LEVEL", goldData.level);
+                PlayerPrefs.SetString("TOTAL_EARNINGS", goldData.totalEarning);
+                PlayerPrefs.SetString("LEAGUE", goldData.league);
+                PlayerPrefs.SetString("GAME_SWON", goldData.gamesWon);
+                PlayerPrefs.SetString("GAME_PLAYED", goldData.gamePlayed);
+                PlayerPrefs.SetString("WIN_RATE", goldData.winRate);
+                PlayerPrefs.SetString("PLAYER_2WIN", goldData.player2Win);
+                PlayerPrefs.SetString("PLAYER_4WIN", goldData.player4Win);
 
 
                 SceneManager.LoadScene("GamePlay"); //Loading GamePlay Scene
@@ -173,7 +172,7 @@ public class PrivateTableCreated_TeamUp : MonoBehaviour
     {
         // Event 11 goes to every receiver including this client, so the sender also leaves through
         // GotResponse.
-        RaiseEvents(11, null);
+        RaiseEvents(Constants.BackGameTeamUp_Event, null);
     }
 
     public void RaiseEvents(byte eventCode, object content)
@@ -191,10 +190,10 @@ public class PrivateTableCreated_TeamUp : MonoBehaviour
     {
         switch (eventCode)
         {
-            case 10:
+            case Constants.StartGameTeamUp_Event:
                 OnClickStartGame();
                 break;
-            case 11:
+            case Constants.BackGameTeamUp_Event:
                 OnClickBackGame();
                 break;
         }
