@@ -74,12 +74,12 @@ public class Login : MonoBehaviour
                             if (response.success == "true")
                             {
                                 // Only the first entry of data is stored as the profile.
-                                var xyz = response.data[0];
+                                var userProfile = response.data[0];
 
                                 // Marks a Facebook session. The guest path stores "false" under
                                 // the same key.
                                 PlayerPrefs.SetString("FacebookLogin", "true");
-                                PlayerPref.SetUserProfile(xyz);
+                                PlayerPref.SetUserProfile(userProfile);
                                 LoadMenuScene();
 
 
@@ -159,9 +159,9 @@ public class Login : MonoBehaviour
 
                         if (response.success == "true")
                         {
-                            var xyz = response.data[0];
+                            var userProfile = response.data[0];
 
-                            PlayerPref.SetUserProfile(xyz);
+                            PlayerPref.SetUserProfile(userProfile);
                             PlayerPrefs.SetString("FacebookLogin", "false");
                             LoadMenuScene();
 

@@ -54,11 +54,9 @@ public class Preferences
             _fbuserProfile.emailId = string.Empty;
         }
 
-        string _imgUrl = string.Empty;
         if (!string.IsNullOrEmpty(_fbuserProfile.facebookid))
         {
-            _imgUrl = "https://graph.facebook.com/" + _fbuserProfile.facebookid + "/picture?type=large&return_ssl_resources=1";
-            _fbuserProfile.photo = _imgUrl;
+            _fbuserProfile.photo = "https://graph.facebook.com/" + _fbuserProfile.facebookid + "/picture?type=large&return_ssl_resources=1";
         }
 
         return _fbuserProfile;

@@ -37,7 +37,7 @@ public class SocialLogin : MonoBehaviour
         if (!FB.IsInitialized)
         {
             // Init runs once per app run. Later instances only report app activation.
-            FB.Init(new InitDelegate(this.InitCallback), new HideUnityDelegate(this.OnHideUnity), null);
+            FB.Init(InitCallback, OnHideUnity, null);
         }
         else
         {
@@ -114,12 +114,10 @@ public class SocialLogin : MonoBehaviour
         UserData.emailId = Utilities.GetValueOrDefault<string>(result.ResultDictionary, "email", false);
         // A missing email becomes an empty string, never null.
         if (string.IsNullOrEmpty(UserData.emailId)) { UserData.emailId = string.Empty; }
-        string imageUrl = string.Empty;
         // Photo stays unset when the id is missing.
         if (!string.IsNullOrEmpty(UserData.facebookid))
         {
-            imageUrl = ("https://graph.facebook.com/" + UserData.facebookid + "/picture?type=large&return_ssl_resources=1");
-            UserData.photo = imageUrl;
+            UserData.photo = "https://graph.facebook.com/" + UserData.facebookid + "/picture?type=large&return_ssl_resources=1";
         }
 
         // fbFriends is set only when at least one friend id came back.
@@ -134,7 +132,6 @@ public class SocialLogin : MonoBehaviour
     //NEW code for getting facebook friend list
     private void FbUserFriendsDataRequest()
     {
-        AccessToken aToken = AccessToken.CurrentAccessToken;
         FB.API("/me/friends?limit=5000,fields=id,name", HttpMethod.GET, GetFbUserFriendsData);
     }
 

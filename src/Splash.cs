@@ -24,7 +24,7 @@ public class Splash : MonoBehaviour
         // Waits one frame before looking up the object named "RestClient", then two seconds before
         // choosing a scene.
         yield return null;
-        Debug.Log(StringLoggingExtensions.Colored("Code Done By ->", Colors.red) + "Jane Doe .. Welcome .." );
+        Debug.Log("Code Done By ->".Colored(Colors.red) + "Jane Doe .. Welcome .." );
         RClient = GameObject.Find("RestClient").GetComponent<RestClient>();
         PlayerPref = new Preferences();
         yield return new WaitForSeconds(2);
