@@ -20,47 +20,47 @@ public class AddMobScript : MonoBehaviour
     {
         yield return new WaitForSeconds(1f);
         instance = this;
-        this.rewardBasedVideo = RewardBasedVideoAd.Instance;
-        this.rewardBasedVideo.OnAdLoaded += new EventHandler<EventArgs>(this.HandleRewardBasedVideoLoaded);
-        this.rewardBasedVideo.OnAdFailedToLoad += new EventHandler<AdFailedToLoadEventArgs>(this.HandleRewardBasedVideoFailedToLoad);
-        this.rewardBasedVideo.OnAdOpening += new EventHandler<EventArgs>(this.HandleRewardBasedVideoOpened);
-        this.rewardBasedVideo.OnAdStarted += new EventHandler<EventArgs>(this.HandleRewardBasedVideoStarted);
-        this.rewardBasedVideo.OnAdRewarded += new EventHandler<Reward>(this.HandleRewardBasedVideoRewarded);
-        this.rewardBasedVideo.OnAdClosed += new EventHandler<EventArgs>(this.HandleRewardBasedVideoClosed);
-        this.rewardBasedVideo.OnAdLeavingApplication += new EventHandler<EventArgs>(this.HandleRewardBasedVideoLeftApplication);
-        this.RequestRewardedVideo();
+        rewardBasedVideo = RewardBasedVideoAd.Instance;
+        rewardBasedVideo.OnAdLoaded += HandleRewardBasedVideoLoaded;
+        rewardBasedVideo.OnAdFailedToLoad += HandleRewardBasedVideoFailedToLoad;
+        rewardBasedVideo.OnAdOpening += HandleRewardBasedVideoOpened;
+        rewardBasedVideo.OnAdStarted += HandleRewardBasedVideoStarted;
+        rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
+        rewardBasedVideo.OnAdClosed += HandleRewardBasedVideoClosed;
+        rewardBasedVideo.OnAdLeavingApplication += HandleRewardBasedVideoLeftApplication;
+        RequestRewardedVideo();
     }
 
     // The ad is one for the whole app: a Menu opened again must not redeem one video twice.
     private void OnDestroy()
     {
-        if (this.rewardBasedVideo != null) this.rewardBasedVideo.OnAdRewarded -= new EventHandler<Reward>(this.HandleRewardBasedVideoRewarded);
+        if (rewardBasedVideo != null) rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
     }
 
     private void RequestRewardedVideo()
     {
         string adUnitId = "YOUR_REWARDED_AD_UNIT_ID";
-        this.rewardBasedVideo.LoadAd(new AdRequest.Builder().Build(), adUnitId);
+        rewardBasedVideo.LoadAd(new AdRequest.Builder().Build(), adUnitId);
     }
 
     public void StartVideoAdd()
     {
         if (InternetChecker.CheckInternet())
         {
-            base.StartCoroutine(new InternetChecker().CheckConnectionSpeed(delegate (string Responce) {
-                if (this.rewardBasedVideo.IsLoaded())
+            StartCoroutine(new InternetChecker().CheckConnectionSpeed(delegate (string Responce) {
+                if (rewardBasedVideo.IsLoaded())
                 {
-                    this.isRewarded = false;
+                    isRewarded = false;
                     Debug.Log("rewardBasedVideo.Show();");
                     Menu.Instance.LoaderPanel.SetActive(false);
-                    this.rewardBasedVideo.Show();
+                    rewardBasedVideo.Show();
                     Debug.Log("Video Loaded");
                 }
                 else
                 {
-                    this.isRewarded = false;
+                    isRewarded = false;
                     Menu.Instance.ShowMessagePopup("Video not loaded, Please wait and Try Again!");
-                    this.RequestRewardedVideo();
+                    RequestRewardedVideo();
                 }
             }, delegate (string Responce) {
                 Menu.Instance.ShowMessagePopup("Internet speed is too slow");
@@ -84,7 +84,7 @@ public class AddMobScript : MonoBehaviour
 
     public void HandleRewardBasedVideoClosed(object sender, EventArgs args)
     {
-        this.RequestRewardedVideo();
+        RequestRewardedVideo();
     }
 
     public void HandleRewardBasedVideoStarted(object sender, EventArgs args)
@@ -97,7 +97,7 @@ public class AddMobScript : MonoBehaviour
 
     public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
-        this.RequestRewardedVideo();
+        RequestRewardedVideo();
     }
 
     public void HandleRewardBasedVideoLoaded(object sender, EventArgs args)
@@ -106,7 +106,7 @@ public class AddMobScript : MonoBehaviour
 
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
-        this.ReedemVideoBonusCall();
+        ReedemVideoBonusCall();
     }
 
     public void ReedemVideoBonusCall()

@@ -10,7 +10,7 @@ public class ButtonsAniamtion : MonoBehaviour
 
     private void OnEnable()
     {
-        this.shake();
+        shake();
     }
 
     private void Update()
@@ -19,7 +19,7 @@ public class ButtonsAniamtion : MonoBehaviour
 
     public void shake()
     {
-        base.transform.DOPunchScale(new Vector3(0.1f, 0.1f, 0.1f), 1f, 3, 1f);
-        base.transform.localScale = new Vector3(1f, 1f, 1f);
+        transform.DOPunchScale(new Vector3(0.1f, 0.1f, 0.1f), 1f, 3, 1f);
+        transform.localScale = Vector3.one;
     }
 }

@@ -17,8 +17,7 @@ public class ChatTexthandeller : MonoBehaviour
 
     public void SendChatTextMessage()
     {
-        string DATASTRING = ChatTextButton.transform.GetChild(0).GetComponent<Text>().text;
-        MultiplayerGameController.Instance.RaiseEventSendChatMessage(DATASTRING);
+        MultiplayerGameController.Instance.RaiseEventSendChatMessage(ChatTextButton.transform.GetChild(0).GetComponent<Text>().text);
         // Same rule as ChatEmojiPanelOff: the dice is re-enabled only when AutoPlay is off and
         // PlayerTurnIndex is 0.
         if (MultiplayerGameController.Instance.AutoPlay == false && GameBoardSetup.PlayerTurnIndex == 0)

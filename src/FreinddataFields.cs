@@ -22,7 +22,6 @@ public class FreinddataFields : MonoBehaviour {
     public static string IdOfFreindToWhomChallenged;
 
     public RestClient RClient;
-    private static OnApiFailure rw;
     // Use this for initialization
     void Start () {
         // The flag is static and shared by every row, so each row's Start clears a challenge set
@@ -40,8 +39,8 @@ public class FreinddataFields : MonoBehaviour {
         Btn_PlayerProfile.onClick.AddListener(() =>
         {
 
-            // The profile lookup sends an empty game type.
-            string gameType = string.Empty;          
+            // The profile lookup sends an empty table name.
+            string tableName = string.Empty;          
             RClient.SendBuddyRequestCheckerData((JsonResponce) =>
             {
                 var Response = JsonUtility.FromJson<PlayerGamePlayerResult>(JsonResponce); //Difference Is Player Detail ,[there is difference in name only]          
@@ -54,7 +53,7 @@ public class FreinddataFields : MonoBehaviour {
             {
                 Menu.Instance.ShowMessagePopup(JsonResponce);
 
-            }, gameType, PlayerPrefs.GetString("USER_ID"), this.User_ID.text.ToString());
+            }, tableName, PlayerPrefs.GetString("USER_ID"), this.User_ID.text.ToString());
 
         });
 
@@ -86,7 +85,7 @@ public class FreinddataFields : MonoBehaviour {
         PlayerProfilePopup_GamePlay.GetComponent<PlayerProfileSetup_GamePlay>().BuddyIcon.onClick.RemoveAllListeners();
         PlayerProfilePopup_GamePlay.GetComponent<PlayerProfileSetup_GamePlay>().BuddyIcon.onClick.AddListener(() => {
                 //Show Players Popup Log
-                string gametype = string.Empty;
+                string tableName = string.Empty;
                 RClient.SendBuddyRequestRemoveBuddy((JsonResponce) =>
                 {
                     var response = JsonUtility.FromJson<BuddyRemoveResult>(JsonResponce);
@@ -103,7 +102,7 @@ public class FreinddataFields : MonoBehaviour {
                 {
                     Menu.Instance.ShowMessagePopup(JsonResponce);
 
-                }, PlayerPrefs.GetString("USER_ID"), this.User_ID.text.ToString(), gametype);
+                }, PlayerPrefs.GetString("USER_ID"), this.User_ID.text.ToString(), tableName);
          
         });
     }

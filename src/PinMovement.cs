@@ -100,7 +100,7 @@ public class PinMovement : MonoBehaviour
             Other.CurrentBoardIndex = -1;
             Other.CurrentBoardName = null;
             OtherPin.transform.localPosition = Other.PinHomePosition.localPosition;
-            OtherPin.transform.localScale = new Vector3(1, 1, 1);
+            OtherPin.transform.localScale = Vector3.one;
             Other.CorrespondingPositionX = OtherPin.transform.localPosition.x;
             Other.CorrespondingPositionZ = OtherPin.transform.localPosition.z;
             Container.OpponentPinBite = true;

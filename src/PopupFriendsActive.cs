@@ -26,7 +26,7 @@ public class PopupFriendsActive : MonoBehaviour
       // In offline mode no request is made; the go-online prompt opens instead.
       if (!Constants.Offline)
       {
-        OpenProfilePopup();
+        OpenFriendsPopup();
       }
       else
       {
@@ -35,7 +35,7 @@ public class PopupFriendsActive : MonoBehaviour
     });
     ButtonClosePopup.onClick.AddListener(() =>
     {
-      CloseProfilePopup();
+      CloseFriendsPopup();
     });
   }
 
@@ -43,14 +43,14 @@ public class PopupFriendsActive : MonoBehaviour
   {
   }
 
-  private void OpenProfilePopup()
+  private void OpenFriendsPopup()
   {
     // The loader is switched off in the reply callback of GetFbFreindList.
     Menu.Instance.LoaderPanel.SetActive(true);
     GetFbFreindList();
   }
 
-  private void CloseProfilePopup()
+  private void CloseFriendsPopup()
   {
     ImagePopupBg.SetActive(false);
     ImageFriendsActivePopup.SetActive(false);
@@ -69,10 +69,10 @@ public class PopupFriendsActive : MonoBehaviour
           ImageFriendsActivePopup.SetActive(true);
           Menu.Instance.LoaderPanel.SetActive(false);
           Debug.Log("JsonResponce" + JsonResponce);
-          ModelJson.FreindsList RefferalProgramResult = JsonUtility.FromJson<ModelJson.FreindsList>(JsonResponce);
-          if (RefferalProgramResult.success)
+          ModelJson.FreindsList friendsList = JsonUtility.FromJson<ModelJson.FreindsList>(JsonResponce);
+          if (friendsList.success)
           {
-            List<ModelJson.FreindListResponseData> FreindDta = RefferalProgramResult.data;
+            List<ModelJson.FreindListResponseData> FreindDta = friendsList.data;
             // A null list leaves the old rows in place, while an empty list clears them and adds
             // none.
             if (FreindDta != null)
@@ -117,10 +117,10 @@ public class PopupFriendsActive : MonoBehaviour
         RClient.BuddyFreindList((string JsonResponce) =>
         {
           Debug.Log("JsonResponce" + JsonResponce);
-          ModelJson.BuddyList RefferalProgramResult = JsonUtility.FromJson<ModelJson.BuddyList>(JsonResponce);
-          if (RefferalProgramResult.success)
+          ModelJson.BuddyList buddyList = JsonUtility.FromJson<ModelJson.BuddyList>(JsonResponce);
+          if (buddyList.success)
           {
-            List<ModelJson.BuddyListResponseData> FreindDta = RefferalProgramResult.data;
+            List<ModelJson.BuddyListResponseData> FreindDta = buddyList.data;
             if (FreindDta != null)
             {
               ShowDataBuddy(FreindDta);

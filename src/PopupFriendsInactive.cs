@@ -15,7 +15,7 @@ public class PopupFriendsInactive : MonoBehaviour
   {
     ButtonClosePopup.onClick.AddListener(() =>
     {
-      CloseProfilePopup();
+      CloseFriendsInactivePopup();
     });
   }
 
@@ -23,13 +23,13 @@ public class PopupFriendsInactive : MonoBehaviour
   {
   }
 
-  private void OpenProfilePopup()
+  private void OpenFriendsInactivePopup()
   {
     ImagePopupBg.SetActive(true);
     ImageFriendsInactivePopup.SetActive(true);
   }
 
-  private void CloseProfilePopup()
+  private void CloseFriendsInactivePopup()
   {
     ImagePopupBg.SetActive(false);
     ImageFriendsInactivePopup.SetActive(false);

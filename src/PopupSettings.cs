@@ -18,7 +18,7 @@ public class PopupSettings : MonoBehaviour
             // instead.
             if (!Constants.Offline)
             {
-                OpenProfilePopup();
+                OpenSettingsPopup();
             }
 
             else
@@ -30,7 +30,7 @@ public class PopupSettings : MonoBehaviour
 
         ButtonClosePopup.onClick.AddListener(() =>
         {
-            CloseProfilePopup();
+            CloseSettingsPopup();
         });
     }
 
@@ -40,7 +40,7 @@ public class PopupSettings : MonoBehaviour
 
     }
 
-    void OpenProfilePopup()
+    void OpenSettingsPopup()
     {
         ImagePopupBg.SetActive(true);
         ImageSettingsPopup.SetActive(true);
@@ -49,7 +49,7 @@ public class PopupSettings : MonoBehaviour
     /// <summary>
     /// The background and the popup are always toggled together so neither is left showing alone.
     /// </summary>
-    void CloseProfilePopup()
+    void CloseSettingsPopup()
     {
         ImagePopupBg.SetActive(false);
         ImageSettingsPopup.SetActive(false);

@@ -54,7 +54,7 @@ public class PushNotificationDataFields : MonoBehaviour
 
         if (PhotonNetwork.connectedAndReady)
         {
-            if (once == true)
+            if (once)
             {
                 // CURRENT_GOLD and BetAmount must both parse as integers, or int.Parse throws.
                 // Equal amounts are enough, e.g. gold 500 against a bet of 500 joins.
@@ -79,7 +79,7 @@ public class PushNotificationDataFields : MonoBehaviour
     public void GameAutoJoin()
     {
         Debug.Log("GameJoin...............");
-        if (InternetChecker.CheckInternet()  == true)
+        if (InternetChecker.CheckInternet())
         {
             StartCoroutine(new InternetChecker().CheckConnectionSpeed((Responce) =>
             {

@@ -39,19 +39,18 @@ public class PushNotificationDataFieldsBuddyRequest : MonoBehaviour
         Debug.Log("RaiseEventSendBuddyRequestdAccepted");
         MultiplayerGameController.Instance.RaiseEventSendBuddyRequestdAccepted(ResponsePlayerId);
 
-        string room_name = string.Empty;
         // Requires a current Photon room whose custom properties contain room_name.
-        room_name = (string)PhotonNetwork.room.customProperties["room_name"];
+        string room_name = (string)PhotonNetwork.room.customProperties["room_name"];
         // Reverse lookup finds the key whose value is ResponsePlayerId. With no match,
         // FirstOrDefault gives 0.
-        int server_user_id = (from x in MultiplayerGameController.Instance.PlayerList where x.Value == ResponsePlayerId select x.Key).FirstOrDefault();
+        int PlayerKey = (from x in MultiplayerGameController.Instance.PlayerList where x.Value == ResponsePlayerId select x.Key).FirstOrDefault();
 
         GameBoardSetup.instance.RClient.SendBuddyRequestAcceptedData((JsonResponce) =>
         {
         }, (JsonResponce) =>
         {
             Menu.Instance.ShowMessagePopup(JsonResponce);
-        }, PlayerPrefs.GetString("USER_ID"), GameBoardSetup.instance.ServerPlayerId[server_user_id].ToString(), room_name);
+        }, PlayerPrefs.GetString("USER_ID"), GameBoardSetup.instance.ServerPlayerId[PlayerKey].ToString(), room_name);
 
         // The pop-up is hidden, not destroyed, so the object stays in the scene.
         gameObject.SetActive(false);

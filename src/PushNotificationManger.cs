@@ -29,8 +29,7 @@ public class PushNotificationManger : MonoBehaviour
     /// </summary>
     void Update()
     {
-        string DeviceToken = Preferences.GetDeviceToken();
-        if (string.IsNullOrEmpty(DeviceToken))
+        if (string.IsNullOrEmpty(Preferences.GetDeviceToken()))
         {
             SetDeviceToken();
         }
@@ -53,9 +52,8 @@ public class PushNotificationManger : MonoBehaviour
             Debug.Log("[HandleNotificationReceived] Additional Data == null");
         }
 
-        // Same dictionary as additionalData. A push without extra data changes nothing.
-        Dictionary<string, object> dicData = payload.additionalData;
-        if (dicData == null)
+        // A push without extra data changes nothing.
+        if (additionalData == null)
         {
             return;
         }
@@ -65,12 +63,12 @@ public class PushNotificationManger : MonoBehaviour
 
         // Every key is checked in its own branch, so one payload can both open a challenge and
         // update gold. If several gold keys arrive, the last one enumerated sets CURRENT_GOLD.
-        for (int i = 0; i < dicData.Count; i++)
+        for (int i = 0; i < additionalData.Count; i++)
         {
-            Debug.Log(string.Format("KEY::::::::::::{0}::::::Data:::::::{1}", dicData.ElementAt(i).Key, dicData.ElementAt(i).Value));
-            if (dicData.ElementAt(i).Key == "challengefriend")
+            Debug.Log(string.Format("KEY::::::::::::{0}::::::Data:::::::{1}", additionalData.ElementAt(i).Key, additionalData.ElementAt(i).Value));
+            if (additionalData.ElementAt(i).Key == "challengefriend")
             {
-                result = dicData.ElementAt(i).Value;
+                result = additionalData.ElementAt(i).Value;
                 if (result != null)
                 {
                     // The value is serialized back to JSON so JsonUtility can map it onto the
@@ -83,9 +81,9 @@ public class PushNotificationManger : MonoBehaviour
                     }
                 }
             }
-            else if (dicData.ElementAt(i).Key == "data")
+            else if (additionalData.ElementAt(i).Key == "data")
             {
-                result = dicData.ElementAt(i).Value;
+                result = additionalData.ElementAt(i).Value;
                 if (result != null)
                 {
                     jsonString = Json.Serialize(result);
@@ -100,14 +98,14 @@ public class PushNotificationManger : MonoBehaviour
                         // label is the first child of ButtonPurchaseGold.
                         if (Menu.Instance != null)
                         {
-                            ((Component)PopupProfile.Instance.ButtonPurchaseGold).transform.GetChild(0).GetComponent<Text>().text = PlayerPrefs.GetString("CURRENT_GOLD");
+                            PopupProfile.Instance.ButtonPurchaseGold.transform.GetChild(0).GetComponent<Text>().text = PlayerPrefs.GetString("CURRENT_GOLD");
                         }
                     }
                 }
             }
-            else if (dicData.ElementAt(i).Key == "datareferral")
+            else if (additionalData.ElementAt(i).Key == "datareferral")
             {
-                result = dicData.ElementAt(i).Value;
+                result = additionalData.ElementAt(i).Value;
                 if (result != null)
                 {
                     jsonString = Json.Serialize(result);
@@ -118,14 +116,14 @@ public class PushNotificationManger : MonoBehaviour
                         PlayerPrefs.SetString("CURRENT_GOLD", Recorde.gold);
                         if (Menu.Instance != null)
                         {
-                            ((Component)PopupProfile.Instance.ButtonPurchaseGold).transform.GetChild(0).GetComponent<Text>().text = PlayerPrefs.GetString("CURRENT_GOLD");
+                            PopupProfile.Instance.ButtonPurchaseGold.transform.GetChild(0).GetComponent<Text>().text = PlayerPrefs.GetString("CURRENT_GOLD");
                         }
                     }
                 }
             }
-            else if (dicData.ElementAt(i).Key == "datawithdrawalreject")
+            else if (additionalData.ElementAt(i).Key == "datawithdrawalreject")
             {
-                result = dicData.ElementAt(i).Value;
+                result = additionalData.ElementAt(i).Value;
                 if (result != null)
                 {
                     jsonString = Json.Serialize(result);
@@ -139,7 +137,7 @@ public class PushNotificationManger : MonoBehaviour
                         if (Menu.Instance != null)
                         {
                             Debug.Log("change In button" + PlayerPrefs.GetString("CURRENT_GOLD"));
-                            ((Component)PopupProfile.Instance.ButtonPurchaseGold).transform.GetChild(0).GetComponent<Text>().text = PlayerPrefs.GetString("CURRENT_GOLD");
+                            PopupProfile.Instance.ButtonPurchaseGold.transform.GetChild(0).GetComponent<Text>().text = PlayerPrefs.GetString("CURRENT_GOLD");
                         }
                     }
                 }

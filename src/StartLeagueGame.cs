@@ -26,7 +26,7 @@ public class StartLeagueGame : MonoBehaviour
     // Cleared on enable so that a join only follows a fresh click.
     once = false;
     StartCoroutine(WAITDISABLE());
-    StartBtnLeague.GetComponent<Button>().onClick.AddListener(StartClicked = () =>
+    StartBtnLeague.onClick.AddListener(StartClicked = () =>
     {
       Debug.Log("StartBtnLeague Clicked");
       if (!string.IsNullOrEmpty(TableCode))
@@ -45,7 +45,7 @@ public class StartLeagueGame : MonoBehaviour
 
   private void OnDisable()
   {
-    StartBtnLeague.GetComponent<Button>().onClick.RemoveListener(StartClicked);
+    StartBtnLeague.onClick.RemoveListener(StartClicked);
   }
 
   private void Update()

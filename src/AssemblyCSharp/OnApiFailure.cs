@@ -3,5 +3,5 @@ namespace AssemblyCSharp
     /// <summary>
     /// Receives the error text when a RestClient request fails.
     /// </summary>
-    public delegate void OnApiFailure(string JsonResponce);
+    public delegate void OnApiFailure(string error);
 }
