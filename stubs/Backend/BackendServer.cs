@@ -239,7 +239,7 @@ namespace StandIn.Backend
             return Json(new Dictionary<string, object> { ["success"] = "true", ["message"] = message, ["data"] = data });
         }
 
-        private static string OkB(string message, object data)
+        private static string OkWithSuccessFlag(string message, object data)
         {
             Dictionary<string, object> d = new Dictionary<string, object> { ["success"] = true, ["message"] = message };
             if (data != null) d["data"] = data;
@@ -596,14 +596,14 @@ namespace StandIn.Backend
             User u = NeedUser(f, "userId");
             List<User> found = users.Where(x => x != u && x.FacebookId.Length > 0
                 && (u.FbFriends.Contains(x.FacebookId) || (u.FacebookId.Length > 0 && x.FbFriends.Contains(u.FacebookId)))).ToList();
-            return OkB(found.Count + " friends playing", found.Select(Friend).ToList());
+            return OkWithSuccessFlag(found.Count + " friends playing", found.Select(Friend).ToList());
         }
 
         private string BuddyList(Form f)
         {
             User u = NeedUser(f, "userId");
             List<User> found = users.Where(x => u.Buddies.Contains(x.Id)).ToList();
-            return OkB(found.Count + " buddies", found.Select(Friend).ToList());
+            return OkWithSuccessFlag(found.Count + " buddies", found.Select(Friend).ToList());
         }
 
         private string BuddyDetail(Form f)
@@ -644,7 +644,7 @@ namespace StandIn.Backend
             if (friend == from) throw new Refusal("You cannot challenge yourself");
             if (from.Gold < bet) throw new Refusal("Not enough gold for a bet of " + bet);
             Push(friend, "challengefriend", new Dictionary<string, object> { ["TableCode"] = table, ["BetAmt"] = S(bet), ["UserName"] = from.UserName, ["Pic"] = from.Photo });
-            return OkB("Challenge sent to " + friend.UserName, null);
+            return OkWithSuccessFlag("Challenge sent to " + friend.UserName, null);
         }
 
         private sealed class TeamCode

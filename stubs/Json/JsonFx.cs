@@ -1,5 +1,7 @@
 // Stand-in for the JsonFx serializer (not available on this machine): JsonWriter and JsonReader
-// doing their work through System.Text.Json, public fields included.
+// doing their work through System.Text.Json, public fields included. It also declares the empty
+// namespaces the game's using lines name (JsonFx.Model, JsonFx.Serialization,
+// Pathfinding.Serialization.JsonFx and MiniJSON) so those lines compile.
 using System.Text.Json;
 
 namespace JsonFx.Json

@@ -31,7 +31,7 @@ namespace UnityEngine
 
         public static string ActiveScene { get; private set; } = "";
 
-        /// <summary>Set by Application.Quit.</summary>
+        /// <summary>Set by the host's quit command (Host/GameHost.cs); the host's frame loop stops when it is true.</summary>
         public static bool QuitRequested;
 
         public static float Time { get; private set; }
@@ -42,7 +42,7 @@ namespace UnityEngine
 
         internal static int pendingRequests;
 
-        /// <summary>Whether a web request is still on its way.</summary>
+        /// <summary>Whether a web request or a Photon operation is still awaiting its answer, or a scene load is pending.</summary>
         public static bool Busy { get { return pendingRequests > 0 || pendingScene != null; } }
 
         internal static IEnumerable<GameObject> AllObjects() { return all.ToArray(); }
