@@ -152,7 +152,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                 List<int> playerList = PhotonNetwork.playerList.OrderBy(x => x.ID).Select(x => x.ID).ToList();
                 //For Player List Rotaion
                 int myId = PhotonNetwork.player.ID;
-                List<int> OtherPlayers = playerList.Where(x => x > myId).OrderBy(x => x).Select(x => x).ToList();
+                List<int> OtherPlayers = playerList.Where(x => x > myId).OrderBy(x => x).ToList();
 
                 PlayerList.Add(Key, myId);
                 foreach (int OtherPlayerId in OtherPlayers) {
@@ -175,13 +175,13 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                 int myId = PhotonNetwork.player.ID;
                 PlayerList.Add(0, myId);
                 bool TeamCreator = false;
-                List<PhotonPlayer> MyTeamMembers = PhotonNetwork.otherPlayers.Where(x => (string)x.customProperties["team_name"] == (string)PhotonNetwork.player.customProperties["team_name"]).Select(x => x).ToList();
+                List<PhotonPlayer> MyTeamMembers = PhotonNetwork.otherPlayers.Where(x => (string)x.customProperties["team_name"] == (string)PhotonNetwork.player.customProperties["team_name"]).ToList();
                 foreach (PhotonPlayer members in MyTeamMembers) {
                     if (members.IsMasterClient) {
                         TeamCreator = true;
                     }
                 }
-                List<PhotonPlayer> OtherThanMyTeamMembers = PhotonNetwork.otherPlayers.Where(x => (string)x.customProperties["team_name"] != (string)PhotonNetwork.player.customProperties["team_name"]).Select(x => x).ToList();
+                List<PhotonPlayer> OtherThanMyTeamMembers = PhotonNetwork.otherPlayers.Where(x => (string)x.customProperties["team_name"] != (string)PhotonNetwork.player.customProperties["team_name"]).ToList();
 
                 //Player 2 Id
                 if (TeamCreator || PhotonNetwork.player.IsMasterClient) {
@@ -709,7 +709,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                 case Constants.SendDisconnectEvent:
                     Dictionary<string, string> PlayerCheck = (Dictionary<string, string>)content;
                     if (int.Parse(PlayerCheck["otherplayerid"]) != PhotonNetwork.player.ID) {
-                        int ListedPlayerId = OtherPlayerDisconectList.Where(x => x == int.Parse(PlayerCheck["otherplayerid"])).Select(x => x).FirstOrDefault();
+                        int ListedPlayerId = OtherPlayerDisconectList.Where(x => x == int.Parse(PlayerCheck["otherplayerid"])).FirstOrDefault();
                         if (ListedPlayerId <= 0) {
                             if (int.Parse(PlayerCheck["otherplayerid"]) == PhotonNetwork.masterClient.ID) {
                                 try {
@@ -752,7 +752,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                 case Constants.SendConnectEvent:
                     if ((int)content != PhotonNetwork.player.ID) {
                         if (!GameBoardSetup.instance.GameFinished) {
-                            int ListedPlayerId = OtherPlayerDisconectList.Where(x => x == (int)content).Select(x => x).FirstOrDefault();
+                            int ListedPlayerId = OtherPlayerDisconectList.Where(x => x == (int)content).FirstOrDefault();
                             if (ListedPlayerId > 0) {
                                 Debug.Log("PhotonPlayerConnected OR Active!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!" + (int)content);
                                 OtherPlayerDisconectList.Remove((int)content);
@@ -848,7 +848,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
         }
         else {
             int playerIndex = PlayerList.Where(x => x.Value == otherPlayerID).Select(x => x.Key).FirstOrDefault();
-            if (PinMovement.Instance.PlayerWinnerList.Select(x => x).Where(x => x.Value == playerIndex).Count() < 1) {
+            if (PinMovement.Instance.PlayerWinnerList.Where(x => x.Value == playerIndex).Count() < 1) {
                 PlayerLeftCount++;
                 OtherPlayerLeaveRoomtList.Add(playerIndex);
             }
@@ -1204,7 +1204,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
     //CHECK WHICH PIN HAS OPPONENT PIN ON ITS BACK 6 STEP///
     public bool CheckOnBackOpponentPinPositionISClose(List<GameObject> MovablePinsList, Dictionary<PinHandeller, GameObject> MatchedPinsPinList) {
         if (MatchedPinsPinList.Count > 0) {
-            IEnumerable<GameObject> MovablePinsOffStopPoints = MovablePinsList.Where(x => x.GetComponent<PinHandeller>().CurrentBoardName.tag != "StopPoint").Select(x => x);
+            IEnumerable<GameObject> MovablePinsOffStopPoints = MovablePinsList.Where(x => x.GetComponent<PinHandeller>().CurrentBoardName.tag != "StopPoint");
             Dictionary<GameObject, int> NearbyMatchedPinsLists = new Dictionary<GameObject, int>();
             foreach (KeyValuePair<PinHandeller, GameObject> key in MatchedPinsPinList) {
                 if (key.Key.CurrentBoardIndex < 51) {
@@ -1217,7 +1217,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                     }
                     for (; Distance < DistanceIndex; Distance++) {
                         Transform dest = key.Value.transform.parent.gameObject.GetComponent<PinContainerHandller>().PinPath[Distance].transform;
-                        GameObject MovablePinsListFind = MovablePinsOffStopPoints.Where(x => x.GetComponent<PinHandeller>().CurrentBoardName.name == dest.gameObject.name).Select(x => x).FirstOrDefault();
+                        GameObject MovablePinsListFind = MovablePinsOffStopPoints.Where(x => x.GetComponent<PinHandeller>().CurrentBoardName.name == dest.gameObject.name).FirstOrDefault();
                         if (MovablePinsListFind != null) {
                             if (MovablePinsListFind.GetComponent<PinHandeller>().CurrentBoardIndex < 46) {
                                 if (DicDistance.Select(x => x.Key).Where(x => x == MovablePinsListFind).Count() < 1) {
@@ -1236,7 +1236,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                         }
                     }
                     if (DicDistance.Count > 0) {
-                        KeyValuePair<GameObject, int> FindMovablePin = DicDistance.OrderBy(x => x.Value).Select(x => x).FirstOrDefault();
+                        KeyValuePair<GameObject, int> FindMovablePin = DicDistance.OrderBy(x => x.Value).FirstOrDefault();
                         if (NearbyMatchedPinsLists.Select(x => x.Key).Where(x => x == FindMovablePin.Key).Count() < 1) {
                             NearbyMatchedPinsLists.Add(FindMovablePin.Key, FindMovablePin.Value);
                         }
@@ -1244,7 +1244,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                 }
             }
             if (NearbyMatchedPinsLists.Count > 0) {
-                KeyValuePair<GameObject, int> FindMovablePin = NearbyMatchedPinsLists.OrderBy(x => x.Value).Select(x => x).FirstOrDefault();
+                KeyValuePair<GameObject, int> FindMovablePin = NearbyMatchedPinsLists.OrderBy(x => x.Value).FirstOrDefault();
                 PinMovement.Instance.SelectedPin = FindMovablePin.Key;
                 return true;
             }
@@ -1282,7 +1282,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                         Count++;
                     }
                     if (DicDistance.Count > 0) {
-                        KeyValuePair<GameObject, int> FindMovablePin = DicDistance.OrderBy(x => x.Value).Select(x => x).FirstOrDefault();
+                        KeyValuePair<GameObject, int> FindMovablePin = DicDistance.OrderBy(x => x.Value).FirstOrDefault();
                         if (NearbyMatchedPinsLists.Select(x => x.Key).Where(x => x == FindMovablePin.Key).Count() < 1) {
                             NearbyMatchedPinsLists.Add(FindMovablePin.Key, FindMovablePin.Value);
                         }
@@ -1290,7 +1290,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                 }
             }
             if (NearbyMatchedPinsLists.Count > 0) {
-                KeyValuePair<GameObject, int> FindMovablePin = NearbyMatchedPinsLists.OrderBy(x => x.Value).Select(x => x).FirstOrDefault();
+                KeyValuePair<GameObject, int> FindMovablePin = NearbyMatchedPinsLists.OrderBy(x => x.Value).FirstOrDefault();
                 PinMovement.Instance.SelectedPin = FindMovablePin.Key;
                 return true;
             }
@@ -1327,7 +1327,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                             TotalDistance++;
                         }
                         if (NearbyMatchedPinsLists.Count > 0) {
-                            KeyValuePair<GameObject, int> FindMovablePin = NearbyMatchedPinsLists.OrderBy(x => x.Value).Select(x => x).FirstOrDefault();
+                            KeyValuePair<GameObject, int> FindMovablePin = NearbyMatchedPinsLists.OrderBy(x => x.Value).FirstOrDefault();
                             if (AllMovablePinsList.Select(x => x.Key).Where(x => x == FindMovablePin.Key).Count() < 1) {
                                 AllMovablePinsList.Add(FindMovablePin.Key, FindMovablePin.Value);
                             }
@@ -1339,7 +1339,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                     }
                 }
                 if (AllMovablePinsList.Count > 0) {
-                    KeyValuePair<GameObject, int> FindMovablePin = AllMovablePinsList.OrderBy(x => x.Value).Select(x => x).FirstOrDefault();
+                    KeyValuePair<GameObject, int> FindMovablePin = AllMovablePinsList.OrderBy(x => x.Value).FirstOrDefault();
                     PinMovement.Instance.SelectedPin = FindMovablePin.Key;
                     return true;
                 }
@@ -1394,7 +1394,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
                 }
             }
             if (PinMovement.Instance.SelectedPin == null) {
-                KeyValuePair<GameObject, int> FindMovablePin = AllMovablePinsList.Reverse().Select(x => x).FirstOrDefault();
+                KeyValuePair<GameObject, int> FindMovablePin = AllMovablePinsList.Reverse().FirstOrDefault();
                 PinMovement.Instance.SelectedPin = FindMovablePin.Key;
                 return true;
             }
@@ -1404,7 +1404,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
 
     public void OnPhotonPlayerActivityChanged(PhotonPlayer otherPlayer) {
         if (otherPlayer.IsInactive) {
-            int ListedPlayerId = OtherPlayerDisconectList.Where(x => x == otherPlayer.ID).Select(x => x).FirstOrDefault();
+            int ListedPlayerId = OtherPlayerDisconectList.Where(x => x == otherPlayer.ID).FirstOrDefault();
             if (ListedPlayerId <= 0) {
                 Debug.Log("PhotonPlayerDisconnected OR IsInactive!!!!!!!!" + otherPlayer.ID);
                 if (otherPlayer.IsMasterClient) {
@@ -1427,7 +1427,7 @@ public class MultiplayerGameController: MonoBehaviour, IPhotonCallbacks {
         }
         else {
             if (!GameBoardSetup.instance.GameFinished) {
-                int ListedPlayerId = OtherPlayerDisconectList.Where(x => x == otherPlayer.ID).Select(x => x).FirstOrDefault();
+                int ListedPlayerId = OtherPlayerDisconectList.Where(x => x == otherPlayer.ID).FirstOrDefault();
                 if (ListedPlayerId > 0) {
                     Debug.Log("PhotonPlayerConnected OR Active!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!" + otherPlayer.ID);
                     OtherPlayerDisconectList.Remove(otherPlayer.ID);
