@@ -18,7 +18,7 @@ namespace Tests
             CreateTable();
             Do("click BackButton");
             Do("click Yes");
-            Assert.True(Host.RunUntil(() => Engine.ActiveScene == "Menu", 120), Host.Show());
+            Until(() => Engine.ActiveScene == "Menu", "the Menu after the leave event");
             Host.RunFor(0.1f);
             CreateTable();
             string code = Find("RoomCodeText").GetComponent<Text>().text;

@@ -14,7 +14,7 @@ namespace Tests
             SignInAsGuest();
             CreateTeamUpTable();
             Do("click BackGame");
-            Assert.True(Host.RunUntil(() => Engine.ActiveScene == "Menu", 120), Host.Show());
+            Until(() => Engine.ActiveScene == "Menu", "the Menu after the leave event");
             Host.RunFor(0.1f);
 
             string code = CreateTeamUpTable();
