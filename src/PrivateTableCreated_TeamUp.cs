@@ -170,8 +170,8 @@ public class PrivateTableCreated_TeamUp : MonoBehaviour
 
     public void BackGameTeamUp_Event()
     {
-        // Event 11 goes to every receiver including this client, so the sender also leaves through
-        // GotResponse.
+        // BackGameTeamUp_Event goes to every receiver including this client, so the sender also leaves
+        // through GotResponse.
         RaiseEvents(Constants.BackGameTeamUp_Event, null);
     }
 
